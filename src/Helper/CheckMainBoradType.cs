@@ -1,0 +1,145 @@
+using System;
+using System.Text;
+using System.Threading;
+using Wpf_VideoWall.Model;
+using Wpf_VideoWall.Rs232Cmd;
+using Wpf_VideoWall.ViewModel;
+
+namespace Wpf_VideoWall.Helper
+{
+    public class CheckMainBoradType
+    {
+        private static CheckMainBoradType _instance;
+        private static readonly object _ILock = new object();
+        public bool check_return;
+        public bool is_run;
+        private CheckMainBoradType()
+        {
+
+        }
+        /// <summary>
+        /// 单例模式
+        /// </summary>
+        /// <returns></returns>
+        public static CheckMainBoradType GetInstance()
+        {
+            // Checked again inside the lock so two threads that pass the first test still create
+            // one instance.
+            if (_instance == null)
+            {
+                lock (_ILock)
+                {
+                    if (_instance == null)
+                    {
+                        _instance = new CheckMainBoradType();
+
+                    }
+                }
+            }
+            return _instance;
+        }
+        private void runCMD()
+        {
+            is_run = true;
+            CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_Borad, 0, 1);
+        }
+        /// <summary>
+        /// 读取状态的回发
+        /// </summary>
+        /// <param name="data"></param>
+        public void DataReceived(byte[] data)
+        {
+            // Frames of six bytes or fewer are ignored and leave is_run unchanged.
+            if (data.Length > 6)
+            {
+                try
+                {
+                    var str = new Dwl_Comment_ToolCore2._0.Helper.ConvertHelper().ToHexString(data, data.Length);
+                    if (str.Contains("7E7E") && str.Contains("DADA"))
+                    {
+                        var start = str.IndexOf("7E7E");
+                        var end = str.IndexOf("DADA");
+                        // A 0x10 reply selects MainBoradType by declaration order; a byte past the
+                        // last value throws and is caught below.
+                        if (data[start + 4] == 0x10)
+                        {
+                            int boardType = data[start + 5];
+                            var myCodes = Enum.GetValues(typeof(MainInfoModel.MainBoradType));
+                            MainViewModel.GetViewModel().BoradTypeSelect = myCodes.GetValue(boardType).ToString();
+                            check_return = true;
+                        }
+                        if (data[start + 4] == 0xCC)
+                        {
+                            // Payload length is data[1] minus 6, copied from data[5]; data[1] = 10
+                            // copies data[5] to data[8] as ASCII.
+                            int lenght = data[1] - 6;
+                            byte[] byteData = new byte[lenght];
+                            for (int i = 0; i < lenght; i++)
+                            {
+                                byteData[i] = data[i + 5];
+                            }
+                            string str1 = new ASCIIEncoding().GetString(byteData);
+                            MainViewInfo.StringData = str1;
+                        }
+
+                    }
+                }
+                catch
+                {
+                    check_return = false;
+                }
+                // Any frame over six bytes clears the running state, whether it parsed or not.
+                is_run = false;
+            }
+        }
+        /// <summary>
+        /// 开始检查类型
+        /// </summary>
+        public void StartCheckType()
+        {
+            // Reset before the guards, so a refused call still reads as not confirmed.
+            check_return = false;
+            if (MainViewInfo.IsConnect == false)
+            {
+                return;
+            }
+            if (is_run)
+            {
+                return;
+            }
+            // Runs on its own thread because start sleeps between retries.
+            Thread thread = new Thread(new ThreadStart(start));
+            thread.Start();
+        }
+
+        private void start()
+        {
+            // Type 6 and above sends one query; lower types retry up to three times, one second
+            // apart, and stop once a reply sets check_return.
+            if (MainViewInfo.BoardType >= 6)
+            {
+                runCMD();
+            }
+            else
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    if (check_return)
+                    {
+                        break;
+                    }
+                    runCMD();
+                    Thread.Sleep(1000);
+                }
+            }
+            // When IsComLan is false, the network name is also requested.
+            if (!MainViewInfo.IsComLan)
+            {
+                CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_LanName, 0, 1);
+            }
+            // Cleared even with no reply, so a later StartCheckType can run again.
+            is_run = false;
+        }
+    }
+
+}

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Text.RegularExpressions;
+using System.Windows.Threading;
+using System.Runtime.CompilerServices;
+using System.CodeDom.Compiler;
+
+
+namespace Wpf_VideoWall.SubPage
+{
+    /// <summary>
+    /// PollingPage.xaml 的交互逻辑
+    /// </summary>
+    public class PollingPage : System.Windows.Controls.Page, System.Windows.Markup.IComponentConnector
+    {
+        private List<int> m_screenList;
+        private List<int> m_pollScreenList;
+        private DispatcherTimer dispatcherTimer;
+        private int selectScreen_count;
+
+        internal System.Windows.Controls.WrapPanel panel;
+        internal System.Windows.Controls.TextBlock tips;
+        internal System.Windows.Controls.TextBox times;
+        internal System.Windows.Controls.Button start;
+        internal System.Windows.Controls.Button stop;
+        private bool _contentLoaded;
+
+        [MethodImpl(MethodImplOptions.NoInlining)] 
+        public PollingPage(MahApps.Metro.Controls.MetroWindow mw)
+        {
+            this.m_screenList = new List<int>();
+            this.m_pollScreenList = new List<int>();
+            dispatcherTimer = new DispatcherTimer();
+            InitializeComponent();
+            ViewModel.MainViewInfo.metoWindow = mw;
+            initScreen();
+            dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)] 
+        private void initScreen()
+        {
+            m_screenList.Clear();
+            DirectoryInfo info = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\WpfVideoWallTool\ScreenConfig");
+            foreach (FileInfo file in info.GetFiles())
+            {
+                string strName = Path.GetFileNameWithoutExtension(file.Name);
+                if(strName.Contains(Model.MainInfoModel.TempScreenName))
+                { 
+                    try
+                    {
+                        int t = int.Parse(strName.Split('-')[1].Trim());
+                        m_screenList.Add(t);
+                    }
+                    catch
+                    { 
+                    }
+                }
+            }
+            var sc = ViewModel.MainViewModel.GetViewModel().ScreenList;
+            for (int i = 1; i <= sc.Count; i++)
+            {
+                CheckBox cb = new CheckBox() { Content = sc[i-1],Width=120,Tag=i};
+                if (m_screenList.Count > 0)
+                {
+                    if (m_screenList.Contains(i))
+                    {
+                        cb.IsEnabled = true;
+                    }
+                    else
+                    {
+                        cb.IsEnabled = false;
+                    }
+                }
+                else
+                { 
+                    cb.IsEnabled = false;
+                }
+                cb.Click += new RoutedEventHandler(cb_Click);
+                panel.Children.Add(cb);
+            }
+            if (m_screenList.Count > 0)
+            {
+                this.tips.Visibility = Visibility.Hidden;
+                this.start.IsEnabled = true;
+            }
+            else
+            {
+                this.start.IsEnabled = false;
+                this.tips.Visibility = Visibility.Visible;
+            }
+        }
+
+        void cb_Click(object sender, RoutedEventArgs e)
+        {
+            var cb = sender as CheckBox;
+            int tag = int.Parse(cb.Tag.ToString());
+            if (cb.IsChecked == true)
+            {
+                this.m_pollScreenList.Add(tag);
+            }
+            else
+            {
+                if (this.m_pollScreenList.Contains(tag))
+                {
+                    this.m_pollScreenList.Remove(tag);
+                }
+            }
+        }
+
+        void Start(object sender, RoutedEventArgs e)
+        {
+            if (string.IsNullOrEmpty(this.times.Text))
+            {
+                return;
+            }
+            if (this.m_pollScreenList.Count > 0)
+            {
+                int time = int.Parse(this.times.Text);
+                this.dispatcherTimer.Interval = new TimeSpan(0,0,time);
+                this.dispatcherTimer.Start();
+                this.stop.IsEnabled = true;
+                this.start.IsEnabled = false;
+            }
+        }
+
+        void dispatcherTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                int scNum = this.m_pollScreenList[this.selectScreen_count];
+                if (Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_SaveScreen, (byte)scNum, 1))
+                {
+                    this.selectScreen_count += 1;
+                    if (this.selectScreen_count >= this.m_pollScreenList.Count)
+                    {
+                        this.selectScreen_count = 0;
+                    }
+                }
+                else
+                {
+                    this.dispatcherTimer.Stop();
+                    this.stop.IsEnabled = false;
+                    this.start.IsEnabled = true;
+                }
+            }
+            catch
+            { }
+        }
+
+        void Stop(object sender, RoutedEventArgs e)
+        {
+            this.dispatcherTimer.Stop();
+            this.stop.IsEnabled = false;
+            this.start.IsEnabled = true;
+        }
+
+        void ScInput(object sender, TextCompositionEventArgs e)
+        {
+            Regex re = new Regex("[^0-9]");
+            e.Handled = re.IsMatch(e.Text);
+        }
+        
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)] 
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.8.1.0")]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/VideoWallControl;component/subpage/pollingpage.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.8.1.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId)
+            {
+            case 1:
+            this.panel = ((System.Windows.Controls.WrapPanel)(target));
+            return;
+            case 2:
+            this.tips = ((System.Windows.Controls.TextBlock)(target));
+            return;
+            case 3:
+            this.times = ((System.Windows.Controls.TextBox)(target));
+            this.times.PreviewTextInput += new System.Windows.Input.TextCompositionEventHandler(this.ScInput);
+            return;
+            case 4:
+            this.start = ((System.Windows.Controls.Button)(target));
+            this.start.Click += new System.Windows.RoutedEventHandler(this.Start);
+            return;
+            case 5:
+            this.stop = ((System.Windows.Controls.Button)(target));
+            this.stop.Click += new System.Windows.RoutedEventHandler(this.Stop);
+            return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}

@@ -1,0 +1,113 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace Wpf_VideoWall.ViewModel
+{
+    public class InquireViewModel
+    {
+        private List<string> listCN_Control;
+        private List<string> listCN_Inquire;
+        private List<string> listTW_Control;
+        private List<string> listTW_Inquire;
+        private List<string> listEN_Control;
+        private List<string> listEN_Inquire;
+        private List<string> listJA_Control;
+        private List<string> listJA_Inquire;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public List<string> GetInquireList(int type)
+        {
+            // Type 0 picks a control list and type 1 an inquiry list; any other type returns null.
+            switch (type)
+            {
+                case 0:
+                    // Language codes are 1, 2 and 3 for the alternate lists, and every other
+                    // value, including the default 0, falls back to the CN list.
+                    if (MainViewInfo.SoftLanguage == 1)
+                    {
+                        return listEN_Control;
+                    }
+                    if (MainViewInfo.SoftLanguage == 2)
+                    {
+                        return listTW_Control;
+                    }
+                    if (MainViewInfo.SoftLanguage == 3)
+                    {
+                        return listJA_Control;
+                    }
+                    return listCN_Control;
+                case 1:
+                    if (MainViewInfo.SoftLanguage == 1)
+                    {
+                        return listEN_Inquire;
+                    }
+                    if (MainViewInfo.SoftLanguage == 2)
+                    {
+                        return listTW_Inquire;
+                    }
+                    if (MainViewInfo.SoftLanguage == 3)
+                    {
+                        return listJA_Inquire;
+                    }
+                    return listCN_Inquire;
+            }
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public InquireViewModel()
+        {
+            // Each inquiry list begins with the same two entries as the control list for its
+            // language and adds two more, so an index from the first two entries points to the
+            // same item in both lists.
+            listCN_Control = new List<string>
+            {
+				Strings.DecryptString(4302),
+				Strings.DecryptString(4318)
+            };
+            listCN_Inquire = new List<string>
+            {
+                Strings.DecryptString(4302),
+                Strings.DecryptString(4318),
+                Strings.DecryptString(4334),
+                Strings.DecryptString(4346)
+            };
+            listTW_Control = new List<string>
+            {
+				Strings.DecryptString(4358),
+				Strings.DecryptString(4374)
+            };
+            listTW_Inquire = new List<string>
+            {
+				Strings.DecryptString(4358),
+				Strings.DecryptString(4374),
+				Strings.DecryptString(4390),
+				Strings.DecryptString(4402)
+            };
+            listEN_Control = new List<string>
+            {
+                Strings.DecryptString(4414),
+                Strings.DecryptString(4464)
+            };
+            listEN_Inquire = new List<string>
+            {
+			    Strings.DecryptString(4414),
+				Strings.DecryptString(4464),
+				Strings.DecryptString(4508),
+				Strings.DecryptString(4534)
+            };
+            listJA_Control = new List<string>
+            {
+				Strings.DecryptString(4562),
+				Strings.DecryptString(4578)
+            };
+            listJA_Inquire = new List<string>
+            {
+				Strings.DecryptString(4562),
+				Strings.DecryptString(4578),
+				Strings.DecryptString(4608),
+				Strings.DecryptString(4626)
+            };
+        }
+    }
+}
