@@ -931,22 +931,22 @@ namespace Wpf_VideoWall
                     // not as an enum value. It must be between 0 and the number of members minus
                     // 1, or GetValue throws. Because this runs inside the one-second refresh, it
                     // would throw every second.
-                    toolOther.Text = "机型: " + System.Enum.GetValues(typeof(MainViewInfo.MachinType)).GetValue(MainViewInfo.BoardType) + " | 画面水平: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
+                    toolOther.Text = "机型: " + System.Enum.GetValues(typeof(MainInfoModel.BoardType)).GetValue(MainViewInfo.BoardType) + " | 画面水平: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
 
                 }
                 else if (MainViewInfo.SoftLanguage == 1)
                 {
-                    toolOther.Text = "Type: " + System.Enum.GetValues(typeof(MainViewInfo.MachinType)).GetValue(MainViewInfo.BoardType) + " | Horizontal: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
+                    toolOther.Text = "Type: " + System.Enum.GetValues(typeof(MainInfoModel.BoardType)).GetValue(MainViewInfo.BoardType) + " | Horizontal: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
 
                 }
                 else if (MainViewInfo.SoftLanguage == 2)
                 {
-                    toolOther.Text = "機型: " + System.Enum.GetValues(typeof(MainViewInfo.MachinType)).GetValue(MainViewInfo.BoardType) + " | 畫面水平: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
+                    toolOther.Text = "機型: " + System.Enum.GetValues(typeof(MainInfoModel.BoardType)).GetValue(MainViewInfo.BoardType) + " | 畫面水平: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
 
                 }
                 else if (MainViewInfo.SoftLanguage == 3)
                 {
-                    toolOther.Text = "Тип: " + System.Enum.GetValues(typeof(MainViewInfo.MachinType)).GetValue(MainViewInfo.BoardType) + " | горизонтальный: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
+                    toolOther.Text = "Тип: " + System.Enum.GetValues(typeof(MainInfoModel.BoardType)).GetValue(MainViewInfo.BoardType) + " | горизонтальный: " + MainViewInfo.H_Row.ToString() + " | 画面垂直: " + MainViewInfo.V_Colu.ToString();
 
                 }
             }));

@@ -64,7 +64,7 @@ namespace Wpf_VideoWall.Helper
                         if (data[start + 4] == 0x10)
                         {
                             int boardType = data[start + 5];
-                            var myCodes = Enum.GetValues(typeof(MainInfoModel.MainBoradType));
+                            var myCodes = Enum.GetValues(typeof(MainInfoModel.BoardType));
                             MainViewModel.GetViewModel().BoradTypeSelect = myCodes.GetValue(boardType).ToString();
                             check_return = true;
                         }

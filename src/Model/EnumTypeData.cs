@@ -23,6 +23,14 @@ namespace Wpf_VideoWall.Model
         }
 
         /// <summary>
+        /// Calibration of one panel, or of panel after panel toward a target (M_ModelType 0/1).
+        /// </summary>
+        public enum MeasureMode
+        {
+            Single, Target
+        }
+
+        /// <summary>
         /// Commands sent over the serial link; adding members in the middle shifts the numbers of
         /// those after them.
         /// </summary>

@@ -3,6 +3,11 @@ namespace Wpf_VideoWall.Model
     public class MainInfoModel
     {
         /// <summary>
+        /// Name part of the stored scene files that polling recalls.
+        /// </summary>
+        public const string TempScreenName = "Screen";
+
+        /// <summary>
         /// Supported main board types; commands differ per board.
         /// </summary>
         public enum BoardType
@@ -137,7 +142,7 @@ namespace Wpf_VideoWall.Model
         /// </summary>
         public enum Rs232Type
         {
-            GARREREL_Old, GARREREL_New
+            GARREREL_Old, GARREREL_New, _9600
         }
     }
 }

@@ -10,26 +10,16 @@ namespace Wpf_VideoWall.Rs232Cmd
         byte[]  Cmd_BackLight(bool swich);
         byte[]  Cmd_Source(byte source);
         byte[]  Cmd_Merge(byte type);
-        byte[]  Cmd_Volume();
-        byte[]  Cmd_Mute();
+        byte[]  Cmd_Volume(byte type);
 
         //Cmd_Pic_Set
         byte[] Cmd_Pic_Get();
         byte[] Cmd_Patch_Set(byte type);
 
-        byte[]  Cmd_Pic_Brightness();
-        byte[]  Cmd_Pic_Contrast();
-        byte[]  Cmd_Pic_Backlight();
-        byte[]  Cmd_Pic_Tint();
-        byte[]  Cmd_Pic_Sharpness();
-
         //Cmd_Color_Temp
         byte[] Cmd_Color_Temp_Get();
         byte[] Cmd_Color_Pic_Set(int value);
 
-        byte[] Cmd_Color_Temp_Red();
-        byte[] Cmd_Color_Temp_Green();
-        byte[] Cmd_Color_Temp_Blue();
         byte[] Cmd_Patch_Get();
         //Cmd_OSD
         byte[] Cmd_OSD(byte type);

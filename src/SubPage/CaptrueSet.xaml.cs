@@ -6,13 +6,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using Quarirel_Comment_ToolCore2._0.Helper;
-using Quarirel_Comment_ToolCore2._0.JSON;
 using Wpf_VideoWall.Model;
 using Wpf_VideoWall.Rs232Cmd;
 using Wpf_VideoWall.ViewModel;
-using Wpf_VideoWall.UI;
 using Microsoft.Win32;
-using Wpf_VideoWall.UIView;
 using static Wpf_VideoWall.Model.MainInfoModel;
 using System.Windows.Media.Animation;
 namespace Wpf_VideoWall.SubPage

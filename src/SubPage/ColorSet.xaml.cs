@@ -1,5 +1,4 @@
 using MahApps.Metro.Controls;
-using QB530;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using Wpf_VideoWall.ViewModel;
-using unvell.ReoGrid;
 
 namespace Wpf_VideoWall.SubPage
 {

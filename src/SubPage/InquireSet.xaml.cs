@@ -242,7 +242,7 @@ namespace Wpf_VideoWall.SubPage
             {
                 string s = new ConvertHelper().ToHexString(data, data.Length);
                 // In default mode every reply is logged as hex with no parsing.
-                if (MainViewInfo.Rs232Type == ViewModel.MainViewInfo.Rs232Mode.Defaults)
+                if (MainViewInfo.Rs232Type == MainInfoModel.Rs232Type._9600)
                 {
                     dataReceived(s);
 

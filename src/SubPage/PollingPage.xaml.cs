@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Text.RegularExpressions;
 using System.Windows.Threading;
 using System.Runtime.CompilerServices;
-using System.CodeDom.Compiler;
 
 
 namespace Wpf_VideoWall.SubPage
@@ -15,19 +14,12 @@ namespace Wpf_VideoWall.SubPage
     /// <summary>
     /// PollingPage.xaml 的交互逻辑
     /// </summary>
-    public class PollingPage : System.Windows.Controls.Page, System.Windows.Markup.IComponentConnector
+    public partial class PollingPage : System.Windows.Controls.Page
     {
         private List<int> m_screenList;
         private List<int> m_pollScreenList;
         private DispatcherTimer dispatcherTimer;
         private int selectScreen_count;
-
-        internal System.Windows.Controls.WrapPanel panel;
-        internal System.Windows.Controls.TextBlock tips;
-        internal System.Windows.Controls.TextBox times;
-        internal System.Windows.Controls.Button start;
-        internal System.Windows.Controls.Button stop;
-        private bool _contentLoaded;
 
         [MethodImpl(MethodImplOptions.NoInlining)] 
         public PollingPage(MahApps.Metro.Controls.MetroWindow mw)
@@ -163,50 +155,6 @@ namespace Wpf_VideoWall.SubPage
         {
             Regex re = new Regex("[^0-9]");
             e.Handled = re.IsMatch(e.Text);
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)] 
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.8.1.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/VideoWallControl;component/subpage/pollingpage.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.8.1.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.panel = ((System.Windows.Controls.WrapPanel)(target));
-            return;
-            case 2:
-            this.tips = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 3:
-            this.times = ((System.Windows.Controls.TextBox)(target));
-            this.times.PreviewTextInput += new System.Windows.Input.TextCompositionEventHandler(this.ScInput);
-            return;
-            case 4:
-            this.start = ((System.Windows.Controls.Button)(target));
-            this.start.Click += new System.Windows.RoutedEventHandler(this.Start);
-            return;
-            case 5:
-            this.stop = ((System.Windows.Controls.Button)(target));
-            this.stop.Click += new System.Windows.RoutedEventHandler(this.Stop);
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

@@ -532,7 +532,7 @@ namespace Wpf_VideoWall.ViewModel
                 // values.
                 Do_run = true;
                 string sda = new ConvertHelper().ToHexString(data, data.Length);
-                if (MainViewInfo.Rs232Type == DataType.Text)
+                if (MainViewInfo.Rs232Type == MainInfoModel.Rs232Type._9600)
                 {
                  
                     // In text mode the raw bytes are read as ASCII, and the hex string built above

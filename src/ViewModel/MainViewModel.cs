@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
-using Wpf_VideoWall.WallIntance;
+using Wpf_VideoWall.Model;
 
 namespace Wpf_VideoWall.ViewModel
 {
@@ -37,7 +37,7 @@ namespace Wpf_VideoWall.ViewModel
             columns = gridViewModel.RowColumns;
             sourceList = gridViewModel.GetSourceList(MainViewInfo.BoardType);
             screenLits = gridViewModel.GetScreenList();
-            Array array = Enum.GetValues(typeof(Enums.BoardType));
+            Array array = Enum.GetValues(typeof(MainInfoModel.BoardType));
             boardTypeList = new List<string>();
             foreach (object item in array)
             {

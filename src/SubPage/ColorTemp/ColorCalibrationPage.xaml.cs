@@ -8,7 +8,7 @@ using System.Windows.Threading;
 using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using Wpf_VideoWall.Model;
-using Wpf_VideoWall.Model.EnumTypeData;
+using static Wpf_VideoWall.Model.EnumTypeData;
 using Wpf_VideoWall.ViewModel;
 
 namespace Wpf_VideoWall.SubPage.ColorTemp
@@ -656,7 +656,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             maxGain = currentGains[GetColorTempIndex(), 1];
                             if (maxGain < gainLimit)
                                 maxGain = gainLimit;
-                            else if (initValue == InitValue.Default)
+                            else if (initValue == InitValue.DefaultValue)
                                 gainLimit = maxGain;
                             break;
                         }
@@ -788,7 +788,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         waitCount = 0;
                         // Stored default gains are requested from the display only once, in
                         // Default init mode. Otherwise the handshake goes straight to step 3.
-                        if (initValue == InitValue.Default && defaultGainsLoaded == false)
+                        if (initValue == InitValue.DefaultValue && defaultGainsLoaded == false)
                         {
                             if (!SendCommand(0x0B, 0x00, 0x00, 0x00))
                             {
@@ -839,7 +839,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
 
                         if (lumLevelMode)
                         {
-                            if (initValue == InitValue.Default)
+                            if (initValue == InitValue.DefaultValue)
                                 lumLevel = 5;
                             else
                                 lumLevel = 5 + lumLevelOffsets[0];
@@ -850,7 +850,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         // maxGain.
                         if (useDefaultGain == false)
                         {
-                            if (initValue == InitValue.Default)
+                            if (initValue == InitValue.DefaultValue)
                             {
                                 timer.Interval = TimeSpan.FromSeconds(0.2);
                                 step = 10;
@@ -980,7 +980,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                     maxGain = currentGains[GetColorTempIndex(), 1];
                                     if (maxGain < gainLimit)
                                         maxGain = gainLimit;
-                                    else if (initValue == InitValue.Default)
+                                    else if (initValue == InitValue.DefaultValue)
                                         gainLimit = maxGain;
 
                                     timer.Interval = TimeSpan.FromSeconds(0.2);
@@ -1509,7 +1509,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(ShowResult0));
                         if (lumLevelMode)
                             if (adjustMode != 15)
-                                if (initValue == InitValue.Default)
+                                if (initValue == InitValue.DefaultValue)
                                     lumLevelCounts[0, lumLevel - 5]++;
                     }
                     else if (GetColorTempIndex() == 1)
@@ -1520,7 +1520,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(ShowResult1));
                         if (lumLevelMode)
                             if (adjustMode != 15)
-                                if (initValue == InitValue.Default)
+                                if (initValue == InitValue.DefaultValue)
                                     lumLevelCounts[1, lumLevel - 5]++;
                     }
                     else if (GetColorTempIndex() == 2)
@@ -1531,7 +1531,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(ShowResult2));
                         if (lumLevelMode)
                             if (adjustMode != 15)
-                                if (initValue == InitValue.Default)
+                                if (initValue == InitValue.DefaultValue)
                                     lumLevelCounts[2, lumLevel - 5]++;
                     }
                     else if (GetColorTempIndex() == 3)
@@ -1542,7 +1542,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         Dispatcher.Invoke(DispatcherPriority.Background, new ThreadStart(ShowResult3));
                         if (lumLevelMode)
                             if (adjustMode != 15)
-                                if (initValue == InitValue.Default)
+                                if (initValue == InitValue.DefaultValue)
                                     lumLevelCounts[3, lumLevel - 5]++;
                     }
 
@@ -1556,7 +1556,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
 
                     if (lumLevelMode)
                     {
-                        if (initValue == InitValue.Default)
+                        if (initValue == InitValue.DefaultValue)
                         {
                             if (GetColorTempIndex() == 0)
                             {

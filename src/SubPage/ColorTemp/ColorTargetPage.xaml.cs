@@ -3,10 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Wpf_VideoWall.Color_Analyzer;
 using Wpf_VideoWall.Color_Analyzer.Color_Adjust;
-using Wpf_VideoWall.Color_Analyzer.Model;
-using Wpf_VideoWall.Init;
 using Wpf_VideoWall.Model;
-using Wpf_VideoWall.Model.Service;
 using Wpf_VideoWall.ViewModel;
 
 namespace Wpf_VideoWall.SubPage.ColorTemp

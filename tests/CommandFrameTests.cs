@@ -1,0 +1,32 @@
+using System.Reflection;
+using Wpf_VideoWall.Model;
+using Wpf_VideoWall.Rs232Cmd;
+using Wpf_VideoWall.ViewModel;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Wpf_VideoWall.Tests
+{
+    public class CommandFrameTests
+    {
+        internal static byte[] CreateCMD(MainInfoModel.CmdOperate key, byte id, int value = 0)
+        {
+            MethodInfo create = typeof(CMDCenter).GetMethod("CreateCMD", BindingFlags.NonPublic | BindingFlags.Static);
+            return (byte[])create.Invoke(null, new object[] { key, id, value });
+        }
+
+        [Fact]
+        public void PowerOnFrameForOnePanelOnBoardSixAndBoardTwo()
+        {
+            MainViewInfo.BoardType = 6;
+            MainViewInfo.Rs232Type = MainInfoModel.Rs232Type.GARREREL_New;
+            // 7E len id set AE 01, checksum 0xFF - low byte of the sum (len already raised), end
+            Assert.Equal(new byte[] { 0x7E, 0x08, 0x05, 0x01, 0xAE, 0x01, 0xC4, 0xDA }, CreateCMD(MainInfoModel.CmdOperate.Power_on, 5));
+
+            MainViewInfo.BoardType = 2;
+            MainViewInfo.Rs232Type = MainInfoModel.Rs232Type.GARREREL_Old;
+            Assert.Equal(new byte[] { 0x7E, 0x07, 0x05, 0x01, 0xAE, 0x01, 0xDA }, CreateCMD(MainInfoModel.CmdOperate.Power_on, 5));
+        }
+    }
+}
