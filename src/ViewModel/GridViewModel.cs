@@ -484,17 +484,18 @@ namespace Wpf_VideoWall.ViewModel
                 ScreenList = new ObservableCollection<string>();
                 RowColumns = new List<string>
                 {
-                    "1x1",
-                    "1x2",
-                    "1x3",
-                    "1x4",
-                    "2x2",
-                    "3x3",
-                    "4x4",
-                    "6x6",
-                    "8x8",
-                    "10x10",
-                    "12x12"
+                    "1",
+                    "2",
+                    "3",
+                    "4",
+                    "5",
+                    "6",
+                    "7",
+                    "8",
+                    "9",
+                    "10",
+                    "11",
+                    "12"
                 };
             }
 
