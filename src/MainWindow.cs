@@ -141,10 +141,13 @@ namespace Wpf_VideoWall
             menuWindow.ResizeMode = ResizeMode.NoResize;
             menuWindow.Closed += delegate (object y, EventArgs z)
             {
-                // Closing any settings window sets CrrutenPage back to 0. After that, incoming
-                // frames go to the board-type check instead of the page that was just closed.
+                // Closing any settings window sets CrrutenPage back to 0 and drops the page's
+                // ReceiveData handler. After that, incoming frames go to the board-type check
+                // instead of the page that was just closed, and later dialogs to the main window.
                 menuWindow = null;
                 MainViewInfo.CrrutenPage = 0;
+                ReceiveData = null;
+                MainViewInfo.metoWindow = MainViewInfo.mainWindow;
                 this.Focus();
             };
             return menuWindow;
@@ -329,6 +332,11 @@ namespace Wpf_VideoWall
                         break;
                         #endregion
                     }
+                default:
+                    // The Other tile (Tag 8) has no page: the window made above is closed again,
+                    // so the next tile can open.
+                    m.Close();
+                    break;
             }
         }
 
@@ -634,11 +642,11 @@ namespace Wpf_VideoWall
                 }
                 else if (aa == "en-US")
                 {
-                    if (MainViewInfo.SoftLanguage != 2) { MainViewInfo.SoftLanguage = 2; }
+                    if (MainViewInfo.SoftLanguage != 1) { MainViewInfo.SoftLanguage = 1; }
                 }
                 else if (aa == "zh-HK")
                 {
-                    if (MainViewInfo.SoftLanguage != 1) { MainViewInfo.SoftLanguage = 1; }
+                    if (MainViewInfo.SoftLanguage != 2) { MainViewInfo.SoftLanguage = 2; }
                 }
                 else if (aa == "ru-RU")
                 {
@@ -980,7 +988,8 @@ namespace Wpf_VideoWall
         /// <param name="c"></param>
         private void ToolAdmin_Click(object b, System.Windows.Input.MouseButtonEventArgs c)
         {
-
+            // Opens the admin page through the Admin tile's case, which may still be collapsed.
+            Tile_Click(HeadColors, c);
         }
         #endregion 这里是拔出设备识别
     }

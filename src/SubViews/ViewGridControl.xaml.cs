@@ -3347,8 +3347,9 @@ namespace Wpf_VideoWall.SubViews
             CaptrueSet testPage = new CaptrueSet(metroWindow);
 
             metroWindow.Content = testPage;
-            // Each opening adds another handler, and earlier windows stay subscribed.
+            // The handler is removed again when the window closes.
             ReceiveData += testPage.DataReceived;
+            metroWindow.Closed += delegate { ReceiveData -= testPage.DataReceived; };
             metroWindow.Show();
         }
 
@@ -3372,6 +3373,7 @@ namespace Wpf_VideoWall.SubViews
             metroWindow.Content = testPage;
             metroWindow.ResizeMode = ResizeMode.NoResize;
             ReceiveData += testPage.DataReceived;
+            metroWindow.Closed += delegate { ReceiveData -= testPage.DataReceived; };
           
 
             // This window is modal, unlike the capture, ID and SN windows.
