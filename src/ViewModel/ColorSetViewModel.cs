@@ -166,7 +166,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return colorrgbr; }
             set
             {
-                if (Set(ref colorrgbr, value, "BrightnessR"))
+                if (Set(ref colorrgbr, value, "B_R"))
                 {
                     // Each property sends its own setting code: 100–105 for the RGB gain and
                     // offset pairs, 96–99 and 106 for the picture values, and 162 for Color.
@@ -181,7 +181,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return b_g; }
             set
             {
-                if (Set(ref b_g, value, "BrightnessG"))
+                if (Set(ref b_g, value, "B_G"))
                 {
                     Adjust_Value(101, value);
                 }
@@ -194,7 +194,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return gb_b; }
             set
             {
-                if (Set(ref gb_b, value, "BrightnessB"))
+                if (Set(ref gb_b, value, "B_B"))
                 {
                     Adjust_Value(102, value);
                 }
@@ -208,7 +208,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return _r; }
             set
             {
-                if (Set(ref _r, value, "ContrastR"))
+                if (Set(ref _r, value, "O_R"))
                 {
                     Adjust_Value(103, value);
                 }
@@ -220,7 +220,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return mg; }
             set
             {
-                if (Set(ref mg, value, "ContrastG"))
+                if (Set(ref mg, value, "O_G"))
                 {
                     Adjust_Value(104, value);
                 }
@@ -232,7 +232,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return mb; }
             set
             {
-                if (Set(ref mb, value, "ContrastB"))
+                if (Set(ref mb, value, "O_B"))
                 {
                     Adjust_Value(105, value);
                 }
@@ -245,7 +245,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return lum; }
             set
             {
-                if (Set(ref lum, value, "BrightnessG"))
+                if (Set(ref lum, value, "Lum"))
                 {
                     Adjust_Value(96, value);
                 }
@@ -258,7 +258,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return conrast; }
             set
             {
-                if (Set(ref conrast, value, "BrightnessB"))
+                if (Set(ref conrast, value, "Conrast"))
                 {
                     Adjust_Value(97, value);
                 }
@@ -271,7 +271,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return saturation; }
             set
             {
-                if (Set(ref saturation, value, "ContrastR"))
+                if (Set(ref saturation, value, "Saturation"))
                 {
                     Adjust_Value(99, value);
                 }
@@ -284,7 +284,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return blackl; }
             set
             {
-                if (Set(ref blackl, value, "ContrastG"))
+                if (Set(ref blackl, value, "BlackL"))
                 {
                     Adjust_Value(98, value);
                 }
@@ -297,7 +297,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return clarity; }
             set
             {
-                if (Set(ref clarity, value, "ContrastB"))
+                if (Set(ref clarity, value, "Clarity"))
                 {
                     Adjust_Value(106, value);
                 }
@@ -311,7 +311,7 @@ namespace Wpf_VideoWall.ViewModel
             get { return color; }
             set
             {
-                if (Set(ref color, value, "General_Adjust"))
+                if (Set(ref color, value, "Color"))
                 {
                     Adjust_Value(162, value);
                 }
@@ -724,11 +724,11 @@ namespace Wpf_VideoWall.ViewModel
                 O_G = tempdsa.O_G;
                 Thread.Sleep(1000);
                 O_B = tempdsa.O_B;
-                
+                Thread.Sleep(1000);
+                // The caller's selected id is written back once the last value has been sent.
+                MainViewInfo.Send_Id = outdsa;
             });
             thread.Start();
-            // The caller's selected id is written back as soon as the worker starts.
-            MainViewInfo.Send_Id = outdsa;
 
         }
  
