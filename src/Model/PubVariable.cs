@@ -23,7 +23,7 @@ namespace Wpf_VideoWall.Model
         public readonly string none = "None";
 
         // Protocols 1 to 43.
-        public readonly string cmdNone = @"*AV[<INPUT>W<OUTPUT>W]...<ID>W\r\nr\n";
+        public readonly string cmdNone = @"*AV[<INPUT>W<OUTPUT>W]...<ID>W\r\n\r\n";
         public readonly string cmd_HiView1 = @"[<INPUT>W<OUTPUT>W]...<ID>W\r\nW";
         public readonly string cmd_HiView2 = "96 01 01 <LEN> <TYPE> [<OUTPUT-1> <INPUT-1>]... <CHK>";
         public readonly string cmd_HiView3 = @"<INPUT>X[<OUTPUT>]...\r";
@@ -42,14 +42,14 @@ namespace Wpf_VideoWall.Model
         public readonly string cmd_HiView16 = "VS<ID>W<INPUT>V[<OUTPUT>]...%";
         public readonly string cmd_HiView17 = @"<INPUT>W[<OUTPUT>W]...\r\n";
         public readonly string cmd_HiView18 = "BA <ID> 01 <LEN> <TYPE> [<OUTPUT-1> <INPUT-1>]... <SUM>";
-        public readonly string cmd_HiView19 = @"[<INPUT>W<OUTPUT>W]...<ID>W\r\nr\n";
+        public readonly string cmd_HiView19 = @"[<INPUT>W<OUTPUT>W]...<ID>W\r\n\r\n";
         public readonly string cmd_HiView20 = "[F8 <INPUT> 00 81 <OUTPUT> 00 00 <SUM> FF F8 <INPUT> 00 80 <OUTPUT> 00 00 <SUM> FF]...";
         public readonly string cmd_HiView21 = @"<INPUT:00>W[<OUTPUT:00>]...W\r\n";
         public readonly string cmd_HiView22 = "[FF <INPUT> 00 81 <OUTPUT> 00 00 <SUM> FF <INPUT> 00 80 <OUTPUT> 00 00 <SUM>]...";
         public readonly string cmd_HiView23 = "[F4 00 20 <OUTPUT> 00 00 <CHK> 00 F4 <INPUT> 21 <OUTPUT> 00 00 <CHK> 00]...";
         public readonly string cmd_HiView24 = "96 <ID> 01 <LEN> A0 [<OUTPUT-1> <INPUT-1>]... 00";
         public readonly string cmd_HiView25 = "FF <ID> 09 <INPUT> <OUTPUT> AA";
-        public readonly string cmd_HiView26 = @"\r<ID><TYPE><INPUT>X[<OUTPUT>]...r\n";
+        public readonly string cmd_HiView26 = @"\r<ID><TYPE><INPUT>X[<OUTPUT>]...\r\n";
         public readonly string cmd_HiView27 = @"X<INPUT:00>\n[<OUTPUT:00>]...\r\n";
         public readonly string cmd_HiView28 = @"[<PREFIX of ID><OUTPUT:00>*AV<INPUT:00>\r]...";
         public readonly string cmd_HiView29 = "BB 01 <OUTPUT> <INPUT> 00 00 <ID> <SUM>";

@@ -450,30 +450,30 @@ namespace Wpf_VideoWall.SubViews
                 if (input.Contains("HDMI"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
                 }
 
                 else if (input.Contains("VGA"))
                 {
 
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 str = "*AV";/*固定前缀*/
                 // Each output adds "<input>W<output>W", e.g. input 3 to outputs 5 and 6 gives
@@ -488,7 +488,7 @@ namespace Wpf_VideoWall.SubViews
                 // nibbles, e.g. 0x23 → 2×16 + 3 = 35, so the ID is sent in decimal.
                 int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
                 str = abc + iID.ToString() + "W" + "\r\n";
-                str = str + "r\n"/*添加固定后缀*/;
+                str = str + "\r\n"/*添加固定后缀*/;
                 return Encoding.ASCII.GetBytes(str);
 
             }
@@ -497,30 +497,30 @@ namespace Wpf_VideoWall.SubViews
                 if (input.Contains("HDMI"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
                 }
 
                 else if (input.Contains("VGA"))
                 {
 
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 str = "";
                 for (int i = 0; i < count; i++)
@@ -592,29 +592,29 @@ namespace Wpf_VideoWall.SubViews
                 // This protocol sends the input 0-based, so input 1 goes as 0.
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(9, input.Length - 9)) - 1);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(2, input.Length - 2)) - 1);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(11, input.Length - 11)) - 1);
                 }
 
 
@@ -635,8 +635,8 @@ namespace Wpf_VideoWall.SubViews
                 {
                     buf[5 + count * 2] = 0x6A;
                 }
-                // The whole 256-byte array is returned; the frame's real length is 6 + 2 × count
-                // bytes.
+                // Only the frame's 6 + 2 × count bytes are returned.
+                Array.Resize(ref buf, 6 + count * 2);
                 return buf;
             }
             else if (matrix_Type == 4)
@@ -645,30 +645,30 @@ namespace Wpf_VideoWall.SubViews
                 if (input.Contains("HDMI"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
                 }
 
                 else if (input.Contains("VGA"))
                 {
 
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 // Output numbers follow the "X" with no separators, e.g. input 2 to outputs 1 and
                 // 3 gives "2X13\r".
@@ -690,29 +690,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(9, input.Length - 9)) - 1);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(2, input.Length - 2)) - 1);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(11, input.Length - 11)) - 1);
                 }
                 for (int i = 0; i < count; i++)
                 {
@@ -723,6 +723,7 @@ namespace Wpf_VideoWall.SubViews
                 }
                 buf[5 + 3 * count] = 0xff;
 
+                Array.Resize(ref buf, 6 + 3 * count);
                 return buf;
             }
             else if (matrix_Type == 6)
@@ -756,29 +757,29 @@ namespace Wpf_VideoWall.SubViews
                 buf[6] = 0x52;
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
                 buf[7] = ScreenG;
@@ -797,6 +798,7 @@ namespace Wpf_VideoWall.SubViews
                 {
                     buf[8] = 0x3A;
                 }
+                Array.Resize(ref buf, 9 + count);
                 return buf;
             }
             else if (matrix_Type == 7)
@@ -864,30 +866,30 @@ namespace Wpf_VideoWall.SubViews
                 str = str + "\u3053";
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
                 }
 
                 else if (input.Contains("VGA"))
                 {
 
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
 
                 else if (input.Contains("DisplayPort"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 // Inputs are padded to two digits.
@@ -965,29 +967,29 @@ namespace Wpf_VideoWall.SubViews
                 }
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
                 buf[3] = ScreenG;
@@ -997,6 +999,7 @@ namespace Wpf_VideoWall.SubViews
                 }
                 // Byte 5 is always set to 0xAA after the outputs are written.
                 buf[5] = 0xAA;
+                Array.Resize(ref buf, 6);
                 return buf;
             }
             else if (matrix_Type == 9)
@@ -1029,28 +1032,28 @@ namespace Wpf_VideoWall.SubViews
                 int iCRC = buf[0] + buf[1] + buf[2] + buf[3] + buf[4];
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
                 }
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
 
@@ -1069,6 +1072,7 @@ namespace Wpf_VideoWall.SubViews
                 {
                     buf[5 + count * 2] = 0x6A;
                 }
+                Array.Resize(ref buf, 6 + count * 2);
                 return buf;
             }
             else if (matrix_Type == 10)
@@ -1076,29 +1080,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
+                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
                 buf[0] = 0xF4;
@@ -1110,35 +1114,36 @@ namespace Wpf_VideoWall.SubViews
                 buf[5] = 0x00;
                 // The sum leaves out the 0xF4 leading byte and keeps only the low 8 bits.
                 buf[6] = (byte)(buf[1] + buf[2] + buf[3] + buf[4] + buf[5]);
+                Array.Resize(ref buf, 7);
                 return buf;
             }
             else if (matrix_Type == 11)
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
                 }
 
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
 
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 // On whole-wall selection the frame is "<input>ALL\r\n" and no output numbers are
@@ -1170,29 +1175,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
                 }
 
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
 
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 if (strInput.Length < 2)
@@ -1225,29 +1230,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
                 }
 
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
 
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 // Inputs are padded to three digits, e.g. 7 → "007,".
@@ -1290,29 +1295,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
+                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
                 buf[0] = 0xf2;
@@ -1335,6 +1340,7 @@ namespace Wpf_VideoWall.SubViews
                 buf[13] = 0x00;
                 buf[14] = 0x00;
                 buf[15] = (byte)(buf[9] ^ buf[10] ^ buf[11] ^ buf[12] ^ buf[13] ^ buf[14]);
+                Array.Resize(ref buf, 16);
                 return buf;
             }
             else if (matrix_Type == 15)
@@ -1342,29 +1348,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
+                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
                 buf[0] = 0xf2;
@@ -1377,6 +1383,7 @@ namespace Wpf_VideoWall.SubViews
                 buf[5] = (byte)matrixID;
                 buf[6] = 0x00;
                 buf[7] = (byte)(buf[1] ^ buf[2] ^ buf[3] ^ buf[4] ^ buf[5] ^ buf[6]);
+                Array.Resize(ref buf, 8);
                 return buf;
 
             }
@@ -1385,29 +1392,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
+                    iSecret = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    iSecret = byte.Parse(input.Substring(4, input.Length - 4));
+                    iSecret = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    iSecret = byte.Parse(input.Substring(5, input.Length - 5));
+                    iSecret = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
                 // The first output goes as two ASCII digits, e.g. 7 → '0','7'; values of 100 and
@@ -1422,6 +1429,7 @@ namespace Wpf_VideoWall.SubViews
                 buf[5] = (byte)(0x30 + (iSecret - (10 * (iSecret / 10))));
                 buf[6] = 0x23;
                 buf[7] = 0x61;
+                Array.Resize(ref buf, 8);
                 return buf;
 
             }
@@ -1429,29 +1437,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 // The frame is "VS<ID>W<input>V<outputs>%", with outputs run together, e.g. ID 1,
@@ -1468,29 +1476,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 str = strInput + "W";
@@ -1538,29 +1546,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
 
@@ -1575,35 +1583,36 @@ namespace Wpf_VideoWall.SubViews
 
                 buf[5 + count * 2] = iSecret;
 
+                Array.Resize(ref buf, 6 + count * 2);
                 return buf;
             }
             else if (matrix_Type == 20)
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 str = "";
                 for (int i = 0; i < count; i++)
@@ -1614,36 +1623,36 @@ namespace Wpf_VideoWall.SubViews
                 screenID = (byte)matrixID;
                 // Same as protocol 2 without the "*AV" prefix; the ID is the low byte of
                 // MatrixIdAddr.
-                str = str + screenID.ToString() + "W" + "\r\n" + "r\n";
+                str = str + screenID.ToString() + "W" + "\r\n" + "\r\n";
                 return Encoding.ASCII.GetBytes(str);
             }
             else if (matrix_Type == 21)
             {
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
                 screenID = (byte)matrixID;
 
@@ -1674,35 +1683,36 @@ namespace Wpf_VideoWall.SubViews
                     buf[17 + i * 18] = 0xFF;
 
                 }
+                Array.Resize(ref buf, 18 * count);
                 return buf;
             }
             else if (matrix_Type == 22)
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 str = "";
@@ -1734,29 +1744,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
                 screenID = (byte)matrixID;
                 // Like protocol 21, but with 16 bytes per output and 0xFF as the start byte of
@@ -1780,6 +1790,7 @@ namespace Wpf_VideoWall.SubViews
                     buf[14 + i * 16] = 0;
                     buf[15 + i * 16] = (byte)(buf[9 + i * 16] + buf[10 + i * 16] + buf[11 + i * 16] + buf[12 + i * 16] + buf[13 + i * 16] + buf[14 + i * 16]);
                 }
+                Array.Resize(ref buf, 16 * count);
                 return buf;
 
             }
@@ -1787,29 +1798,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
                 screenID = (byte)matrixID;
                 // Each output takes 16 bytes: a 0x20 frame and a 0x21 frame, each 8 bytes. Each
@@ -1835,6 +1846,7 @@ namespace Wpf_VideoWall.SubViews
                     buf[14 + i * 16] = (byte)((buf[9 + i * 16] + buf[10 + i * 16] + buf[11 + i * 16] + buf[12 + i * 16] + buf[13 + i * 16] + buf[15 + i * 16]) ^ 0x4D);
                     buf[15 + i * 16] = (byte)((ScreenG >> 8) & 0xFF);
                 }
+                Array.Resize(ref buf, 16 * count);
                 return buf;
             }
             else if (matrix_Type == 25)
@@ -1847,28 +1859,28 @@ namespace Wpf_VideoWall.SubViews
                 buf[4] = 0xA0;
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
                 }
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(9, input.Length - 9)) - 1);
                 }
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(2, input.Length - 2)) - 1);
 
                 }
                 else if (input.Contains("VGA"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
 
-                    ScreenG = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    ScreenG = (byte)(byte.Parse(input.Substring(11, input.Length - 11)) - 1);
                 }
 
 
@@ -1879,6 +1891,7 @@ namespace Wpf_VideoWall.SubViews
                 }
                 // The closing byte is always 0; there is no checksum in this protocol.
                 buf[5 + count * 2] = (byte)0;
+                Array.Resize(ref buf, 6 + count * 2);
                 return buf;
             }
             else if (matrix_Type == 26)
@@ -1888,29 +1901,29 @@ namespace Wpf_VideoWall.SubViews
                 buf[2] = 0x09;
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
                 buf[3] = ScreenG;
                 for (int i = 0; i < count; i++)
@@ -1919,6 +1932,7 @@ namespace Wpf_VideoWall.SubViews
                 }
 
                 buf[5] = 0xAA;
+                Array.Resize(ref buf, 6);
                 return buf;
             }
             else if (matrix_Type == 27)
@@ -1948,65 +1962,65 @@ namespace Wpf_VideoWall.SubViews
                 }
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 str = str + strInput + "X";
                 for (int i = 0; i < count; i++)
                 {
                     str = str + buffer[i + channel].ToString();/*输出源切换*/
                 }
-                return Encoding.ASCII.GetBytes(str + "r\n"/*添加固定后缀*/);
+                return Encoding.ASCII.GetBytes(str + "\r\n"/*添加固定后缀*/);
             }
             else if (matrix_Type == 28)
             {
                 str = "X";
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 // The padding width follows the matrix channel count: two digits below 100
                 // channels, three from 100 up, for both the input and the outputs.
@@ -2072,29 +2086,29 @@ namespace Wpf_VideoWall.SubViews
                 str = "";
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 if (strInput.Length == 1)
                 {
@@ -2125,29 +2139,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
                 screenID = (byte)matrixID;
                 // Each pass writes the same eight bytes, so the returned frame holds the last
@@ -2167,35 +2181,36 @@ namespace Wpf_VideoWall.SubViews
 
                 }
 
+                Array.Resize(ref buf, 8);
                 return buf;
             }
             else if (matrix_Type == 31)
             {
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
                 screenID = (byte)matrixID;
                 for (int i = 0; i < count; i++)
@@ -2209,35 +2224,36 @@ namespace Wpf_VideoWall.SubViews
                     buf[6] = screenID;
 
                 }
+                Array.Resize(ref buf, 7);
                 return buf;
             }
             else if (matrix_Type == 32)
             {
                 if (input.Contains("HDMI"))
                 {
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(9, input.Length - 9));
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
+                    ScreenG = byte.Parse(input.Substring(2, input.Length - 2));
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    ScreenG = byte.Parse(input.Substring(4, input.Length - 4));
+                    ScreenG = byte.Parse(input.Substring(3, input.Length - 3));
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    ScreenG = byte.Parse(input.Substring(5, input.Length - 5));
+                    ScreenG = byte.Parse(input.Substring(11, input.Length - 11));
                 }
 
                 screenID = (byte)matrixID;
@@ -2252,6 +2268,7 @@ namespace Wpf_VideoWall.SubViews
                     buf[6] = 0x01;
                     buf[7] = (byte)(buf[0] + buf[1] + buf[2] + buf[3] + buf[4] + buf[5] + buf[6]);
                 }
+                Array.Resize(ref buf, 8);
                 return buf;
 
             }
@@ -2270,29 +2287,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 if (strInput.Length == 1)
                 {
@@ -2323,29 +2340,29 @@ namespace Wpf_VideoWall.SubViews
                 str = "\u30A6\u30BA\u30BE";
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 // Inputs and outputs are padded to three digits, and a single "W" ends the frame.
                 if (strInput.Length == 1)
@@ -2389,29 +2406,29 @@ namespace Wpf_VideoWall.SubViews
                 str = "";
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 // Every output is followed by "X", e.g. input 2 to outputs 5 and 6 → "2W5X6X".
@@ -2430,29 +2447,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 str = strInput + "Y";
@@ -2479,29 +2496,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 str = "X" + strInput + "V";
@@ -2531,29 +2548,29 @@ namespace Wpf_VideoWall.SubViews
                 }
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 if (strInput.Length == 1)
@@ -2589,29 +2606,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    buf[4] = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    buf[4] = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    buf[4] = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    buf[4] = (byte)(byte.Parse(input.Substring(9, input.Length - 9)) - 1);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    buf[4] = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
+                    buf[4] = (byte)(byte.Parse(input.Substring(2, input.Length - 2)) - 1);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    buf[4] = (byte)(byte.Parse(input.Substring(4, input.Length - 4)) - 1);
+                    buf[4] = (byte)(byte.Parse(input.Substring(3, input.Length - 3)) - 1);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    buf[4] = (byte)(byte.Parse(input.Substring(5, input.Length - 5)) - 1);
+                    buf[4] = (byte)(byte.Parse(input.Substring(11, input.Length - 11)) - 1);
                 }
 
                 iSecret = (byte)(buf[0] + buf[1] + buf[2] + buf[3] + buf[4]);
@@ -2623,6 +2640,7 @@ namespace Wpf_VideoWall.SubViews
                 // The check byte is 255 minus the wrapped sum of all earlier bytes; the input and
                 // outputs are 0-based.
                 buf[5 + count] = (byte)(255 - iSecret);
+                Array.Resize(ref buf, 6 + count);
                 return buf;
             }
             else if (matrix_Type == 40)
@@ -2641,29 +2659,29 @@ namespace Wpf_VideoWall.SubViews
 
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 if (strInput.Length < 2)
                 {
@@ -2712,29 +2730,29 @@ namespace Wpf_VideoWall.SubViews
             {
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
 
@@ -2757,16 +2775,16 @@ namespace Wpf_VideoWall.SubViews
                 if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
                 str = "\u30A6\u30BA\u30BA" + strInput + "\u3053\u3053";
                 // On whole-wall selection a fixed suffix replaces the output list.
@@ -2861,29 +2879,29 @@ namespace Wpf_VideoWall.SubViews
                 str = str + "\u3053";
                 if (input.Contains("HDMI"))
                 {
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(4, input.Length - 4);
 
                 }
 
                 else if (input.Contains("USB_TypeC"))
                 {
 
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(9, input.Length - 9);
                 }
 
                 else if (input.Contains("AV"))
                 {
 
-                    strInput = input.Substring(3, input.Length - 3);
+                    strInput = input.Substring(2, input.Length - 2);
 
                 }
                 else if (input.Contains("VGA"))
                 {
-                    strInput = input.Substring(4, input.Length - 4);
+                    strInput = input.Substring(3, input.Length - 3);
                 }
                 else if (input.Contains("DisplayPort"))
                 {
-                    strInput = input.Substring(5, input.Length - 5);
+                    strInput = input.Substring(11, input.Length - 11);
                 }
 
                 if (strInput.Length < 2)
@@ -2934,9 +2952,9 @@ namespace Wpf_VideoWall.SubViews
             }
             else
             {
-                // Types above 43 read user-defined protocols from AVCMDoo.xml in the
-                // application-data folder.
-                string strPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/AVCMDoo.xml";
+                // Types above 43 read user-defined protocols from the file MatrixViewModel saves
+                // them to.
+                string strPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/LantaRia/VideoWallControl/protocol.xml";
                 FileInfo fi = new FileInfo(strPath);
                 if (fi.Exists)
                 {
@@ -2954,25 +2972,25 @@ namespace Wpf_VideoWall.SubViews
                             screenID = (byte)matrixID;
                             if (input.Contains("HDMI"))
                             {
-                                strInput = input.Substring(3, input.Length - 3);
+                                strInput = input.Substring(4, input.Length - 4);
 
                             }
 
                             else if (input.Contains("USB_TypeC"))
                             {
 
-                                strInput = input.Substring(5, input.Length - 5);
+                                strInput = input.Substring(9, input.Length - 9);
                             }
 
                             else if (input.Contains("AV"))
                             {
 
-                                strInput = input.Substring(3, input.Length - 3);
+                                strInput = input.Substring(2, input.Length - 2);
 
                             }
                             else if (input.Contains("VGA"))
                             {
-                                strInput = input.Substring(4, input.Length - 4);
+                                strInput = input.Substring(3, input.Length - 3);
                             }
                             // Only the first output is placed into the template.
                             str = buffer[channel].ToString();
@@ -2993,18 +3011,16 @@ namespace Wpf_VideoWall.SubViews
                             if (protocolSingle.IsHex)
                             {
 
-                                if (str3.Contains("[Hex]"))
+                                // In hex mode the frame is split on spaces and each part goes
+                                // through byte.Parse, so every part must be a decimal number
+                                // from 0 to 255.
+                                string[] array = str3.Split(' ');
+                                for (int i = 0; i < array.Length; i++)
                                 {
-                                    // In hex mode the frame is split on spaces and each part goes
-                                    // through byte.Parse, so every part must be a decimal number
-                                    // from 0 to 255.
-                                    string[] array = str3.Split(' ');
-                                    for (int i = 0; i < array.Length; i++)
-                                    {
-                                        buf[i] = byte.Parse(array[i]);
-                                    }
-                                    return buf;
+                                    buf[i] = byte.Parse(array[i]);
                                 }
+                                Array.Resize(ref buf, array.Length);
+                                return buf;
 
                             }
                             else

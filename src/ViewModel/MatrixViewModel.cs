@@ -156,7 +156,7 @@ namespace Wpf_VideoWall.ViewModel
                 if (Set(ref _MatrixIdType, value))
                 {
                     // IndexOf gives -1 for a value that is not in the list; the lookup below then
-                    // throws and the catch resets the selection.
+                    // throws and the catch resets the selection to the first entry.
                     MainViewInfo.MatrixModel.MatrixIdType = MatrixIDList.IndexOf(value);
                     try
                     {
@@ -165,7 +165,7 @@ namespace Wpf_VideoWall.ViewModel
                     catch
                     {
                         MainViewInfo.MatrixModel.MatrixIdType = 0;
-                        MatrixIdSelect = "1";
+                        MatrixIdSelect = MatrixIDList[0];
                         MatrixInfo = matrixInfoList[0];
                     }
                 }
@@ -229,15 +229,11 @@ namespace Wpf_VideoWall.ViewModel
         {
             try
             {
-                // An empty list is never written, so clearing every protocol leaves the old file
-                // on disk.
-                if (ProtocolModels.Count > 0)
-                {
-                    // PathFile is set before each serializer call, because SerializeModel is used
-                    // through a shared path.
-                    SerializeModel.PathFile = filePath;
-                    SerializeModel.XMLSerialize(ProtocolModels);
-                }
+                // An empty list is written too, so removing the last protocol stays removed.
+                // PathFile is set before each serializer call, because SerializeModel is used
+                // through a shared path.
+                SerializeModel.PathFile = filePath;
+                SerializeModel.XMLSerialize(ProtocolModels);
             }
             catch
             {

@@ -101,10 +101,11 @@ namespace Wpf_VideoWall.SubPage.Matrix
                         // The loop breaks right after removal, because continuing to enumerate a
                         // List after changing it throws.
                         this.protocolModels.Remove(current);
-                        // The name list is kept parallel to the protocol list by removing the same
-                        // name.
+                        // The name and command lists are kept parallel to the protocol list by
+                        // removing the entry at the name's position.
+                        this.matrixViewModel.matrixInfoList.RemoveAt(this.matrixViewModel.MatrixIDList.IndexOf(this.name.Text));
                         this.matrixViewModel.MatrixIDList.Remove(this.name.Text);
-                        this.matrixViewModel.ProtocolModels = this.protocolModels;
+                        this.matrixViewModel.Save_UserProtocol();
                         this.ShowResultDialog(true);
                         break;
                     }
@@ -167,7 +168,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
             this.protocolModels.Add(matrixProtocolModel);
             this.matrixViewModel.MatrixIDList.Add(this.name.Text);
             this.matrixViewModel.matrixInfoList.Add(matrixProtocolModel.Cmd);
-            this.matrixViewModel.ProtocolModels = this.protocolModels;
+            this.matrixViewModel.Save_UserProtocol();
             this.ShowResultDialog(true);
         }
 
@@ -220,7 +221,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
             this.protocolModels.Add(matrixProtocolModel);
             this.matrixViewModel.MatrixIDList.Add(this.name.Text);
             this.matrixViewModel.matrixInfoList.Add(matrixProtocolModel.Cmd);
-            this.matrixViewModel.ProtocolModels = this.protocolModels;
+            this.matrixViewModel.Save_UserProtocol();
             this.ShowResultDialog(true);
         }
     }
