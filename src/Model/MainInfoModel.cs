@@ -3,9 +3,10 @@ namespace Wpf_VideoWall.Model
     public class MainInfoModel
     {
         /// <summary>
-        /// Name part of the stored scene files that polling recalls.
+        /// Name part of the stored scene files that polling recalls: ViewGridControl.Set_SaveScreen
+        /// writes scene n to %AppData%/MatrixCustomData{n}.xml.
         /// </summary>
-        public const string TempScreenName = "Screen";
+        public const string TempScreenName = "MatrixCustomData";
 
         /// <summary>
         /// Supported main board types; commands differ per board.

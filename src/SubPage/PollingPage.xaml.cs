@@ -37,7 +37,7 @@ namespace Wpf_VideoWall.SubPage
         private void initScreen()
         {
             m_screenList.Clear();
-            DirectoryInfo info = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\WpfVideoWallTool\ScreenConfig");
+            DirectoryInfo info = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
             foreach (FileInfo file in info.GetFiles())
             {
                 string strName = Path.GetFileNameWithoutExtension(file.Name);
@@ -45,7 +45,7 @@ namespace Wpf_VideoWall.SubPage
                 { 
                     try
                     {
-                        int t = int.Parse(strName.Split('-')[1].Trim());
+                        int t = int.Parse(strName.Substring(Model.MainInfoModel.TempScreenName.Length));
                         m_screenList.Add(t);
                     }
                     catch
@@ -125,7 +125,7 @@ namespace Wpf_VideoWall.SubPage
             try
             {
                 int scNum = this.m_pollScreenList[this.selectScreen_count];
-                if (Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_SaveScreen, (byte)scNum, 1))
+                if (Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_ReadScreen, (byte)scNum, 1))
                 {
                     this.selectScreen_count += 1;
                     if (this.selectScreen_count >= this.m_pollScreenList.Count)

@@ -37,7 +37,7 @@ namespace Wpf_VideoWall.SubPage
                 return;
             }
             this.m_con[index] = this.set_text.Text;
-            this.m_mainVm.ScreenList = this.m_con;
+            this.m_mainVm.ScreenList = new ObservableCollection<string>(this.m_con);
             this.screenBox.SelectedIndex = index;
             new ViewModel.GridViewModel().SetSaveScreenList(this.m_con);
         }

@@ -3114,14 +3114,14 @@ namespace Wpf_VideoWall.SubViews
             int colStart = worksheet.SelectionRange.Col;
             try
             {
-                // The source name is the cell's text with its first three characters removed;
-                // shorter text leaves the splice source as it was.
+                // The source name is the cell's text after its first space ("视频源5 HDMI" gives
+                // "HDMI"); text shorter than three characters leaves the splice source as it was.
                 string str = worksheet.GetCellData(rowStart, colStart).ToString();
                 if (str.Length < 3)
                 {
                     return;
                 }
-                str = str.Substring(3);
+                str = str.Substring(str.IndexOf(' ') + 1);
                 GridViewModel gvmodel = new GridViewModel();
                 byte index = (byte)gvmodel.GetsourceIndex(str);
                 // An unknown source, reported as 0xFF, falls back to index 0.
@@ -3195,9 +3195,9 @@ namespace Wpf_VideoWall.SubViews
                     for (int j = 0; j < v_Colu; j++)
                     {
                         VideoScreen screen = new VideoScreen();
-                        // The input type is the cell's text with its first three characters
-                        // removed; any error drops the whole save silently.
-                        screen.IntputType = worksheet.GetCellData(i, j).ToString().Substring(3);
+                        // The input type is the cell's own input type; any error drops the whole
+                        // save silently.
+                        screen.IntputType = ((VideoScreen)worksheet.GetCellData(i, j)).IntputType;
                         screen.Name = "视频源" + (i * v_Colu + j + 1).ToString();
                         screen.Number = i * v_Colu + j + 1;
                         screenlist.Add(screen);

@@ -58,8 +58,9 @@ namespace Wpf_VideoWall.ViewModel
         public InquireViewModel()
         {
             // Each inquiry list begins with the same two entries as the control list for its
-            // language and adds two more, so an index from the first two entries points to the
-            // same item in both lists.
+            // language and adds four more, so an index from the first two entries points to the
+            // same item in both lists. Entries 4 and 5 (volume, mute: keys 4 and 5 of
+            // InquireSet.Seach_Click) carry the labels of InquireSet's query table.
             listCN_Control = new List<string>
             {
 				Strings.DecryptString(4302),
@@ -70,7 +71,9 @@ namespace Wpf_VideoWall.ViewModel
                 Strings.DecryptString(4302),
                 Strings.DecryptString(4318),
                 Strings.DecryptString(4334),
-                Strings.DecryptString(4346)
+                Strings.DecryptString(4346),
+                "音量状态查询",
+                "静音状态查询"
             };
             listTW_Control = new List<string>
             {
@@ -82,7 +85,9 @@ namespace Wpf_VideoWall.ViewModel
 				Strings.DecryptString(4358),
 				Strings.DecryptString(4374),
 				Strings.DecryptString(4390),
-				Strings.DecryptString(4402)
+				Strings.DecryptString(4402),
+				"音量状态查询",
+				"静音状态查询"
             };
             listEN_Control = new List<string>
             {
@@ -94,7 +99,9 @@ namespace Wpf_VideoWall.ViewModel
 			    Strings.DecryptString(4414),
 				Strings.DecryptString(4464),
 				Strings.DecryptString(4508),
-				Strings.DecryptString(4534)
+				Strings.DecryptString(4534),
+				"音量状态查询",
+				"静音状态查询"
             };
             listJA_Control = new List<string>
             {
@@ -106,7 +113,9 @@ namespace Wpf_VideoWall.ViewModel
 				Strings.DecryptString(4562),
 				Strings.DecryptString(4578),
 				Strings.DecryptString(4608),
-				Strings.DecryptString(4626)
+				Strings.DecryptString(4626),
+				"音量状态查询",
+				"静音状态查询"
             };
         }
     }
