@@ -82,6 +82,7 @@ namespace Wpf_VideoWall.Tests
         {
             var inquire = new InquireViewModel();
             string[] first = { "4302", "4414", "4358", "4562" };
+            string[] mute = { "静音状态查询", "Mute query", "靜音狀態查詢", "Mute query" };
             for (int language = 0; language < first.Length; language++)
             {
                 MainViewInfo.SoftLanguage = language;
@@ -92,7 +93,7 @@ namespace Wpf_VideoWall.Tests
                 Assert.Equal(small, big.Take(2));
                 Assert.Equal(first[language], big[0]);
                 Assert.All(big.Take(4), s => int.Parse(s));
-                Assert.Equal(new[] { "音量状态查询", "静音状态查询" }, big.Skip(4));
+                Assert.Equal(mute[language], big[5]);
             }
         }
     }

@@ -60,7 +60,8 @@ namespace Wpf_VideoWall.ViewModel
             // Each inquiry list begins with the same two entries as the control list for its
             // language and adds four more, so an index from the first two entries points to the
             // same item in both lists. Entries 4 and 5 (volume, mute: keys 4 and 5 of
-            // InquireSet.Seach_Click) carry the labels of InquireSet's query table.
+            // InquireSet.Seach_Click) carry the labels of InquireSet's query table in the list's
+            // language.
             listCN_Control = new List<string>
             {
 				Strings.DecryptString(4302),
@@ -86,8 +87,8 @@ namespace Wpf_VideoWall.ViewModel
 				Strings.DecryptString(4374),
 				Strings.DecryptString(4390),
 				Strings.DecryptString(4402),
-				"音量状态查询",
-				"静音状态查询"
+				"音量狀態查詢",
+				"靜音狀態查詢"
             };
             listEN_Control = new List<string>
             {
@@ -100,8 +101,8 @@ namespace Wpf_VideoWall.ViewModel
 				Strings.DecryptString(4464),
 				Strings.DecryptString(4508),
 				Strings.DecryptString(4534),
-				"音量状态查询",
-				"静音状态查询"
+				"Volume query",
+				"Mute query"
             };
             listJA_Control = new List<string>
             {
@@ -114,8 +115,8 @@ namespace Wpf_VideoWall.ViewModel
 				Strings.DecryptString(4578),
 				Strings.DecryptString(4608),
 				Strings.DecryptString(4626),
-				"音量状态查询",
-				"静音状态查询"
+				"Volume query",
+				"Mute query"
             };
         }
     }
