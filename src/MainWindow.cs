@@ -353,12 +353,14 @@ namespace Wpf_VideoWall
         {
             //9V7机型窗口规画==Is The Older 3562
             Is9V7Setup();
-            mainViewComm.ChangeVisible(false);
+            // Board detection calls this from the receive thread, so the controls are changed on
+            // the UI thread.
+            Dispatcher.BeginInvoke(new Action(() => mainViewComm.ChangeVisible(false)));
         }
 
         public void MainChangScreenSelect()
         {
-            mainViewComm.ChangScreenSelect();
+            Dispatcher.BeginInvoke(new Action(() => mainViewComm.ChangScreenSelect()));
         }
 
         public void MainSetConnect(bool swich)
@@ -578,16 +580,12 @@ namespace Wpf_VideoWall
             }
             else
             {
-                // Only frames longer than 6 bytes are checked. Once check_return is set, detection
-                // is treated as finished and later frames are ignored here. Every frame still
+                // Only frames longer than 6 bytes are checked: the board-type reply and the LAN
+                // device-name reply (which comes after the board type is known). Every frame still
                 // reaches the debug view below.
                 if (c.Length > 6)
                 {
                     CheckMainBoradType getCheckInstance = CheckMainBoradType.GetInstance();
-                    if (getCheckInstance.check_return)
-                    {
-                        return;
-                    }
                     getCheckInstance.DataReceived(c);
                 }
             }

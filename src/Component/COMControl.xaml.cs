@@ -22,9 +22,10 @@ namespace Wpf_VideoWall.Component
             {
                 try
                 {
-                    // Selecting the saved port name goes through the bound ComSelect; index 0 is
-                    // used only if reading the saved config throws.
-                    _ComModel.ComSelect = MainViewInfo.ComConfig.ComName;
+                    // Selecting the saved port name goes through the bound ComSelect; a saved port
+                    // that is absent keeps the first port, and index 0 is used if reading the saved
+                    // config throws.
+                    _ComModel.ComSelect = _ComModel.ComList.Contains(MainViewInfo.ComConfig.ComName) ? MainViewInfo.ComConfig.ComName : _ComModel.ComList[0];
                 }
                 catch
                 {

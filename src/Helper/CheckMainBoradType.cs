@@ -55,10 +55,12 @@ namespace Wpf_VideoWall.Helper
                 try
                 {
                     var str = new Dwl_Comment_ToolCore2._0.Helper.ConvertHelper().ToHexString(data, data.Length);
-                    if (str.Contains("7E7E") && str.Contains("DADA"))
+                    if (str.Contains("7E") && str.Contains("DA"))
                     {
-                        var start = str.IndexOf("7E7E");
-                        var end = str.IndexOf("DADA");
+                        // A byte's token starts at char 3 * k of the spaced text ("7E 08 05 ..."), so
+                        // char index / 3 is the byte index.
+                        var start = str.IndexOf("7E") / 3;
+                        var end = str.IndexOf("DA") / 3;
                         // A 0x10 reply selects MainBoradType by declaration order; a byte past the
                         // last value throws and is caught below.
                         if (data[start + 4] == 0x10)

@@ -19,8 +19,9 @@ namespace Wpf_VideoWall.Model
         /// </summary>
         public ComConfigModel()
         {            
-            BaudRateIndex = 5;
+            BaudRateIndex = 4;
             BaudRate = 9600;
+            DataBit = 8;
         }
     }
 }

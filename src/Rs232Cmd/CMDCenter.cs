@@ -690,12 +690,12 @@ namespace Wpf_VideoWall.Rs232Cmd
         {
             // && binds tighter than ||. This test is true either when all screens are selected on
             // page 0, or, on any page, when the key is one of the listed address, serial, merge,
-            // lock, scene or timer operations.
+            // lock, scene, timer or LAN-name operations.
             if (ViewModel.MainViewInfo.IsSelectAll&&ViewModel.MainViewInfo.CrrutenPage==0||(key == MainInfoModel.CmdOperate.Splice_Display||key==MainInfoModel.CmdOperate.SN_show
                 ||key==MainInfoModel.CmdOperate.SN_hide||key== MainInfoModel.CmdOperate.Addr_hide||key== MainInfoModel.CmdOperate.Addr_show
                 ||key==MainInfoModel.CmdOperate.ID_SetNew||key==MainInfoModel.CmdOperate.SN_SetNew||key== MainInfoModel.CmdOperate.OSD_Lock
                 ||key==MainInfoModel.CmdOperate.Set_SaveScreen||key==MainInfoModel.CmdOperate.Set_ReadScreen||key == MainInfoModel.CmdOperate.Set_TimePowerOn
-                ||key == MainInfoModel.CmdOperate.Set_TimePowerOff))
+                ||key == MainInfoModel.CmdOperate.Set_TimePowerOff||key == MainInfoModel.CmdOperate.Set_LanName||key == MainInfoModel.CmdOperate.Get_LanName))
             {
                 return true;
             }

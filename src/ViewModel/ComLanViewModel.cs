@@ -46,9 +46,9 @@ namespace Wpf_VideoWall.ViewModel
             _comStop = 1;
             LanDevices = new List<LanDeviceModel>();
             Client_OCPS = new List<IOCPClient>();
-            // One acknowledgement flag per possible frame slot used by CheckClient and ResponeOK;
-            // 1 means a reply was seen.
-            ArrackBack = new int[128];
+            // One acknowledgement flag per possible id byte (0xFD included) used by CheckClient and
+            // ResponeOK; 1 means a reply was seen.
+            ArrackBack = new int[256];
         }
         #region - Global Value -
         /// <summary>
@@ -217,9 +217,7 @@ namespace Wpf_VideoWall.ViewModel
                 if (data.Length > 5 && data[0] == 234)
                 {
                     int index = data[2];
-                    // The index comes from a byte, so it always falls inside the 128-slot array
-                    // only when below 128; larger values throw and are swallowed by the empty
-                    // catch.
+                    // The index comes from a byte, so it always falls inside the 256-slot array.
                     ArrackBack[index] = 1;
                 }
             }
@@ -236,8 +234,7 @@ namespace Wpf_VideoWall.ViewModel
         private void CheckClient(IOCPClient _m_client, byte[] data)
         {
             // The third byte of the frame is the acknowledgement slot, so every frame sent here
-            // must be at least three bytes long and its third byte is always below 128 because it
-            // is a byte.
+            // must be at least three bytes long; being a byte, it always has a slot.
             int index = data[2];
             // Runs in the background so the caller is not blocked; at most five sends, 500 ms
             // apart, give the board about 2.5 seconds to answer before the frame is dropped

@@ -23,8 +23,8 @@ namespace Wpf_VideoWall.SubPage.SetPage
             int times = 0;
             // Retries at most three more times, 1.5 s apart, so the constructor can block for
             // about 4.5 s. If no reply arrives, the box shows whatever StringData held, possibly
-            // empty.
-            while (MainViewInfo.StringData.Length<=0)
+            // empty or null (no name read yet).
+            while (string.IsNullOrEmpty(MainViewInfo.StringData))
             {
                 CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_LanName, 0, 1);
                 System.Threading.Thread.Sleep(1500);
@@ -41,15 +41,15 @@ namespace Wpf_VideoWall.SubPage.SetPage
         private void name_set_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             
-            // The Set command carries no text argument here. The local copy of the name is updated
-            // only after a successful send.
+            // The Set command carries no text argument here: its frame is built from StringData, so
+            // the typed name is stored there before the send.
+            MainViewInfo.StringData = nameBox.Text;
             if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Set_LanName, 0, 1))
             {
                 MainViewInfo.mainWindow.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(() =>
                 {
                     CMDCenter.ShowNotification(System.Enum.GetName(typeof(MainInfoModel.CmdOperate), MainInfoModel.CmdOperate.Set_LanName));
                 }));
-                MainViewInfo.StringData = nameBox.Text;
             }
         }
 
