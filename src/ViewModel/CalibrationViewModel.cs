@@ -114,11 +114,11 @@ namespace Wpf_VideoWall.ViewModel
                 //Cheek if the file ColorCal_Std.xml exists
                 GetXmlData();
 
-                Lv = (int)(MainViewInfo.T_ColorTempStd[1, 2]);
-                X = (float)MainViewInfo.T_ColorTempStd[1, 0] / 10000;
-                Y = (float)MainViewInfo.T_ColorTempStd[1, 1] / 10000;
-                XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[1] / 10000);
-                Lv_Error = MainViewInfo.T_ColorErrorlv[0].ToString();
+                Lv = (int)(MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2]);
+                X = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 0] / 10000;
+                Y = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 1] / 10000;
+                XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[MainViewInfo.ColorModel.T_Temp] / 10000);
+                Lv_Error = MainViewInfo.T_ColorErrorlv[MainViewInfo.ColorModel.T_Temp].ToString();
 
                 _wbAutoAdjustControl = WBAutoAdjustControl.GetInstance();
 
@@ -147,6 +147,7 @@ namespace Wpf_VideoWall.ViewModel
             _timer.Interval = new TimeSpan(0, 0, 1);
             _timer.Start();
             _connectStatus = "Not Connect";
+            _meterToggle = MainViewInfo.IsMeterOpen;
 
         }
         public RelayCommand Start_Command { get; set; }
@@ -344,7 +345,7 @@ namespace Wpf_VideoWall.ViewModel
                     int connecttype = MainViewInfo.ColorModel.M_MeterType;
                     if (!MeterConnent(connecttype))
                     {
-                        MeterToggleSwitch = false;
+                        Set(ref _meterToggle, false);
                     }
                 }
             }
@@ -452,6 +453,15 @@ namespace Wpf_VideoWall.ViewModel
                 DataTemps = new ObservableCollection<MeasureResultData>();
                 DataTemps.Add(resultData);
             }
+        }
+
+        /// <summary>
+        /// Save the measured results of the grid (DataTemps) to ColorCal_Data.xml
+        /// </summary>
+        public void SaveMeasureData()
+        {
+            SerializeModel.PathFile = Environment.GetFolderPath(SpecialFolder.ApplicationData) + @"\ColorCal_Data.xml";
+            SerializeModel.XMLSerialize(DataTemps);
         }
 
         /// <summary>

@@ -166,7 +166,8 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
             String pszMsg = "";
             if (nResult != 0)
             {
-                KKO_ERROR_CODE = GlobalFunctions.CASDK2_GetLocalizedErrorMsgFromErrorCode(0, nResult, ref pszMsg);
+                KKO_ERROR_CODE = nResult;
+                GlobalFunctions.CASDK2_GetLocalizedErrorMsgFromErrorCode(0, nResult, ref pszMsg);
                 Console.WriteLine(pszMsg);
                 return true;
             }

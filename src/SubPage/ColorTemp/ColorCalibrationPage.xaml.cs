@@ -1815,7 +1815,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             if (isTargetLumMeasured)
                                 step = 1;
                             else
-                                step = 1;
+                                step = 0;
                         }
 
                         startTempIndex = tempIndex;
@@ -1879,12 +1879,12 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             else if (n == "TargetBox")
             {
                 MainViewInfo.ColorModel.T_Lum = v;
-                // Choosing measured luminance (index 0) marks the target as already measured, so
-                // the wall-wide measurement in step 0 is skipped.
+                // Choosing measured luminance (index 0) leaves the target to be measured by the
+                // wall-wide measurement in step 0; the standard luminance (index 1) skips it.
                 if (v == 0)
-                    isTargetLumMeasured = true;
-                else
                     isTargetLumMeasured = false;
+                else
+                    isTargetLumMeasured = true;
             }
         }
 
@@ -1904,6 +1904,16 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         private void PopupWindow_Closed(object s, EventArgs e)
         {
             popupWindow = null;
+        }
+
+        private void SaveData_Click(object s, RoutedEventArgs e)
+        {
+            viewModel.SaveMeasureData();
+        }
+
+        private void ClearData_Click(object s, RoutedEventArgs e)
+        {
+            viewModel.DataTemps.Clear();
         }
 
         private void OnChecksumError()

@@ -23,6 +23,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             parent = mw;
             _enableEvent = true;
             TargetGainIndex = MainViewInfo.ColorModel.T_Temp;
+            error_check.IsOn = MainViewInfo.T_ColorError[TargetGainIndex];
         }
 
         /// <summary>
@@ -115,6 +116,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         /// </summary>
         private void ok_Click(object sender, RoutedEventArgs e)
         {
+            MainViewInfo.T_ColorError[TargetGainIndex] = error_check.IsOn;
             vm.SaveTargetColorData(TargetGainIndex);
             parent.Close();
         }

@@ -11,7 +11,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
     /// </summary>
     public class ColorTemperatureMeasurement
     {
-        public IColorMeter ColorAnalyzer { get; private set; }
+        public IColorMeter ColorAnalyzer { get { return MainViewInfo.ColorMeter; } }
 
         /// <summary>
         /// 获取/获得 X轴
@@ -81,8 +81,6 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             // With 7, a fourth decimal of 7–9 rounds up and 0–6 truncates. MeasurementDelay and
             // LvMeasurementPrecision stay 0 unless set, so Lv rounds to a whole number.
             DigitCarryNum = 7;
-
-            ColorAnalyzer = MainViewInfo.ColorMeter;
         }
 
         /// <summary>

@@ -59,6 +59,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
 
             _autoResetEvent = new AutoResetEvent(false);
             _getRgbResult = new byte[4, 3];
+            ComLanViewModel.GetComLan().DataReceived += (sender, data) => DataReceived(data);
         }
 
         /// <summary>

@@ -231,7 +231,8 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             var colorTemperatureValue = new ColorTemperature()
             {
                 Sx = config.Sx,
-                Sy = config.Sy
+                Sy = config.Sy,
+                Lv = config.Lv
             };
 
             // Each branch switches the panel to the configured mode and loads that mode's stored
@@ -840,8 +841,6 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             // The default bounds of 118 and 128 give a 10-step span. Example: x moving 0.004 gives
             // DeltaSx 0.0004 per step. An equal upper and lower bound would divide by zero.
             colorTemperatureDeltaData.DeltaSx = Math.Abs((_measurement.Sx - _xStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
-            colorTemperatureDeltaData.DeltaSy = Math.Abs((_measurement.Sy - _yStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
-            colorTemperatureDeltaData.DeltaLv = Math.Abs((_measurement.Lv - _LvStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
 
             // Raises green alone, with red back at the lower bound. Waits until Lv moves by at
             // least 5 or y by at least 0.002 from the previous reading.
@@ -864,10 +863,6 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 }
             }
 
-            // Every block overwrites all three deltas, so only the values from the last (blue)
-            // block are returned.
-            colorTemperatureDeltaData.DeltaSx = Math.Abs((_measurement.Sx - _xStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
-            colorTemperatureDeltaData.DeltaSy = Math.Abs((_measurement.Sy - _yStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
             colorTemperatureDeltaData.DeltaLv = Math.Abs((_measurement.Lv - _LvStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
 
             // Raises blue alone until y moves by at least 0.003.
@@ -888,9 +883,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 }
             }
 
-            colorTemperatureDeltaData.DeltaSx = Math.Abs((_measurement.Sx - _xStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
             colorTemperatureDeltaData.DeltaSy = Math.Abs((_measurement.Sy - _yStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
-            colorTemperatureDeltaData.DeltaLv = Math.Abs((_measurement.Lv - _LvStart) / (RGBStepLengthMeasurement_UpperBound - RGBStepLengthMeasurement_LowerBound));
 
             _device.SetRGB(rgbValues[ColorMode.Normal, RGB.Red], rgbValues[ColorMode.Normal, RGB.Green], rgbValues[ColorMode.Normal, RGB.Blue]);
 
@@ -906,66 +899,65 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         {
             // The device is stored for use by all the helper methods during this run.
             _device = device;
+            this.AutoAdjusting = true;
             try
             {
                 var WbAdjustConfig = config;
-                // Each id in turn is written to CommandId. The last id in the list is the one left
-                // in place.
+                // Each id in turn is written to CommandId and that panel is adjusted.
                 foreach (var adjId in config.AdjustIdList)
                 {
                     _device.CommandId = (byte)adjId;
+
+                    device.EnterWBAdjustMode();
+
+                    _originalRGBValues = device.GetRGB();
+
+                    // Copies the gain table into the 4x3 flag array element by element in row-major
+                    // order. Array.Copy throws if the table holds more than 12 values.
+                    Array.Copy(_originalRGBValues, _saturationFlags, _originalRGBValues.Length);
+
+                    // The white pattern is measured after a settle delay to get the panel's full white
+                    // level. That level is the base for a percentage tolerance.
+                    device.TurnWhitePatternOn();
+                    Thread.Sleep(ToggleWhitePatternDelay);
+
+                    _measurement.Measure();
+                    _originalLv = _measurement.Lv;
+                    device.TurnWhitePatternOff();
+
+                    // A white level of 100 or less aborts the run before any gain is changed.
+                    if (_originalLv <= 100)
+                    {
+                        throw new Exception();
+                    }
+
+                    Thread.Sleep(ToggleWhitePatternDelay);
+                    MaxLvMeasurementComplete?.Invoke(_measurement.Lv);
+
+                    StepLengthDataMeasurementBegin?.Invoke();
+
+                    // Step data are measured only on the first run of this shared instance and reused
+                    // after that.
+                    if (_colorTemperatureDeltaData == null)
+                    {
+                        _colorTemperatureDeltaData = MeasureColorTemperatureDeltaData();
+                        _wbIterateCounter = 0;
+                        WbAdjustConfig.ColorDeltaData = _colorTemperatureDeltaData;
+                    }
+
+                    this.BeginAdjustCore(WbAdjustConfig, _originalLv, WbAdjustConfig.Options);
+
+                    CopySourceRGBDataBegin?.Invoke();
+                    device.CopyDataToAllSource();
+
+                    // Fixed 2 s wait after copying the data to all sources, before leaving adjustment
+                    // mode.
+                    Thread.Sleep(2000);
+
+                    device.LeaveWBAdjustmentMode();
+
+                    WBAdjustmentProcessComplete?.Invoke();
                 }
-
-                device.EnterWBAdjustMode();
-
-                _originalRGBValues = device.GetRGB();
-
-                // Copies the gain table into the 4x3 flag array element by element in row-major
-                // order. Array.Copy throws if the table holds more than 12 values.
-                Array.Copy(_originalRGBValues, _saturationFlags, _originalRGBValues.Length);
-
-                // The white pattern is measured after a settle delay to get the panel's full white
-                // level. That level becomes the brightness target and the base for a percentage
-                // tolerance.
-                device.TurnWhitePatternOn();
-                Thread.Sleep(ToggleWhitePatternDelay);
-
-                _measurement.Measure();
-                _originalLv = _measurement.Lv;
-                device.TurnWhitePatternOff();
-
-                // A white level of 100 or less aborts the run before any gain is changed.
-                if (_originalLv <= 100)
-                {
-                    throw new Exception();
-                }
-
-                Thread.Sleep(ToggleWhitePatternDelay);
-                MaxLvMeasurementComplete?.Invoke(_measurement.Lv);
-
-                StepLengthDataMeasurementBegin?.Invoke();
-
-                // Step data are measured only on the first run of this shared instance and reused
-                // after that.
-                if (_colorTemperatureDeltaData == null)
-                {
-                    _colorTemperatureDeltaData = MeasureColorTemperatureDeltaData();
-                    _wbIterateCounter = 0;
-                    WbAdjustConfig.ColorDeltaData = _colorTemperatureDeltaData;
-                }
-
-                this.BeginAdjustCore(WbAdjustConfig, _originalLv, WbAdjustConfig.Options);
-
-                CopySourceRGBDataBegin?.Invoke();
-                device.CopyDataToAllSource();
-
-                // Fixed 2 s wait after copying the data to all sources, before leaving adjustment
-                // mode.
-                Thread.Sleep(2000);
-
-                device.LeaveWBAdjustmentMode();
-
-                WBAdjustmentProcessComplete?.Invoke();
             }
             catch
             {
