@@ -933,7 +933,7 @@ namespace Wpf_VideoWall
                 }
                 if (MainViewInfo.SoftLanguage == 0)
                 {
-                    // The BoardType value is used as a position in the array of MachinType values,
+                    // The BoardType value is used as a position in the array of BoardType values,
                     // not as an enum value. It must be between 0 and the number of members minus
                     // 1, or GetValue throws. Because this runs inside the one-second refresh, it
                     // would throw every second.

@@ -61,7 +61,7 @@ namespace Wpf_VideoWall.Helper
                         // char index / 3 is the byte index.
                         var start = str.IndexOf("7E") / 3;
                         var end = str.IndexOf("DA") / 3;
-                        // A 0x10 reply selects MainBoradType by declaration order; a byte past the
+                        // A 0x10 reply selects BoardType by declaration order; a byte past the
                         // last value throws and is caught below.
                         if (data[start + 4] == 0x10)
                         {
