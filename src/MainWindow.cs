@@ -363,12 +363,12 @@ namespace Wpf_VideoWall
             Is9V7Setup();
             // Board detection calls this from the receive thread, so the controls are changed on
             // the UI thread.
-            Dispatcher.BeginInvoke(new Action(() => mainViewComm.ChangeVisible(false)));
+            Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate () { mainViewComm.ChangeVisible(false); }));
         }
 
         public void MainChangScreenSelect()
         {
-            Dispatcher.BeginInvoke(new Action(() => mainViewComm.ChangScreenSelect()));
+            Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate () { mainViewComm.ChangScreenSelect(); }));
         }
 
         public void MainSetConnect(bool swich)

@@ -30,9 +30,10 @@ namespace Wpf_VideoWall.Tests
             Assert.Equal(new string[] { null, "Lum", "Conrast", "BlackL", "Saturation", "Clarity", "Color" }, names);
             Assert.Equal(new[] { 0x40, 0x33, 0x65, 0x28, 0x0A, 0x14 }, new[] { vm.Lum, vm.Conrast, vm.BlackL, vm.Saturation, vm.Clarity, vm.Color });
 
-            // balance reply on board 5: three one-byte values, then three two-byte values (high byte first)
+            // balance reply on board 5, one byte into the chunk: three one-byte values, then three
+            // two-byte values (high byte first)
             names.Clear();
-            vm.DataReceived(new byte[] { 0xFE, 0x01, 0x01, 0x02, 0x86, 0x70, 0x71, 0x72, 0x04, 0x00, 0x03, 0xFF, 0x01, 0x2C, 0xEE, 0x04 });
+            vm.DataReceived(new byte[] { 0x00, 0xFE, 0x01, 0x01, 0x02, 0x86, 0x70, 0x71, 0x72, 0x04, 0x00, 0x03, 0xFF, 0x01, 0x2C, 0xEE, 0x04 });
             Assert.Equal(new[] { "B_R", "B_G", "B_B", "O_R", "O_G", "O_B" }, names);
             Assert.Equal(new[] { 0x70, 0x71, 0x72, 1024, 1023, 300 }, new[] { vm.B_R, vm.B_G, vm.B_B, vm.O_R, vm.O_G, vm.O_B });
             Assert.False(vm.Do_run);

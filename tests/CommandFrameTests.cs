@@ -28,5 +28,23 @@ namespace Wpf_VideoWall.Tests
             MainViewInfo.Rs232Type = MainInfoModel.Rs232Type.GARREREL_Old;
             Assert.Equal(new byte[] { 0x7E, 0x07, 0x05, 0x01, 0xAE, 0x01, 0xDA }, CreateCMD(MainInfoModel.CmdOperate.Power_on, 5));
         }
+
+        [Fact]
+        public void BoardQueryAndSpliceFramesOnBoardTwoAreThoseOfBoardFive()
+        {
+            MainViewInfo.V_Colu = 2;
+            MainViewInfo.rowStar = MainViewInfo.colStar = 0;
+            MainViewInfo.rowEnd = MainViewInfo.colEnd = 1;
+            MainViewInfo.Splice_source = 1;
+            MainViewInfo.BoardType = 5;
+            MainViewInfo.Rs232Type = MainInfoModel.Rs232Type.GARREREL_New;
+            byte[] splice = CreateCMD(MainInfoModel.CmdOperate.Splice_Display, 0xFD);
+            Assert.Equal(new byte[] { 0x7E, 0x0B, 0xFD, 0x01, 0x20, 0x01, 0x81, 0x84, 0x01, 0x10, 0xDA }, splice);
+
+            MainViewInfo.BoardType = 2;
+            MainViewInfo.Rs232Type = MainInfoModel.Rs232Type.GARREREL_Old;
+            Assert.Equal(new byte[] { 0x7E, 0x07, 0x05, 0x02, 0x10, 0x00, 0xDA }, CreateCMD(MainInfoModel.CmdOperate.Get_Borad, 5));
+            Assert.Equal(splice, CreateCMD(MainInfoModel.CmdOperate.Splice_Display, 0xFD));
+        }
     }
 }

@@ -143,10 +143,10 @@ namespace Wpf_VideoWall.Tests
         }
 
         [Fact]
-        public void LanNameReplyIsReadIntoStringData()
+        public void LanNameReplyIsReadIntoStringDataWhereverItStartsInTheChunk()
         {
             MainViewInfo.StringData = null;
-            CheckMainBoradType.GetInstance().DataReceived(new byte[] { 0x7E, 0x0B, 0x01, 0x02, 0xCC, 0x57, 0x41, 0x4C, 0x4C, 0x31, 0xDA });
+            CheckMainBoradType.GetInstance().DataReceived(new byte[] { 0x00, 0x7E, 0x0B, 0x01, 0x02, 0xCC, 0x57, 0x41, 0x4C, 0x4C, 0x31, 0xDA });
             Assert.Equal("WALL1", MainViewInfo.StringData);
         }
 

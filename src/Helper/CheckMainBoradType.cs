@@ -72,13 +72,13 @@ namespace Wpf_VideoWall.Helper
                         }
                         if (data[start + 4] == 0xCC)
                         {
-                            // Payload length is data[1] minus 6, copied from data[5]; data[1] = 10
-                            // copies data[5] to data[8] as ASCII.
-                            int lenght = data[1] - 6;
+                            // Payload length is the frame's length byte minus 6, copied from byte 5
+                            // of the frame; a length of 10 copies bytes 5 to 8 as ASCII.
+                            int lenght = data[start + 1] - 6;
                             byte[] byteData = new byte[lenght];
                             for (int i = 0; i < lenght; i++)
                             {
-                                byteData[i] = data[i + 5];
+                                byteData[i] = data[start + i + 5];
                             }
                             string str1 = new ASCIIEncoding().GetString(byteData);
                             MainViewInfo.StringData = str1;

@@ -260,6 +260,9 @@ namespace Wpf_VideoWall.Rs232Cmd
                 case MainInfoModel.CmdOperate.Get_SoftVer:
                     cmdDatas = pjbasecmd.Cmd_Others(id, 0x25);
                     return cmdDatas;
+                case MainInfoModel.CmdOperate.Get_Borad:
+                    cmdDatas = pjbasecmd.Cmd_Others(id, 0x10);
+                    return cmdDatas;
                 case MainInfoModel.CmdOperate.OSD_IDSET:
                     cmdDatas = pjbasecmd.Cmd_OSD(id, 0xE0);
                     return cmdDatas;

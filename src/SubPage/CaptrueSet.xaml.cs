@@ -166,10 +166,11 @@ namespace Wpf_VideoWall.SubPage
                     }
                     else if (rec.Contains(@"0A F0") && rec.Contains(@"0A 0D"))
                     {
-                        // idx is a position in the hex string, not in data, yet it indexes data
-                        // below; an index past the end throws and the reply is dropped.
-                        int idx = rec.IndexOf("0A F0");
-                        int idx1 = rec.IndexOf("0A 0D");
+                        // Three characters of the hex string make one byte, so idx is the
+                        // marker's byte index in data; an index past the end throws and the reply
+                        // is dropped.
+                        int idx = rec.IndexOf("0A F0") / 3;
+                        int idx1 = rec.IndexOf("0A 0D") / 3;
                         var p1 = data[idx + 1];
                         var p2 = data[idx + 5];
                         // Only replies with 0x09 at this position carry the two values read next.

@@ -255,8 +255,8 @@ namespace Wpf_VideoWall.SubPage
                         temp = new byte[0];               
                         if (s.Contains("C0 01") && s.Contains("20 01 01"))
                         {
-                            int len = s.IndexOf("C0 01");
-                            int end = s.IndexOf("20 01 01");
+                            int len = s.IndexOf("C0 01") / 3;
+                            int end = s.IndexOf("20 01 01") / 3;
                             // The packet is too short to hold the type and value fields, so it is
                             // only logged.
                             if (len + 5 >= result.Length)

@@ -15,22 +15,24 @@ namespace Wpf_VideoWall.SubPage
 		/// Shared singleton view model, also set as the page's DataContext.
 		/// </summary>
 		private MainViewModel mViewModel;
+		private MetroWindow metoWindow;
         public Videoset(MetroWindow mw)
         {
             InitializeComponent();
 			MainViewInfo.metoWindow = mw;
+			metoWindow = mw;
 			mViewModel = MainViewModel.GetViewModel();
 			this.DataContext = mViewModel;
             auto.Visibility = System.Windows.Visibility.Visible;
 		}
         private void ok_Click(object b, System.Windows.RoutedEventArgs c)
         {
-
+            metoWindow.Close();
         }
 
         private void close_Click(object b, System.Windows.RoutedEventArgs c)
         {
-
+            metoWindow.Close();
         }
         /// <summary>
         /// Clears any earlier check_return result, then starts detection only if it is not already

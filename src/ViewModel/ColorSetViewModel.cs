@@ -552,8 +552,8 @@ namespace Wpf_VideoWall.ViewModel
                 {
                     if (sda.Contains("FE 01") && sda.Contains("EE 04"))
                     {
-                        int strstart = sda.IndexOf("FE 01");
-                        int strend = sda.IndexOf("EE 04");
+                        int strstart = sda.IndexOf("FE 01") / 3;
+                        int strend = sda.IndexOf("EE 04") / 3;
 
                         byte front = data[strstart + 1];
                         byte back = data[strstart + 5];

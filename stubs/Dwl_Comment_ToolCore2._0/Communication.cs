@@ -1,8 +1,11 @@
 // Replacement of the maker's helper library: serial port and TCP client (only the members this
-// program calls). Received bytes are handed on as they arrive, one array per read.
+// program calls). The TCP client hands received bytes on one array per read; the serial port
+// hands a reply on whole, once the line has been quiet for a few byte times.
 using System;
+using System.IO;
 using System.IO.Ports;
 using System.Net.Sockets;
+using System.Threading;
 using Dwl_Comment_ToolCore2._0.NetEvent;
 
 namespace Dwl_Comment_ToolCore2._0.NetEvent
@@ -20,6 +23,7 @@ namespace Dwl_Comment_ToolCore2._0.Communication.DwlSerialPort
         public TCPDataReceivedHandler ComDataReceived;
 
         SerialPort _port;
+        readonly object _readLock = new object();
 
         public bool IsOpen
         {
@@ -52,16 +56,28 @@ namespace Dwl_Comment_ToolCore2._0.Communication.DwlSerialPort
             _port.Write(data, 0, data.Length);
         }
 
+        /// <summary>
+        /// A reply arrives in pieces: read until the line has been quiet for five byte times (10 bits
+        /// each) and hand on what came. An event whose bytes an earlier one already read hands on nothing.
+        /// </summary>
         void Port_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             SerialPort port = (SerialPort)sender;
-            byte[] buffer = new byte[port.BytesToRead];
-            int count = port.Read(buffer, 0, buffer.Length);
-            if (count < buffer.Length)
+            int quietMs = Math.Max(1, 50000 / port.BaudRate);
+            lock (_readLock)
             {
-                Array.Resize(ref buffer, count);
+                MemoryStream reply = new MemoryStream();
+                while (port.IsOpen && port.BytesToRead > 0)
+                {
+                    byte[] buffer = new byte[port.BytesToRead];
+                    reply.Write(buffer, 0, port.Read(buffer, 0, buffer.Length));
+                    Thread.Sleep(quietMs);
+                }
+                if (reply.Length > 0)
+                {
+                    ComDataReceived?.Invoke(this, reply.ToArray());
+                }
             }
-            ComDataReceived?.Invoke(this, buffer);
         }
     }
 }

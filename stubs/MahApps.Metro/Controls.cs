@@ -12,6 +12,16 @@ namespace MahApps.Metro.Controls
 {
     public class MetroWindow : Window
     {
+        /// <summary>
+        /// The library draws its own title bar and close button whatever WindowStyle is set, so
+        /// WindowStyle.None keeps the window's frame here.
+        /// </summary>
+        static MetroWindow()
+        {
+            WindowStyleProperty.OverrideMetadata(typeof(MetroWindow), new FrameworkPropertyMetadata(WindowStyle.SingleBorderWindow, null,
+                (d, v) => (WindowStyle)v == WindowStyle.None ? WindowStyle.SingleBorderWindow : v));
+        }
+
         public bool ShowMaxRestoreButton { get; set; } = true;
         public bool ShowMinButton { get; set; } = true;
         public Brush GlowBrush { get; set; }

@@ -79,9 +79,14 @@ namespace MetroUIMenu.Rs232Cmd
             return PJTypeCMD.Set_SendCmd(AllPanels, function.Cmd_UpdateSN(value));
         }
 
+        /// <summary>
+        /// 拼接：与 PJFunctionCMD 相同的拼接负载（命令字 0x20），type 为其后的 0x01。
+        /// </summary>
         public byte[] Cmd_Merge(byte type)
         {
-            return PJTypeCMD.Set_SendCmd(AllPanels, function.Cmd_Merge(type));
+            byte[] payload = function.Cmd_Merge(0x20);
+            payload[1] = type;
+            return PJTypeCMD.Set_SendCmd(AllPanels, payload);
         }
 
         public byte[] Cmd_Scene(byte type, byte value)
