@@ -279,11 +279,7 @@ namespace Wpf_VideoWall.SubPage
 
           switch (type)
           {
-              // Reply codes as the query table above gives them: 0x25, 0xAE and 0xF6 carry
-              // text, 0xAD the run time, 0x50 the power state and 0x80 the source.
               case 0x25:
-              case 0xAE:
-              case 0xF6:
                   {
 
                       // l - 6 is the payload length after the header bytes. A length that would
@@ -298,7 +294,7 @@ namespace Wpf_VideoWall.SubPage
                       DataReceivedText(b);
                   }
                   break;
-              case 0xAD:
+              case 0xF6:
                   {
                       if (!PayloadInRange(data, l - 6))
                           break;
@@ -310,12 +306,17 @@ namespace Wpf_VideoWall.SubPage
                       DataReceivedId(id);
                   }
                   break;
-              case 0x50:
+              case 0xAE:
                   {
                       DataReceivedState(v);
                   }
                   break;
-              case 0x80:
+              case 0xAD:
+                  {
+                      DataReceivedState(v);
+                  }
+                  break;
+              case 0x50:
                   {
                       DataReceived(v);
                   }
