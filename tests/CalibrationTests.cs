@@ -79,6 +79,21 @@ namespace Wpf_VideoWall.Tests
         }
 
         [Fact]
+        public void TargetsFollowTheChosenColourTemperature()
+        {
+            var vm = ViewModelWithoutTimer();
+            (vm.X, vm.Y, vm.Lv, vm.XY_Error, vm.Lv_Error) = (0.25f, 0.375f, 200, "0.004", "15");
+            vm.SaveTargetColorData(0);
+            (vm.X, vm.Y, vm.Lv, vm.XY_Error, vm.Lv_Error) = (0.3125f, 0.3125f, 150, "0.006", "20");
+            vm.SaveTargetColorData(1);
+
+            MainViewInfo.ColorModel.T_Temp = 0;
+            vm.LoadTargetColorData();
+
+            Assert.Equal((0.25f, 0.375f, 200, "0.004", "15"), (vm.X, vm.Y, vm.Lv, vm.XY_Error, vm.Lv_Error));
+        }
+
+        [Fact]
         public void ResultsKeepOneRowPerPanelAndAreSaved()
         {
             var vm = ViewModelWithoutTimer();

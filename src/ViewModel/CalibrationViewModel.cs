@@ -114,11 +114,7 @@ namespace Wpf_VideoWall.ViewModel
                 //Cheek if the file ColorCal_Std.xml exists
                 GetXmlData();
 
-                Lv = (int)(MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2]);
-                X = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 0] / 10000;
-                Y = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 1] / 10000;
-                XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[MainViewInfo.ColorModel.T_Temp] / 10000);
-                Lv_Error = MainViewInfo.T_ColorErrorlv[MainViewInfo.ColorModel.T_Temp].ToString();
+                LoadTargetColorData();
 
                 _wbAutoAdjustControl = WBAutoAdjustControl.GetInstance();
 
@@ -477,6 +473,18 @@ namespace Wpf_VideoWall.ViewModel
             MainViewInfo.T_ColorErrorlv[Index] = int.Parse(Lv_Error);
             //save
             XmlSave();
+        }
+
+        /// <summary>
+        /// Show the targets of the chosen colour temperature (row T_Temp)
+        /// </summary>
+        public void LoadTargetColorData()
+        {
+            Lv = (int)(MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2]);
+            X = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 0] / 10000;
+            Y = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 1] / 10000;
+            XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[MainViewInfo.ColorModel.T_Temp] / 10000);
+            Lv_Error = MainViewInfo.T_ColorErrorlv[MainViewInfo.ColorModel.T_Temp].ToString();
         }
 
         /// <summary>

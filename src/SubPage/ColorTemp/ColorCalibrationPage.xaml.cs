@@ -1875,7 +1875,10 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             else if (n == "ModelBox")
                 MainViewInfo.ColorModel.M_ModelType = v;
             else if (n == "TempBox")
+            {
                 MainViewInfo.ColorModel.T_Temp = v;
+                viewModel.LoadTargetColorData();
+            }
             else if (n == "TargetBox")
             {
                 MainViewInfo.ColorModel.T_Lum = v;
