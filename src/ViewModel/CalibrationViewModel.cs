@@ -99,6 +99,10 @@ namespace Wpf_VideoWall.ViewModel
         /// Color Temperature Adjustment
         /// </summary>
         private Thread _worker;
+        /// <summary>
+        /// Gains the engine last set on the panel being adjusted
+        /// </summary>
+        private int _rGain, _gGain, _bGain;
 
         /// <summary>
         /// Initializing the ViewModel
@@ -117,6 +121,8 @@ namespace Wpf_VideoWall.ViewModel
                 LoadTargetColorData();
 
                 _wbAutoAdjustControl = WBAutoAdjustControl.GetInstance();
+                _wbAutoAdjustControl.DeviceRGBChanged += WBAutoAdjust_DeviceRGBChanged;
+                _wbAutoAdjustControl.WBAdjustmentProcessComplete += WBAutoAdjust_ProcessComplete;
 
                 //Initial User ID List
                 _userIdList = new List<string>();
@@ -232,6 +238,30 @@ namespace Wpf_VideoWall.ViewModel
             }
         }
 
+        /// <summary>
+        /// Keep the gains the engine sets on the panel
+        /// </summary>
+        private void WBAutoAdjust_DeviceRGBChanged(int colorMode, int r, int g, int b)
+        {
+            _rGain = r;
+            _gGain = g;
+            _bGain = b;
+            AdjustStatus = "第" + WBAdjustControlManager.GetInstance().CommandId + "颗 ... 正在调试中...";
+        }
+
+        /// <summary>
+        /// Show the adjusted panel's row in the result grid: its final gains and the last reading
+        /// </summary>
+        private void WBAutoAdjust_ProcessComplete()
+        {
+            ColorMeasureData data = _wbAutoAdjustControl.LastMeasureData;
+            var view = new MeasureResultData { ID = WBAdjustControlManager.GetInstance().CommandId, R_Gain = _rGain, G_Gain = _gGain, B_Gain = _bGain, Sx = data.sx, Sy = data.sy, Lv = data.Lv };
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
+            {
+                UpdataMeasureData(view);
+                AdjustStatus = "调试成功 ...";
+            }));
+        }
 
         /// <summary>
         /// Colorimeter Connect Status Update

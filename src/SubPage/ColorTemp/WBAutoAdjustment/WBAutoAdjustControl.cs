@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
+using Wpf_VideoWall.Model;
 
 namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
 {
@@ -146,6 +147,11 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         ///     目前是否已在進行彩色溫度調整？
         /// </summary>
         public bool AutoAdjusting { get; private set; }
+
+        /// <summary>
+        ///     最後一次量測所得的 x, y, Lv。
+        /// </summary>
+        public ColorMeasureData LastMeasureData { get { return _measurement.MeasureData; } }
 
         /// <summary>
         ///     進行調整時一次 WB 調整流程中因色彩飽和而重調的次數上限。
