@@ -762,10 +762,9 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             timer.Start();
                             return;
                         }
-
-                        step = 1;
                     }
 
+                    step = 1;
                     break;
                 case 1: //meter 2Ba调节
                     adjustStartTime = DateTime.Now;
