@@ -1823,6 +1823,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                     else if (step >= 98 && step <= 121)
                     {
                         step = 1;
+                        timer.Start();
                     }
                     else
                     {
