@@ -1758,6 +1758,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
 
                             if (finishState == 3 && isNextPortPending && isRunning)
                             {
+                                waitingForm.SetTime = 10;
                                 waitingForm.ShowForm(1);
                                 while (waitingForm.SetTime >= 0) Thread.Sleep(20);
 
