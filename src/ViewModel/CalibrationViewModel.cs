@@ -99,6 +99,10 @@ namespace Wpf_VideoWall.ViewModel
         /// Color Temperature Adjustment
         /// </summary>
         private Thread _worker;
+        /// <summary>
+        /// Gains the engine last set on the panel being adjusted
+        /// </summary>
+        private int _rGain, _gGain, _bGain;
 
         /// <summary>
         /// Initializing the ViewModel
@@ -114,13 +118,11 @@ namespace Wpf_VideoWall.ViewModel
                 //Cheek if the file ColorCal_Std.xml exists
                 GetXmlData();
 
-                Lv = (int)(MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2]);
-                X = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 0] / 10000;
-                Y = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 1] / 10000;
-                XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[MainViewInfo.ColorModel.T_Temp] / 10000);
-                Lv_Error = MainViewInfo.T_ColorErrorlv[MainViewInfo.ColorModel.T_Temp].ToString();
+                LoadTargetColorData();
 
                 _wbAutoAdjustControl = WBAutoAdjustControl.GetInstance();
+                _wbAutoAdjustControl.DeviceRGBChanged += WBAutoAdjust_DeviceRGBChanged;
+                _wbAutoAdjustControl.WBAdjustmentProcessComplete += WBAutoAdjust_ProcessComplete;
 
                 //Initial User ID List
                 _userIdList = new List<string>();
@@ -236,6 +238,30 @@ namespace Wpf_VideoWall.ViewModel
             }
         }
 
+        /// <summary>
+        /// Keep the gains the engine sets on the panel
+        /// </summary>
+        private void WBAutoAdjust_DeviceRGBChanged(int colorMode, int r, int g, int b)
+        {
+            _rGain = r;
+            _gGain = g;
+            _bGain = b;
+            AdjustStatus = "第" + WBAdjustControlManager.GetInstance().CommandId + "颗 ... 正在调试中...";
+        }
+
+        /// <summary>
+        /// Show the adjusted panel's row in the result grid: its final gains and the last reading
+        /// </summary>
+        private void WBAutoAdjust_ProcessComplete()
+        {
+            ColorMeasureData data = _wbAutoAdjustControl.LastMeasureData;
+            var view = new MeasureResultData { ID = WBAdjustControlManager.GetInstance().CommandId, R_Gain = _rGain, G_Gain = _gGain, B_Gain = _bGain, Sx = data.sx, Sy = data.sy, Lv = data.Lv };
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new ThreadStart(delegate
+            {
+                UpdataMeasureData(view);
+                AdjustStatus = "调试成功 ...";
+            }));
+        }
 
         /// <summary>
         /// Colorimeter Connect Status Update
@@ -477,6 +503,18 @@ namespace Wpf_VideoWall.ViewModel
             MainViewInfo.T_ColorErrorlv[Index] = int.Parse(Lv_Error);
             //save
             XmlSave();
+        }
+
+        /// <summary>
+        /// Show the targets of the chosen colour temperature (row T_Temp)
+        /// </summary>
+        public void LoadTargetColorData()
+        {
+            Lv = (int)(MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2]);
+            X = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 0] / 10000;
+            Y = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 1] / 10000;
+            XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[MainViewInfo.ColorModel.T_Temp] / 10000);
+            Lv_Error = MainViewInfo.T_ColorErrorlv[MainViewInfo.ColorModel.T_Temp].ToString();
         }
 
         /// <summary>

@@ -762,10 +762,9 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             timer.Start();
                             return;
                         }
-
-                        step = 1;
                     }
 
+                    step = 1;
                     break;
                 case 1: //meter 2Ba调节
                     adjustStartTime = DateTime.Now;
@@ -1759,6 +1758,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
 
                             if (finishState == 3 && isNextPortPending && isRunning)
                             {
+                                waitingForm.SetTime = 10;
                                 waitingForm.ShowForm(1);
                                 while (waitingForm.SetTime >= 0) Thread.Sleep(20);
 
@@ -1824,6 +1824,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                     else if (step >= 98 && step <= 121)
                     {
                         step = 1;
+                        timer.Start();
                     }
                     else
                     {
@@ -1875,7 +1876,10 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             else if (n == "ModelBox")
                 MainViewInfo.ColorModel.M_ModelType = v;
             else if (n == "TempBox")
+            {
                 MainViewInfo.ColorModel.T_Temp = v;
+                viewModel.LoadTargetColorData();
+            }
             else if (n == "TargetBox")
             {
                 MainViewInfo.ColorModel.T_Lum = v;
