@@ -109,18 +109,22 @@ namespace Wpf_VideoWall.Helper
             {
                 return;
             }
-            // Runs on its own thread because start sleeps between retries.
+            // Runs on its own thread because start sleeps between retries; marked running first, so
+            // a second call at once does not start another.
+            is_run = true;
             Thread thread = new Thread(new ThreadStart(start));
             thread.Start();
         }
 
         private void start()
         {
-            // Type 6 and above sends one query; lower types retry up to three times, one second
+            // Type 6 and above sends one query and gives it a second to go out (a command sent
+            // while it is going out is refused); lower types retry up to three times, one second
             // apart, and stop once a reply sets check_return.
             if (MainViewInfo.BoardType >= 6)
             {
                 runCMD();
+                Thread.Sleep(1000);
             }
             else
             {

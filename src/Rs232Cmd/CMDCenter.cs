@@ -18,8 +18,8 @@ namespace Wpf_VideoWall.Rs232Cmd
     {
         /// <summary>
         /// Busy flag shared by every send path. While it is true, new commands are refused and the
-        /// operator sees the standby warning instead. The send threads set it true before writing
-        /// and false after their last write.
+        /// operator sees the standby warning instead. SendCMDFunction sets it true before it starts
+        /// a send thread; the send paths set it false after their last write.
         /// </summary>
         public static bool run;
 
@@ -779,6 +779,9 @@ namespace Wpf_VideoWall.Rs232Cmd
                 }
                 else
                 {
+                    // Busy is claimed here, before the worker starts, so a second command issued
+                    // at once is refused instead of writing alongside this one.
+                    run = true;
                     if (CurrenShowNullPower(key))
                     {
                         // The send runs on a worker thread so the UI stays responsive. The true
