@@ -905,12 +905,6 @@ namespace Wpf_VideoWall.Rs232Cmd
                         // bits of the index.
                         int index = colIndex + 1 + rowIndex * ViewModel.MainViewInfo.V_Colu;
                         byte[] data = CreateCMD(key, (System.Byte)index, value);
-                        // count is not reset between screens, so on board type 6 it grows by 2 for
-                        // each screen visited.
-                        if (ViewModel.MainViewInfo.BoardType==6)
-                        {
-                            count = count + 2;
-                        }
                         // Only the result of the last write is kept.
                         isTCp = ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
                         System.Threading.Thread.Sleep(100);
