@@ -580,7 +580,9 @@ namespace Wpf_VideoWall
                 MainViewInfo.CrrutenPage == 5 ||
                 MainViewInfo.CrrutenPage == 6)//#2 Video ;#4 Color ;#5 Inquire ; #6 Color Temperature
             {
-                ReceiveData(c);
+                // The page subscribes after CrrutenPage is set and is dropped on close, so a frame
+                // may find no handler; it is then dropped.
+                ReceiveData?.Invoke(c);
             }
             else if (MainViewInfo.CrrutenPage == 7 || MainViewInfo.CrrutenPage == 8)
             {

@@ -95,20 +95,43 @@ namespace Wpf_VideoWall.Tests
         }
 
         [Fact]
-        public void BoardSixLanBroadcastIsSentOnceWhenAcknowledged()
+        public void BoardSixAndAboveLanBroadcastIsSentOnceWhenAcknowledged()
         {
             MainViewInfo.BoardType = 6;
             MainViewInfo.Rs232Type = MainInfoModel.Rs232Type.GARREREL_New;
             byte[] frame = CommandFrameTests.CreateCMD(Cmd.Set_ReadScreen, 5, 2);
             Assert.Equal(0xFD, frame[2]);
-            OnLanDevice((comLan, device, received) =>
+            // board types above 6 wait for the acknowledgement too
+            foreach (int board in new[] { 6, 7 })
             {
-                Assert.True(comLan.Send_PjCmdAata(frame, 1));
-                Assert.Equal(frame, ReadFor(device, 300));
-                // the board acknowledges id 0xFD (byte 2); without it the frame is sent again 500 ms on
-                device.Send(new byte[] { 0xEA, 0x06, 0xFD, 0x01, 0x00, 0xDA });
-                Assert.Empty(ReadFor(device, 1200));
-            });
+                MainViewInfo.BoardType = board;
+                OnLanDevice((comLan, device, received) =>
+                {
+                    Assert.True(comLan.Send_PjCmdAata(frame, 1));
+                    Assert.Equal(frame, ReadFor(device, 300));
+                    // the board acknowledges id 0xFD (byte 2); without it the frame is sent again 500 ms on
+                    device.Send(new byte[] { 0xEA, 0x06, 0xFD, 0x01, 0x00, 0xDA });
+                    Assert.Empty(ReadFor(device, 1200));
+                });
+            }
+        }
+
+        [Fact]
+        public void FrameArrivingWhileNoOneListensIsDropped()
+        {
+            ComLanViewModel comLan = ComLanViewModel.GetComLan();
+            FieldInfo listeners = typeof(ComLanViewModel).GetField("DataReceived", BindingFlags.NonPublic | BindingFlags.Instance);
+            object saved = listeners.GetValue(comLan);
+            listeners.SetValue(comLan, null);
+            try
+            {
+                MethodInfo receive = typeof(ComLanViewModel).GetMethod("ComDataReceived", BindingFlags.NonPublic | BindingFlags.Instance);
+                receive.Invoke(comLan, new object[] { null, new byte[] { 0x7E, 0x07, 0x05, 0x02, 0x10, 0x02, 0xDA } });
+            }
+            finally
+            {
+                listeners.SetValue(comLan, saved);
+            }
         }
 
         [Fact]

@@ -98,9 +98,9 @@ namespace Wpf_VideoWall.ViewModel
             try
             {
                 m_serialPort.OpenSerialPort(_comValue, _comBaud, _comParity, _comData, _comStop);
-                // The handler is attached on every connect; IOPortDisConnect clears it again so
-                // repeated connect and disconnect cycles do not stack handlers.
-                m_serialPort.ComDataReceived += ComDataReceived;
+                // The handler is set (not added) on every connect, so a connect without a
+                // disconnect between does not stack handlers; IOPortDisConnect clears it again.
+                m_serialPort.ComDataReceived = ComDataReceived;
                 return m_serialPort.IsOpen;
             }
             catch
@@ -118,9 +118,8 @@ namespace Wpf_VideoWall.ViewModel
             {
                 m_serialPort.CloseSerialPort();
                 m_serialPort.ComDataReceived = null;
-                // Returns true only when the port is still open after closing, so a successful
-                // disconnect reports false.
-                return m_serialPort.IsOpen == true;
+                // Returns true when the port is closed, so a successful disconnect reports true.
+                return m_serialPort.IsOpen == false;
             }
             catch
             {
@@ -139,8 +138,8 @@ namespace Wpf_VideoWall.ViewModel
             }
             if (LanDevices.Count > 0)
             {
-                // A fresh list replaces the old one without disconnecting its clients, so
-                // CloseLanSocket should be called before reconnecting.
+                // The old clients are disconnected before a fresh list replaces them.
+                CloseLanSocket();
                 Client_OCPS = new List<IOCPClient>();
                 //初始化通讯IOCP
                 foreach (var item in LanDevices)
@@ -193,15 +192,15 @@ namespace Wpf_VideoWall.ViewModel
             {
                 return;
             }
-            // Acknowledgements are tracked only for LAN links on board type 6, yet LanDataSend
-            // waits for them on any board type of 6 or more.
-            if (MainViewInfo.IsComLan == false && MainViewInfo.BoardType == 6)
+            // Acknowledgements are tracked for LAN links on board type 6 or more, the boards
+            // LanDataSend waits for.
+            if (MainViewInfo.IsComLan == false && MainViewInfo.BoardType >= 6)
             {
                 ResponeOK(data);
             }
             // Every non-empty frame is still forwarded to subscribers after the acknowledgement
-            // check; with no subscriber this throws a null reference on the receive thread.
-            DataReceived(this, data);
+            // check; with no subscriber it is dropped.
+            DataReceived?.Invoke(this, data);
         }
         private void ComOpenState(object sender, bool e)
         {
@@ -267,9 +266,9 @@ namespace Wpf_VideoWall.ViewModel
         /// <returns></returns>
         private bool LanDataSend(byte[] data, int count = 1)
         {
-            // Checks the configured device list, not the connected clients, so it returns true
-            // even when no client is connected.
-            if (LanDevices.Count > 0)
+            // Needs a configured device and a connected client; with none connected nothing is
+            // sent and false is returned.
+            if (LanDevices.Count > 0 && Client_OCPS.Exists(c => c != null && c.Connected))
             {
                 foreach (var _client in Client_OCPS)
                 {
