@@ -64,7 +64,7 @@ namespace Wpf_VideoWall.Tests
             UtilsHelper.LogWrite(second);
 
             DateTime now = DateTime.Now;
-            string text = File.ReadAllText(AppData + "\\VideoWallControl5.0\\LocalAudit.ini" + now.Year + now.Month + now.Day + ".txt");
+            string text = File.ReadAllText(AppData + "\\VideoWallControl5.0\\LocalAudit.ini\\" + now.ToString("yyyyMMdd") + ".txt");
             Assert.Contains(first.Message, text);
             Assert.Contains(nameof(LogWriteAppendsTheExceptionEntryToTheDayFile), text);
             Assert.Contains("second", text);

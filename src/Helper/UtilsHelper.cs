@@ -22,8 +22,8 @@ namespace Wpf_VideoWall.Helper
                 Directory.CreateDirectory(LanguageSetLogPath);
             }
             DateTime now = DateTime.Now;
-            // One file per day, named by year, month and day as unpadded numbers.
-            String path = LanguageSetLogPath + now.Year.ToString() + now.Month.ToString() + now.Day.ToString()+".txt";
+            // One file per day in that folder, named yyyyMMdd.
+            String path = LanguageSetLogPath + "\\" + now.Year.ToString() + now.Month.ToString("00") + now.Day.ToString("00")+".txt";
 
             string logContext = "\r\n" + DateTime.Now.ToString() + System.Text.RegularExpressions.Regex.Unescape("\uF1CD") + ex.Message
                 + System.Text.RegularExpressions.Regex.Unescape("\uF1CD") + ex.InnerException?.ToString() +

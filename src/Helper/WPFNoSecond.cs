@@ -82,6 +82,8 @@ namespace Wpf_VideoWall.Helper
              }
             catch (Exception)
             {
+                // Rethrown, so the real cause shows instead of the load's file-not-found.
+                throw;
             }
         }
 

@@ -206,9 +206,9 @@ namespace MetroUIMenu.Rs232Cmd
         public byte[] Cmd_StringData(byte type, byte set)
         {
             string data = MainViewInfo.StringData;
-            // The buffer is sized from the untrimmed string while the payload is trimmed, so
-            // trimmed spaces leave zero bytes at the end of the frame; a null string throws here.
-            byte[] dataByte = new byte[data.Length + 1];
+            // The buffer is sized from the trimmed string, as the payload is; a null string
+            // throws here.
+            byte[] dataByte = new byte[data.Trim().Length + 1];
             // Characters outside ASCII are encoded as '?'.
             byte[] dataSend = new ASCIIEncoding().GetBytes(data.Trim());
             dataByte[0] = type;//专显字符串命令
