@@ -1,6 +1,8 @@
 using MahApps.Metro.Controls;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -105,6 +107,9 @@ namespace Wpf_VideoWall.SubPage
                     // matched as space-separated hex pairs.
                     if (rec.Contains(@"AA 55 05"))
                     {
+                        // A field is the hex text between "A0 " and " A0" of a number's ASCII
+                        // digits: "31 32 38" is 128.
+                        int Field(int from, int to) => int.Parse(Encoding.ASCII.GetString(rec.Substring(from + 3, to - from - 4).Split(' ').Select(h => Convert.ToByte(h, 16)).ToArray()));
                         if (rec.IndexOf("1B 5B 59", 0) > 0 || rec.IndexOf("1B 5B 5A", 0) > 0)
                         {
                             int idx = rec.IndexOf("A0", 0);
@@ -114,19 +119,19 @@ namespace Wpf_VideoWall.SubPage
                             // fourth overwrite the first two, so valh and valv keep the last pair.
                             // A missing marker makes IndexOf return -1, Substring throws and the
                             // catch drops the reply.
-                            valh = int.Parse(rec.Substring(idx + 1, idx1 - idx - 1));
+                            valh = Field(idx, idx1);
                             idx = idx1;
                             idx1 = rec.IndexOf("A0", idx + 1);
                             string iv = rec.Substring(idx + 1, idx1 - idx);
-                            valv = int.Parse(rec.Substring(idx + 1, idx1 - idx - 1));
+                            valv = Field(idx, idx1);
                             idx = idx1;
                             idx1 = rec.IndexOf("A0", idx + 1);
                             string sv = rec.Substring(idx + 1, idx1 - idx);
-                            valh = int.Parse(rec.Substring(idx + 1, idx1 - idx - 1));
+                            valh = Field(idx, idx1);
                             idx = idx1;
                             idx1 = rec.IndexOf("A0", idx + 1);
                             string bv = rec.Substring(idx + 1, idx1 - idx);
-                            valv = int.Parse(rec.Substring(idx + 1, idx1 - idx - 1));
+                            valv = Field(idx, idx1);
                             this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(delegate
                             {
                                 // IsSetValue is cleared while the sliders are set from a received
@@ -159,7 +164,8 @@ namespace Wpf_VideoWall.SubPage
                     string rec = convertHelper.ToHexString(data, data.Length);
                     if (MainViewInfo.Rs232Type == Rs232Type._9600)
                     {
-                        if (rec.Contains(@"49 54 45 4D: BRIGHTNESS"))
+                        // "ITEM: BRIGHTNESS" as the hex pairs of rec.
+                        if (rec.Contains(@"49 54 45 4D 3A 20 42 52 49 47 48 54 4E 45 53 53"))
                         {
                             ProcessSource(rec);
                         }
@@ -194,7 +200,11 @@ namespace Wpf_VideoWall.SubPage
         }
         void Set_Colour()
         {
-            MainViewInfo.Send_Id = byte.Parse(countBox.Text);
+            // An empty unit box (a wall with zero rows or columns) or a unit past 255 asks nothing.
+            byte id;
+            if (!byte.TryParse(countBox.Text, out id))
+                return;
+            MainViewInfo.Send_Id = id;
             // Only asks the selected unit for its values; the sliders change when the reply
             // arrives in DataReceived.
             CMDCenter.SendCMDFunction(CmdOperate.Get_Color_Patch, 0, 1);
