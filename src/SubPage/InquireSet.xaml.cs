@@ -253,6 +253,8 @@ namespace Wpf_VideoWall.SubPage
                     if (result != null)
                     {
                         temp = new byte[0];               
+                        // Markers and fields are read from the whole packet, not the last piece.
+                        s = new ConvertHelper().ToHexString(result, result.Length);
                         if (s.Contains("C0 01") && s.Contains("20 01 01"))
                         {
                             int len = s.IndexOf("C0 01") / 3;
@@ -284,24 +286,24 @@ namespace Wpf_VideoWall.SubPage
 
                       // l - 6 is the payload length after the header bytes. A length that would
                       // run past the packet is dropped.
-                      if (!PayloadInRange(data, l - 6))
+                      if (!PayloadInRange(result, l - 6))
                           break;
                       byte[] b = new byte[l - 6];
                       for (int i = 0; i < b.Length; i++)
                       {
-                          b[i] = data[i + 5];
+                          b[i] = result[i + 5];
                       }
                       DataReceivedText(b);
                   }
                   break;
               case 0xF6:
                   {
-                      if (!PayloadInRange(data, l - 6))
+                      if (!PayloadInRange(result, l - 6))
                           break;
                       byte[] id = new byte[l - 6];
                       for (int i = 0; i < id.Length; i++)
                       {
-                          id[i] = data[i + 5];
+                          id[i] = result[i + 5];
                       }
                       DataReceivedId(id);
                   }
@@ -355,9 +357,12 @@ namespace Wpf_VideoWall.SubPage
                 check = true;
                 DispatcherHelper.DoEvents();
                 int key = inquirBox.SelectedIndex;
-                // The selected panel number becomes the target ID. Byte.Parse throws for walls
-                // with more than 255 panels.
-                MainViewInfo.Send_Id = Byte.Parse(countBox.Text);
+                // The selected panel number becomes the target ID; a panel past 255 has no ID and
+                // is not asked.
+                byte id;
+                if (!Byte.TryParse(countBox.Text, out id))
+                    return;
+                MainViewInfo.Send_Id = id;
 
                 if (MainViewInfo.BoardType > 4)
                 {
