@@ -2,6 +2,7 @@ using MahApps.Metro.Controls;
 using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Wpf_VideoWall.ViewModel;
@@ -35,7 +36,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
             this.protocolModels = viewModel.ProtocolModels;
         }
 
-        private void ShowResultDialog(bool success = false)
+        private void ShowResultDialog(bool success = false, bool removed = false)
         {
             string affirmativeButtonText = "";
             string message = "";
@@ -45,13 +46,13 @@ namespace Wpf_VideoWall.SubPage.Matrix
                 bool flag3 = MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANS;
                 if (flag3)
                 {
-                    message = "添加成功！";
+                    message = removed ? "删除成功！" : "添加成功！";
                     affirmativeButtonText = "确定";
                 }
                 bool flag4 = MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT;
                 if (flag4)
                 {
-                    message = "添加成功！";
+                    message = removed ? "刪除成功！" : "添加成功！";
                     affirmativeButtonText = "確認";
                 }
             }
@@ -106,7 +107,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
                         this.matrixViewModel.matrixInfoList.RemoveAt(this.matrixViewModel.MatrixIDList.IndexOf(this.name.Text));
                         this.matrixViewModel.MatrixIDList.Remove(this.name.Text);
                         this.matrixViewModel.Save_UserProtocol();
-                        this.ShowResultDialog(true);
+                        this.ShowResultDialog(true, true);
                         break;
                     }
                 }
@@ -149,7 +150,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
             }
             MatrixProtocolModel matrixProtocolModel = new MatrixProtocolModel
             {
-                Id = this.matrixViewModel.ProtocolModels.Count + 1,
+                Id = this.matrixViewModel.ProtocolModels.Select(p => p.Id).DefaultIfEmpty().Max() + 1,
                 Name = this.name.Text,
                 Type = this.m_type.Text,
                 Cmd = text.Trim(),
@@ -204,7 +205,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
             }
             MatrixProtocolModel matrixProtocolModel = new MatrixProtocolModel
             {
-                Id = this.matrixViewModel.ProtocolModels.Count + 1,
+                Id = this.matrixViewModel.ProtocolModels.Select(p => p.Id).DefaultIfEmpty().Max() + 1,
                 Name = this.name.Text,
                 Type = this.m_type.Text,
                 Cmd = text.Trim(),
