@@ -100,6 +100,11 @@ namespace Wpf_VideoWall.SubPage
                 if (this.m_pollScreenList.Contains(tag))
                 {
                     this.m_pollScreenList.Remove(tag);
+                    // A list cut short before the next screen starts the round again at its first.
+                    if (this.selectScreen_count >= this.m_pollScreenList.Count)
+                    {
+                        this.selectScreen_count = 0;
+                    }
                 }
             }
         }
@@ -112,7 +117,12 @@ namespace Wpf_VideoWall.SubPage
             }
             if (this.m_pollScreenList.Count > 0)
             {
-                int time = int.Parse(this.times.Text);
+                int time;
+                // Pasted text, zero, or more seconds than the timer holds starts nothing.
+                if (!int.TryParse(this.times.Text, out time) || time < 1 || time > int.MaxValue / 1000)
+                {
+                    return;
+                }
                 this.dispatcherTimer.Interval = new TimeSpan(0,0,time);
                 this.dispatcherTimer.Start();
                 this.stop.IsEnabled = true;
