@@ -57,7 +57,15 @@ namespace Wpf_VideoWall.SubPage
             if (string.IsNullOrEmpty(sn_num.Text))
                 return;
 
-            uint num = uint.Parse(sn_num.Text);
+            uint num;
+            if (!uint.TryParse(sn_num.Text, out num))
+            {
+                // Digits past the uint range are over the cap below too; other (pasted) text sends
+                // nothing.
+                if (new Regex("[^0-9]").IsMatch(sn_num.Text))
+                    return;
+                num = uint.MaxValue;
+            }
             // Panels are numbered row by row from 1. For example, row 2, column 3 on a wall 4
             // columns wide gives 3 + 1*4 = 7. The cast to byte keeps only the low 8 bits.
             byte id = (byte)(int.Parse(columns.Text) + (int.Parse(rows.Text) - 1) * MainViewInfo.V_Colu);

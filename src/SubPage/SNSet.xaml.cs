@@ -44,9 +44,16 @@ namespace Wpf_VideoWall.SubPage
 
             try
             {
-                // The input filter allows only digits, but pasted text or a value beyond int range
-                // can still make Parse throw. The catch below then swallows it.
-                int sN = int.Parse(sn.Text);
+                // The input filter allows only digits, but text can still be pasted.
+                int sN;
+                if (!int.TryParse(sn.Text, out sN))
+                {
+                    // Digits beyond int range are over the clamp below too; other text sends
+                    // nothing.
+                    if (new Regex("[^0-9]").IsMatch(sn.Text))
+                        return;
+                    sN = int.MaxValue;
+                }
 
                 // 16777215 is 0xFFFFFF, the largest value that fits in 24 bits. Larger entries are
                 // clamped, and the box is rewritten so the user sees the value actually sent.

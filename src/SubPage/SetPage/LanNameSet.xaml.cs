@@ -55,9 +55,9 @@ namespace Wpf_VideoWall.SubPage.SetPage
 
         private void nameBox_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
         {
-            // Blocks further keys once the text exceeds 25 characters. That includes editing keys
-            // and arrows, and pasted text is not limited.
-            if((sender as System.Windows.Controls.TextBox).Text.Length > 25)
+            // Blocks further keys once the text exceeds 25 characters, save Backspace and Delete
+            // so it can be shortened. That includes arrows, and pasted text is not limited.
+            if((sender as System.Windows.Controls.TextBox).Text.Length > 25 && e.Key != System.Windows.Input.Key.Back && e.Key != System.Windows.Input.Key.Delete)
             {
                 e.Handled = true;
             }

@@ -42,7 +42,8 @@ namespace Wpf_VideoWall.SubPage.SetPage
                 this.time_set.IsEnabled = false;
             }
             // This is set last because checking it runs SelectOn_Checked, which syncs the stop box
-            // and the enabled state from the power-on flag.
+            // and the enabled state from the power-on flag, so that flag takes the saved state.
+            this.powerOnStopped = TimerSetModel.check;
             this.select_on.IsChecked = new bool?(true);
         }
 
