@@ -43,6 +43,11 @@ namespace Wpf_VideoWall.Tests
             CASDK2Ca200.SetReading(250, 0.3127, 0.329);
             var d = ca410.GetMeterMeasure_Data();
             Assert.Equal((250.0, 0.3127, 0.329), (d.Lv, d.sx, d.sy));
+            // The probe is lost while the meter counts as open: no reading, not zeros.
+            var sdk = (CASDK2Ca200)typeof(Meter_CA410).GetField("Ca200", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ca410);
+            sdk.AutoDisconnect();
+            Assert.Null(ca410.GetMeterMeasure_Data());
+            sdk.AutoConnect();
             Assert.True(ca410.CloseConnect_Meter());
             Assert.Null(ca410.GetMeterMeasure_Data());
 

@@ -145,16 +145,17 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
             double isy = 0.0;
 
             Check_CASDK2Cmd(_ca.put_DisplayMode(0));
-            Check_CASDK2Cmd(_ca.Measure());
+            bool failed = Check_CASDK2Cmd(_ca.Measure());
 
-            Check_CASDK2Cmd(_probe.get_Lv(ref iLv));
-            Check_CASDK2Cmd(_probe.get_sx(ref isx));
-            Check_CASDK2Cmd(_probe.get_sy(ref isy));
+            failed |= Check_CASDK2Cmd(_probe.get_Lv(ref iLv));
+            failed |= Check_CASDK2Cmd(_probe.get_sx(ref isx));
+            failed |= Check_CASDK2Cmd(_probe.get_sy(ref isy));
 
             Console.WriteLine("Measurement result (Lv)=" + iLv.ToString() + " (sx)=" + isx.ToString() + " (sy)=" + isy.ToString());
             Check_CASDK2Cmd(_ca.put_DisplayMode(0));
 
-            return new ColorMeasureData() { Lv = iLv, sx = isx, sy = isy };
+            // A failed measurement or read gives no reading, as a closed meter does.
+            return failed ? null : new ColorMeasureData() { Lv = iLv, sx = isx, sy = isy };
         }
 
         /// <summary>
@@ -176,13 +177,12 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
 
 
         /// <summary>
-        /// The callback returns the last stored error code, which may come from an earlier command
-        /// if CalZero succeeds.
+        /// The callback returns 0 when CalZero succeeds, else the error code it stored.
         /// </summary>
         int _ExeCalZero_CA410(int result)
         {
 
-            Check_CASDK2Cmd(_ca.CalZero());
+            if (!Check_CASDK2Cmd(_ca.CalZero())) return 0;
 
             return (KKO_ERROR_CODE);
 
@@ -209,7 +209,8 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
         }
 
         /// <summary>
-        /// Returns null until a connect has succeeded, so callers must check for it.
+        /// Returns null until a connect has succeeded, or when a measurement fails, so callers must
+        /// check for it.
         /// </summary>
         public ColorMeasureData GetMeterMeasure_Data()
         {
