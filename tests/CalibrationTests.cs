@@ -122,6 +122,30 @@ namespace Wpf_VideoWall.Tests
             return (0.300 + 0.001 * r, 0.320 - 0.001 * b, 300 + r + 4 * g + b);
         }
 
+        [Fact]
+        public void PanelThatNeverRepliesFailsTheCommand()
+        {
+            MainViewInfo.IsComLan = false;
+            MainViewInfo.BoardType = 5;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var com = ComLanViewModel.GetComLan();
+            com.InitLANConfig(new List<LanDeviceModel> { new LanDeviceModel { ip = "127.0.0.1", port = ((IPEndPoint)listener.LocalEndpoint).Port } });
+            var manager = WBAdjustControlManager.GetInstance();
+            manager.NormalCommandTimeout = 50;
+            try
+            {
+                Assert.True(com.SetComLan_Connect());
+                Assert.ThrowsAny<Exception>(() => manager.SetRGB(128, 128, 128));
+            }
+            finally
+            {
+                manager.NormalCommandTimeout = 2000;
+                com.SetComLan_DisConnect();
+                listener.Stop();
+            }
+        }
+
         static byte Crc(IEnumerable<byte> bytes)
         {
             return (byte)(0xFF - (bytes.Sum(b => b) & 0xFF));

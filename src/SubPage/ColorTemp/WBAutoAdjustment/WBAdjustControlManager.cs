@@ -144,7 +144,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
 
         private void ExecuteCmd(byte[] cmdData, int timeout)
         {
-            // A CommandResendCount of 0 or less means the command is never sent.
+            // A CommandResendCount of 0 or less means the command is never sent, and it fails.
             for (var i = 0; i < CommandResendCount; i++)
             {
                 // Reset before each send so a signal left from an earlier reply cannot count as
@@ -161,13 +161,14 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                     throw new Exception(@"调色操作发送数据包时发生错误.", ex);
                 }
 
-                // After every attempt times out, the loop simply ends and the caller gets no
-                // error; only a send failure throws.
+                // A reply ends the command; after every attempt times out it fails like a send.
                 if (_autoResetEvent.WaitOne(timeout))
                 {
-                    break;
+                    return;
                 }
             }
+
+            throw new Exception(@"调色操作等待回复超时.");
         }
 
         private byte[] CreateCmd(byte p1, byte p2, byte p3, byte p4)
@@ -235,10 +236,10 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
 
-            // The pause happens even after a successful wait, and the same shared array is
-            // returned each time, so a later reply overwrites what the caller holds.
+            // The pause happens even after a successful wait. The caller gets its own copy, so a
+            // later reply does not change what it holds.
             Thread.Sleep(300);
-            return _getRgbResult;
+            return (byte[,])_getRgbResult.Clone();
         }
 
         /// <summary>
