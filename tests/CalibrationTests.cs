@@ -113,13 +113,100 @@ namespace Wpf_VideoWall.Tests
         }
 
         /// <summary>
-        /// The meter's view of a panel: x and y move 0.001 per red / blue step, Lv 1, 4 and 1 per
-        /// red, green and blue step.
+        /// The meter's view of a panel: x and y move 0.001 per red / blue step (red no more past
+        /// 140), Lv 1, 4 and 1 per red, green and blue step.
         /// </summary>
         static (double x, double y, double lv) Reading(byte[,] gains, int mode)
         {
             int r = gains[mode, 0] - 128, g = gains[mode, 1] - 128, b = gains[mode, 2] - 128;
-            return (0.300 + 0.001 * r, 0.320 - 0.001 * b, 300 + r + 4 * g + b);
+            return (0.300 + 0.001 * Math.Min(r, 12), 0.320 - 0.001 * b, 300 + r + 4 * g + b);
+        }
+
+        /// <summary>
+        /// A panel the engine drives directly: keeps the colour mode, the gains of each mode and
+        /// whether it is in adjustment mode, and points the CA-410 reading at what See makes of it.
+        /// </summary>
+        class Panel : IAdjustController
+        {
+            public byte[,] Gains = new byte[4, 3];
+            public Func<byte[,], int, (double x, double y, double lv)> See = Reading;
+            public int Mode;
+            public bool Adjusting;
+            public int CommandResendCount { get; set; }
+            public int NormalCommandTimeout { get; set; }
+            public byte CommandId { get; set; }
+            public void EnterWBAdjustMode() { Adjusting = true; }
+            public void LeaveWBAdjustmentMode() { Adjusting = false; }
+            public void TurnWhitePatternOn() { }
+            public void TurnWhitePatternOff() { }
+            public byte[,] GetRGB() { return (byte[,])Gains.Clone(); }
+            public void SwitchColorMode(int mode) { Mode = mode; SetRGB(Gains[mode, 0], Gains[mode, 1], Gains[mode, 2]); }
+            public void CopyDataToAllSource() { }
+            public void SetRGB(int r, int g, int b)
+            {
+                (Gains[Mode, 0], Gains[Mode, 1], Gains[Mode, 2]) = ((byte)r, (byte)g, (byte)b);
+                var m = See(Gains, Mode);
+                CASDK2Ca200.SetReading(m.lv, m.x, m.y);
+            }
+        }
+
+        /// <summary>
+        /// A panel with these gains in every mode, shown in Normal mode, and the CA-410 opened.
+        /// </summary>
+        static Panel PanelAt(int r, int g, int b)
+        {
+            var panel = new Panel();
+            for (int mode = 0; mode < 4; mode++)
+                (panel.Gains[mode, 0], panel.Gains[mode, 1], panel.Gains[mode, 2]) = ((byte)r, (byte)g, (byte)b);
+            panel.SwitchColorMode(ColorMode.Normal);
+            MainViewInfo.ColorMeter = new Meter_CA410();
+            MainViewInfo.IsMeterOpen = MainViewInfo.ColorMeter.StartConnect_Meter();
+            return panel;
+        }
+
+        [Fact]
+        public void EngineGivesUpOnAnUnreachableTargetAndLeavesAdjustmentMode()
+        {
+            var engine = WBAutoAdjustControl.GetInstance();
+            engine.ToggleWhitePatternDelay = 50;
+            var panel = PanelAt(128, 128, 128);
+            // x 0.320 needs red at 148, past the 140 where red stops moving x; with the Lv target
+            // not Specific the engine retries without it.
+            var config = new WbAdjustConfig(ColorMode.Normal, 0.320, 0.316, 290, 0.002, 5, LvMode.Percentage, LvMode.Specific)
+            {
+                AdjustIdList = new List<int> { 1 },
+                Options = WBAutoAdjustmentOptions.None
+            };
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => Task.Run(() => engine.BeginAdjust(panel, config)).Wait(TimeSpan.FromSeconds(30)));
+                Assert.False(panel.Adjusting);
+            }
+            finally
+            {
+                MainViewInfo.IsMeterOpen = false;
+            }
+        }
+
+        [Fact]
+        public void StepDataAreMeasuredWhenStoredGainsLieNextToTheLowerBound()
+        {
+            var engine = WBAutoAdjustControl.GetInstance();
+            // Red 119 reads as red 118: 0.0004 per red / blue step, cut to three decimals.
+            var panel = PanelAt(118, 118, 118);
+            panel.Gains[ColorMode.Normal, 0] = 119;
+            panel.See = (g, mode) => (0.290 + 0.0004 * (g[mode, 0] - 118), 0.330 - 0.0004 * (g[mode, 2] - 118), 240 + 4 * (g[mode, 1] - 118));
+            typeof(WBAutoAdjustControl).GetField("_device", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(engine, panel);
+            try
+            {
+                var run = Task.Run(() => engine.MeasureColorTemperatureDeltaData());
+                Assert.True(run.Wait(TimeSpan.FromSeconds(10)), "the step data were not measured");
+                Assert.Equal((0.0004, 4.0, 0.0004), (Math.Round(run.Result.DeltaSx, 6), run.Result.DeltaLv, Math.Round(run.Result.DeltaSy, 6)));
+            }
+            finally
+            {
+                MainViewInfo.IsMeterOpen = false;
+            }
         }
 
         [Fact]

@@ -358,8 +358,9 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 }
 
                 // A failure in Specific brightness mode ends the whole run through an exception,
-                // which BeginAdjust catches. Any other mode retries without the brightness target.
-                if (config.LvTargetMode == LvMode.Specific)
+                // which BeginAdjust passes on. Any other mode retries without the brightness target,
+                // at most SaturationCountUpperLimit times.
+                if (config.LvTargetMode == LvMode.Specific || regardlessOfLv >= SaturationCountUpperLimit)
                 {
                     throw new Exception();
                 }
@@ -787,11 +788,12 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             // 設定色溫模式。
             _device.SwitchColorMode(ColorMode.Normal);
             var isMeasurementComplete = false;
+            var steadyPasses = 0;
             var colorTemperatureDeltaData = new ColorTemperatureDeltaData();
 
             // Sets all gains to the lower bound and measures. The loop ends when the reading
             // shifted noticeably, or when it stayed steady and the stored Normal gains already
-            // equal the lower bound.
+            // equal the lower bound, or on a second steady pass, which reads only the lower bound.
             while (!isMeasurementComplete)
             {
                 _measurement.Measure();
@@ -805,7 +807,8 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                     Math.Abs(prevSy) <= 0.0005 &&
                     Math.Abs(prevLv) <= 3)
                 {
-                    if (rgbValues[ColorMode.Normal, RGB.Red] == RGBStepLengthMeasurement_LowerBound &&
+                    if (++steadyPasses > 1 ||
+                        rgbValues[ColorMode.Normal, RGB.Red] == RGBStepLengthMeasurement_LowerBound &&
                         rgbValues[ColorMode.Normal, RGB.Green] == RGBStepLengthMeasurement_LowerBound &&
                         rgbValues[ColorMode.Normal, RGB.Blue] == RGBStepLengthMeasurement_LowerBound)
                     {
@@ -967,11 +970,13 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             }
             catch
             {
+                // A failed run takes the panel out of adjustment mode and passes the error on.
+                device.LeaveWBAdjustmentMode();
+                throw;
             }
             finally
             {
-                // Runs on success and on any exception, because the catch block above swallows
-                // every error.
+                // Runs on success and on any exception.
                 this.AutoAdjusting = false;
             }
         }
