@@ -996,7 +996,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                 // maxGain.
                                 if (currentGains[GetColorTempIndex(), 1] >= 220)
                                 {
-                                    currentGains[GetColorTempIndex(), 0] = 220;
+                                    currentGains[GetColorTempIndex(), 1] = 220;
                                     maxGain = currentGains[GetColorTempIndex(), 1];
                                     step = 14;
                                     break;
@@ -1379,7 +1379,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             {
                                 if (Difference(ucMeasure_Sx, uCompare_Sx) > 100)
                                     gainStep = (byte) (Difference(ucMeasure_Sx, uCompare_Sx) / 35 * 3);
-                                else if (Difference(ucMeasure_Sy, uCompare_Sy) > 50)
+                                else if (Difference(ucMeasure_Sx, uCompare_Sx) > 50)
                                     gainStep = (byte) new Random().Next(2, 3);
                                 else if (Difference(ucMeasure_Sx, uCompare_Sx) > 30)
                                     gainStep = (byte) new Random().Next(1, 2);
@@ -1685,7 +1685,6 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         step = 121;
                     break;
                 case 121:
-                    waitCount = 0;
                     if (CheckAck())
                     {
                         if (finishState == 3)
