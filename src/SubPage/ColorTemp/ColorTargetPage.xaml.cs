@@ -35,12 +35,12 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             double temp;
             if (sx > 0.2)
             {
-                temp = (sx - 0.2) * 3 / 0.010;
+                temp = System.Math.Round((sx - 0.2) * 3 / 0.010, 6);
                 temp = 115 + (int)temp;
             }
             else
             {
-                temp = (0.2 - sx) * 3 / 0.010;
+                temp = System.Math.Round((0.2 - sx) * 3 / 0.010, 6);
                 temp = 115 - temp;
             }
             return (int)temp;
@@ -55,12 +55,12 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             double temp;
             if (sy > 0.4)
             {
-                temp = (sy - 0.4) * 3 / 0.010;
+                temp = System.Math.Round((sy - 0.4) * 3 / 0.010, 6);
                 temp = 190 - (int)temp;
             }
             else
             {
-                temp = (0.4 - sy) * 3 / 0.010;
+                temp = System.Math.Round((0.4 - sy) * 3 / 0.010, 6);
                 temp = 190 + (int)temp;
             }
             return (int)temp;
