@@ -20,8 +20,10 @@ namespace Wpf_VideoWall.SubPage.SetPage
             // Sends the request once before polling. The reply is expected to arrive in
             // MainViewInfo.StringData.
             CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_LanName, 0, 1);
-            // Waits for that send to finish and its reply, as a retry sent at once is refused.
-            System.Threading.Thread.Sleep(1500);
+            // With no name read yet, waits for that send to finish and its reply, as a retry sent
+            // at once is refused.
+            if (string.IsNullOrEmpty(MainViewInfo.StringData))
+                System.Threading.Thread.Sleep(1500);
             int times = 0;
             // Retries at most three more times, 1.5 s apart, so the constructor can block for
             // about 6 s. If no reply arrives, the box shows whatever StringData held, possibly
