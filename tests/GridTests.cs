@@ -57,6 +57,24 @@ namespace Wpf_VideoWall.Tests
             MainViewInfo.BoardType = 0;
             new GridViewModel().ResetScreenList();
             Assert.Equal(Enumerable.Range(1, 6).Select(i => "Screen" + i), new GridViewModel().GetScreenList());
+
+            // Asked twice, one view model gives the defaults once.
+            var grid = new GridViewModel();
+            grid.GetScreenList();
+            Assert.Equal(6, grid.GetScreenList().Count);
+        }
+
+        [Fact]
+        public void ReportedSourceNumberGivesTheNameWhoseCommandSendsIt()
+        {
+            // board type: source number reported / name, as the source frames above carry them
+            string[] reports = { "0:6/VGA 0:2/OPS 0:5/USB", "1:6/VGA", "3:1/HDMI1 3:2/DVI", "6:3/DP1" };
+            var grid = new GridViewModel();
+            foreach (string[] r in reports.SelectMany(t => t.Split(' ')).Select(t => t.Split(':', '/')))
+            {
+                MainViewInfo.BoardType = int.Parse(r[0]);
+                Assert.Equal(r[2], grid.GetInputSource(int.Parse(r[1])));
+            }
         }
 
         [Fact]

@@ -193,15 +193,15 @@ namespace Wpf_VideoWall.ViewModel
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SetSaveScreenList(ObservableCollection<string> list)
         {
-            // Any failure while saving is swallowed. In that case the screen list is not written,
-            // and the caller is not told.
+            // A failure while saving is shown to the user; the screen list is then not written.
             try
             {
                 SerializeModel.PathFile = _localRoamingFolder + "ListScreen.xml";
                 SerializeModel.XMLSerialize(list);
             }
-            catch 
+            catch (Exception ex)
             {
+                new Helper.MessageHelper().TipMessage(ex.Message);
             }
         }
 
@@ -246,6 +246,7 @@ namespace Wpf_VideoWall.ViewModel
             {
                 len = 10;
             }
+            ScreenList = new ObservableCollection<string>();
             for (int i = 1; i <= len; i++)
             {
                 // A SoftLanguage of 3 gives the Chinese prefix, so the defaults run from 大屏幕1 to
@@ -259,7 +260,7 @@ namespace Wpf_VideoWall.ViewModel
                     str = "Screen" + i.ToString();
                 }
                 
-                // The defaults are added to the ScreenList field, and that same collection is
+                // The defaults are added to a fresh ScreenList collection, and that same one is
                 // returned, so the caller holds the field itself.
                 ScreenList.Add(str);
             }
@@ -289,11 +290,16 @@ namespace Wpf_VideoWall.ViewModel
                 else if (key == 6)
                     inputStr = list[2];
             }
+            else if (MainViewInfo.BoardType < 5)
+            {
+                // Board types 0 to 4 report the source number their source command sends, which
+                // GetsourceIndex gives for each name; a key no name has returns null.
+                inputStr = list.Find(s => GetsourceIndex(s) == key);
+            }
             else
             {
-                // The key is used directly as a position in the source list. It must fall inside
-                // that list, and the board type must be one that GetSourceList knows, or the
-                // lookup fails.
+                // Board type 6 lists its sources in the order of their numbers, so the key is used
+                // directly as a position in the source list. It must fall inside that list.
                 inputStr = list[key];
             }
 
