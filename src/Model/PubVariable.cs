@@ -30,7 +30,7 @@ namespace Wpf_VideoWall.Model
         public readonly string cmd_HiView4 = "23 <ID> 00 <LEN> 04 [<OUTPUT-1> <INPUT-1> 56]... FF";
         public readonly string cmd_HiView5 = "C5 B1 <ID> <TYPE> <LEN> 15 52 <INPUT> [<OUTPUT>]... <SUM>";
         public readonly string cmd_HiView6 = @"???<ID>?<INPUT:00>[<OUTPUT:00>TV\n]...; all: ???<ID>?<INPUT:00>\nSV\n";
-        public readonly string cmd_HiView7 = "FF <ID> <TYPE> <INPUT> <OUTPUT> AA";
+        public readonly string cmd_HiView7 = "FF <ID> <TYPE> <INPUT> [<OUTPUT>]... AA";
         public readonly string cmd_HiView8 = "96 <ID> 01 <LEN> <TYPE> [<OUTPUT-1> <INPUT-1>]... <CHK>";
         public readonly string cmd_HiView9 = "F4 <INPUT> 21 <OUTPUT> <ID> 00 <SUM>";
         public readonly string cmd_HiView10 = @"<INPUT>Y[<OUTPUT>W]...\r\n; all: <INPUT>ALL\r\n";
@@ -48,7 +48,7 @@ namespace Wpf_VideoWall.Model
         public readonly string cmd_HiView22 = "[FF <INPUT> 00 81 <OUTPUT> 00 00 <SUM> FF <INPUT> 00 80 <OUTPUT> 00 00 <SUM>]...";
         public readonly string cmd_HiView23 = "[F4 00 20 <OUTPUT> 00 00 <CHK> 00 F4 <INPUT> 21 <OUTPUT> 00 00 <CHK> 00]...";
         public readonly string cmd_HiView24 = "96 <ID> 01 <LEN> A0 [<OUTPUT-1> <INPUT-1>]... 00";
-        public readonly string cmd_HiView25 = "FF <ID> 09 <INPUT> <OUTPUT> AA";
+        public readonly string cmd_HiView25 = "FF <ID> 09 <INPUT> [<OUTPUT>]... AA";
         public readonly string cmd_HiView26 = @"\r<ID><TYPE><INPUT>X[<OUTPUT>]...\r\n";
         public readonly string cmd_HiView27 = @"X<INPUT:00>\n[<OUTPUT:00>]...\r\n";
         public readonly string cmd_HiView28 = @"[<PREFIX of ID><OUTPUT:00>*AV<INPUT:00>\r]...";

@@ -37,7 +37,7 @@ namespace Wpf_VideoWall.SubViews
         /// <summary>
         /// byte数组是作为发送指令的数组作用
         /// </summary>
-        byte[] buffer = new byte[128];
+        byte[] buffer = new byte[256];
 
         readonly MetroWindowBase MetroBase;
 
@@ -314,7 +314,7 @@ namespace Wpf_VideoWall.SubViews
                 {
                     int k = j + 1 + i * MainViewInfo.V_Colu;
                     // Screen numbers are stored as single bytes, so walls with more than 255
-                    // screens wrap around; the shared buffer holds 128 entries.
+                    // screens wrap around; the shared buffer holds 256 entries.
                     buffer[t] = (byte)k;
                     t++;
                     count = t;
@@ -434,7 +434,7 @@ namespace Wpf_VideoWall.SubViews
             // then throws.
             string strInput = "";
             string str = "";
-            byte[] buf = new byte[256];
+            byte[] buf = new byte[Math.Max(256, 18 * count)];
             byte screenID = 0;
             byte ScreenG = 0;
             byte iSecret = 0;
@@ -997,9 +997,9 @@ namespace Wpf_VideoWall.SubViews
                 {
                     buf[4 + i] = buffer[channel + i];
                 }
-                // Byte 5 is always set to 0xAA after the outputs are written.
-                buf[5] = 0xAA;
-                Array.Resize(ref buf, 6);
+                // 0xAA follows the last output.
+                buf[4 + count] = 0xAA;
+                Array.Resize(ref buf, 5 + count);
                 return buf;
             }
             else if (matrix_Type == 9)
@@ -1931,8 +1931,8 @@ namespace Wpf_VideoWall.SubViews
                     buf[4 + i] = buffer[i + channel];
                 }
 
-                buf[5] = 0xAA;
-                Array.Resize(ref buf, 6);
+                buf[4 + count] = 0xAA;
+                Array.Resize(ref buf, 5 + count);
                 return buf;
             }
             else if (matrix_Type == 27)
@@ -2770,9 +2770,15 @@ namespace Wpf_VideoWall.SubViews
             else if (matrix_Type == 42)
             {
 
-                // Only AV, VGA and DisplayPort headers are parsed here; any other header leaves
-                // the input empty.
-                if (input.Contains("AV"))
+                if (input.Contains("HDMI"))
+                {
+                    strInput = input.Substring(4, input.Length - 4);
+                }
+                else if (input.Contains("USB_TypeC"))
+                {
+                    strInput = input.Substring(9, input.Length - 9);
+                }
+                else if (input.Contains("AV"))
                 {
 
                     strInput = input.Substring(2, input.Length - 2);
@@ -3011,10 +3017,10 @@ namespace Wpf_VideoWall.SubViews
                             if (protocolSingle.IsHex)
                             {
 
-                                // In hex mode the frame is split on spaces and each part goes
-                                // through byte.Parse, so every part must be a decimal number
-                                // from 0 to 255.
-                                string[] array = str3.Split(' ');
+                                // In hex mode the frame, less its [Hex] mark, is split on spaces
+                                // and each part goes through byte.Parse, so every part must be a
+                                // decimal number from 0 to 255.
+                                string[] array = str3.Replace("[Hex]", "").Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                                 for (int i = 0; i < array.Length; i++)
                                 {
                                     buf[i] = byte.Parse(array[i]);
@@ -3035,14 +3041,14 @@ namespace Wpf_VideoWall.SubViews
                         }
 
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        new Helper.MessageHelper().TipMessage(ex.Message);
                     }
                 }
 
                 // A missing file, an empty list, a bad entry or any exception returns null, and
-                // the caller then sends nothing.
+                // the caller then sends nothing; an exception is shown to the user.
                 return null;
             }
 
