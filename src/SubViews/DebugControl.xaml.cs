@@ -114,7 +114,7 @@ namespace Wpf_VideoWall.SubViews {
                     }
                     text = text.TrimEnd().ToUpper();
                     // Convert.ToByte with base 16 throws on a bad token, and the catch below then
-                    // drops the whole command, so nothing is sent.
+                    // drops the whole command and prints the error, so nothing is sent.
                     String[] arrOutput = text.Trim().Split(' ');
                     buffer = new byte[arrOutput.Length];
                     for (int i = 0; i < arrOutput.Length; i++) {
@@ -128,7 +128,7 @@ namespace Wpf_VideoWall.SubViews {
                 // bytes are shown in the log.
                 ViewModel.ComLanViewModel.GetComLan().Send_PjCmdAata(buffer, 1);
             }
-            catch (Exception) {}
+            catch (Exception ex) { SendPrint(ex.Message); }
         }
 
         private void clear_Click(object sender, RoutedEventArgs e) {

@@ -191,11 +191,11 @@ namespace Wpf_VideoWall.ViewModel
             get => _MatrixAddr;
             set
             {
-                // int.Parse throws on empty or non-numeric text, and the field has already been
-                // updated by then.
+                // Empty or non-numeric text gives 0, so the model follows the field.
                 if (Set(ref _MatrixAddr, value))
                 {
-                    MainViewInfo.MatrixModel.MatrixIdAddr = int.Parse(value);
+                    int.TryParse(value, out int addr);
+                    MainViewInfo.MatrixModel.MatrixIdAddr = addr;
                 }
             }
         }
@@ -208,7 +208,8 @@ namespace Wpf_VideoWall.ViewModel
             {
                 if (Set(ref _MatrixChannel, value))
                 {
-                    MainViewInfo.MatrixModel.MatrixChannel = int.Parse(value);
+                    int.TryParse(value, out int channel);
+                    MainViewInfo.MatrixModel.MatrixChannel = channel;
                 }
             }
         }
@@ -235,9 +236,9 @@ namespace Wpf_VideoWall.ViewModel
                 SerializeModel.PathFile = filePath;
                 SerializeModel.XMLSerialize(ProtocolModels);
             }
-            catch
+            catch (Exception ex)
             {
-
+                new Helper.MessageHelper().TipMessage(ex.Message);
             }
         }
         public void Read_UserProtocol()
