@@ -3347,10 +3347,12 @@ namespace Wpf_VideoWall.SubViews
             {
                 return;
             }
-            // Data is passed on only while a colour (7) or capture (8) window is marked current.
+            // Data is passed on only while a colour (7) or capture (8) window is marked current;
+            // the page subscribes after CrrutenPage is set and is dropped on close, so a frame may
+            // find no handler and is then dropped.
             if (MainViewInfo.CrrutenPage == 7|| MainViewInfo.CrrutenPage==8)
             {
-                ReceiveData( data);
+                ReceiveData?.Invoke(data);
             }
         }
 
