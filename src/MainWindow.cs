@@ -139,7 +139,7 @@ namespace Wpf_VideoWall
             menuWindow.BorderBrush = null;
             menuWindow.GlowBrush = Brushes.Black;
             menuWindow.ResizeMode = ResizeMode.NoResize;
-            menuWindow.Closed += delegate (object y, EventArgs z)
+            menuWindow.Closed += delegate (object sender, EventArgs e)
             {
                 // Closing any settings window sets CrrutenPage back to 0 and drops the page's
                 // ReceiveData handler. After that, incoming frames go to the board-type check
@@ -173,9 +173,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Set Page UI.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void Tile_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Tile_Click(object sender, RoutedEventArgs e)
         {
             // Only one settings window can be open at a time. Clicks on other tiles do nothing
             // until the Closed handler clears menuWindow.
@@ -183,11 +183,11 @@ namespace Wpf_VideoWall
             {
                 return;
             }
-            var d = b as Tile;
+            var tile = sender as Tile;
             // The Tag must hold an integer. Tags 1 to 10 come from the tiles, and the language
             // tile uses Lang_Click instead.
-            int getTag = int.Parse(d.Tag.ToString());
-            string getWinTitle = d.Title;
+            int getTag = int.Parse(tile.Tag.ToString());
+            string getWinTitle = tile.Title;
             // Only tags 1 to 6 become the current page. About, Other, Matrix and Admin leave
             // CrrutenPage as it was. ReceiveData1 uses CrrutenPage to decide where incoming bytes
             // go.
@@ -343,9 +343,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Show Lanmenu .
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void Lang_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Lang_Click(object sender, RoutedEventArgs e)
         {
             Lanmenu.PlacementTarget = Lang;
             Lanmenu.IsOpen = true;
@@ -514,7 +514,7 @@ namespace Wpf_VideoWall
         #endregion APP XML
 
         #region Windows运行方式
-        private void Window_Closed(object b, EventArgs c)
+        private void Window_Closed(object sender, EventArgs e)
         {
             // The grid layout and settings are saved before Environment.Exit. Exit ends the
             // process at once, so nothing after it runs.
@@ -531,9 +531,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// The Translation Move.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void Window_Loaded(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // 获取本窗口的句柄
             HwndSource hWndSource = PresentationSource.FromVisual(this) as HwndSource;
@@ -567,9 +567,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// The Data Receive.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void ReceiveData1(object b, byte[] c)//从COM/Lan 收到消息
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ReceiveData1(object sender, byte[] data)//从COM/Lan 收到消息
         {
 
             // Bytes are sent to the page that is open. Pages 2, 4, 5 and 6 get them through the
@@ -582,25 +582,25 @@ namespace Wpf_VideoWall
             {
                 // The page subscribes after CrrutenPage is set and is dropped on close, so a frame
                 // may find no handler; it is then dropped.
-                ReceiveData?.Invoke(c);
+                ReceiveData?.Invoke(data);
             }
             else if (MainViewInfo.CrrutenPage == 7 || MainViewInfo.CrrutenPage == 8)
             {
-                mainViewGrid.DataReceived(c);
+                mainViewGrid.DataReceived(data);
             }
             else
             {
                 // Only frames longer than 6 bytes are checked: the board-type reply and the LAN
                 // device-name reply (which comes after the board type is known). Every frame still
                 // reaches the debug view below.
-                if (c.Length > 6)
+                if (data.Length > 6)
                 {
                     CheckMainBoradType getCheckInstance = CheckMainBoradType.GetInstance();
-                    getCheckInstance.DataReceived(c);
+                    getCheckInstance.DataReceived(data);
                 }
             }
             #region Debug Print UI
-            debugview.ReceivePrint(c);
+            debugview.ReceivePrint(data);
             #endregion
         }
         #region Debug Info Send
@@ -715,9 +715,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By Simplified Chinese.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void menu_ch_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void menu_ch_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 0;
             SetViewLanguage();
@@ -725,9 +725,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By English.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void menu_en_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void menu_en_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 1;
             SetViewLanguage();
@@ -735,9 +735,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By Traditional Chinese.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>        
-        private void menu_tc_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>        
+        private void menu_tc_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 2;
             SetViewLanguage();
@@ -745,9 +745,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By Russian.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void menu_ru_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void menu_ru_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 3;
             SetViewLanguage();
@@ -962,9 +962,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Debug Windows Muns.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void ToolDebug_Click(object b, System.Windows.Input.MouseButtonEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ToolDebug_Click(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // The label's own text records whether the debug panel is open: "DEBUG" means it is
             // closed.
@@ -984,12 +984,12 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Admin Windows Muns.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void ToolAdmin_Click(object b, System.Windows.Input.MouseButtonEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ToolAdmin_Click(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Opens the admin page through the Admin tile's case, which may still be collapsed.
-            Tile_Click(HeadColors, c);
+            Tile_Click(HeadColors, e);
         }
         #endregion 这里是拔出设备识别
     }
