@@ -47,7 +47,7 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Machine directory.
         /// </summary>
-        private string softMachinFilename;//机型目录
+        private string settingsFolder;//机型目录
 
         /// <summary>
         /// Windows message and event codes for device changes, checked in WndProc.
@@ -60,7 +60,7 @@ namespace Wpf_VideoWall
             showDevicesTimer = new DispatcherTimer();//拔出设备识别
             // Per-user application data folder; MainSetFile.xml is stored under its VideoWall
             // subfolder.
-            softMachinFilename = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\VideoWall";
+            settingsFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\VideoWall";
             InitializeComponent();
             InitViewMain();
             //USB
@@ -79,9 +79,9 @@ namespace Wpf_VideoWall
         private void InitViewMain()
         {
             //1.创建机型目录
-            if (!Directory.Exists(softMachinFilename))
+            if (!Directory.Exists(settingsFolder))
             {
-                Directory.CreateDirectory(softMachinFilename);
+                Directory.CreateDirectory(settingsFolder);
             }
             // Settings must be read before the grid and comm views are built, because they size
             // and set themselves up from MainViewInfo.
@@ -447,7 +447,7 @@ namespace Wpf_VideoWall
             {
                 // PathFile is a shared static value, so it has to be set again before every load
                 // or save.
-                SerializeModel.PathFile = softMachinFilename + @"\MainSetFile.xml";
+                SerializeModel.PathFile = settingsFolder + @"\MainSetFile.xml";
                 MainSetModel mainset = new MainSetModel();
                 // A null result leaves every MainViewInfo value at its default. The matrix and
                 // colour models are copied only when present, so a file without them keeps the
@@ -489,7 +489,7 @@ namespace Wpf_VideoWall
             {
                 // The save path matches the load path in MainSetXML, and the saved fields mirror
                 // the fields that are loaded.
-                SerializeModel.PathFile = softMachinFilename + @"\MainSetFile.xml";
+                SerializeModel.PathFile = settingsFolder + @"\MainSetFile.xml";
                 SerializeModel.XMLSerialize<MainSetModel>(
                         new MainSetModel
                         {
@@ -635,20 +635,20 @@ namespace Wpf_VideoWall
             {
                 Properties.Settings.Default.IsFirstRun = false;
                 Properties.Settings.Default.Save();
-                string aa = Thread.CurrentThread.CurrentCulture.Name;
-                if (aa == "zh-CN")
+                string culture = Thread.CurrentThread.CurrentCulture.Name;
+                if (culture == "zh-CN")
                 {
                     if (MainViewInfo.SoftLanguage != 0) { MainViewInfo.SoftLanguage = 0; }
                 }
-                else if (aa == "en-US")
+                else if (culture == "en-US")
                 {
                     if (MainViewInfo.SoftLanguage != 1) { MainViewInfo.SoftLanguage = 1; }
                 }
-                else if (aa == "zh-HK")
+                else if (culture == "zh-HK")
                 {
                     if (MainViewInfo.SoftLanguage != 2) { MainViewInfo.SoftLanguage = 2; }
                 }
-                else if (aa == "ru-RU")
+                else if (culture == "ru-RU")
                 {
                     if (MainViewInfo.SoftLanguage != 3) { MainViewInfo.SoftLanguage = 3; }
                 }
