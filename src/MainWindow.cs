@@ -238,7 +238,7 @@ namespace Wpf_VideoWall
                             };
                             // The dialog is shown without awaiting it, so this method returns
                             // before the user dismisses it.
-                            var result1 = DialogManager.ShowMessageAsync(MainViewInfo.mainWindow, Head, Msg, MessageDialogStyle.Affirmative, mySettings);
+                            DialogManager.ShowMessageAsync(MainViewInfo.mainWindow, Head, Msg, MessageDialogStyle.Affirmative, mySettings);
                             return;
                         }
                         m.Width = 600;
@@ -405,7 +405,7 @@ namespace Wpf_VideoWall
                     {
                         MSG = "Проверяем, правильно ли подключение провода!";
                     }
-                    var result1 = DialogManager.ShowMessageAsync(this, "You need to disconnect the connection before proceeding with this operation!", MSG, MessageDialogStyle.Affirmative, mySettings);
+                    DialogManager.ShowMessageAsync(this, "You need to disconnect the connection before proceeding with this operation!", MSG, MessageDialogStyle.Affirmative, mySettings);
                     // Setting the view-model switch back to off keeps the connect toggle in step
                     // with the real link state after a failure.
                     MainViewModel.GetViewModel().ComToggleSwitch = false;
@@ -448,11 +448,10 @@ namespace Wpf_VideoWall
                 // PathFile is a shared static value, so it has to be set again before every load
                 // or save.
                 SerializeModel.PathFile = settingsFolder + @"\MainSetFile.xml";
-                MainSetModel mainset = new MainSetModel();
                 // A null result leaves every MainViewInfo value at its default. The matrix and
                 // colour models are copied only when present, so a file without them keeps the
                 // defaults.
-                mainset = SerializeModel.DeXMLSerialize<MainSetModel>();
+                MainSetModel mainset = SerializeModel.DeXMLSerialize<MainSetModel>();
                 if (mainset != null)
                 {
                     MainViewInfo.H_Row = mainset.H_Row;
@@ -595,8 +594,7 @@ namespace Wpf_VideoWall
                 // reaches the debug view below.
                 if (data.Length > 6)
                 {
-                    CheckMainBoradType getCheckInstance = CheckMainBoradType.GetInstance();
-                    getCheckInstance.DataReceived(data);
+                    CheckMainBoradType.GetInstance().DataReceived(data);
                 }
             }
             #region Debug Print UI
