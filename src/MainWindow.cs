@@ -64,7 +64,7 @@ namespace Wpf_VideoWall
             InitializeComponent();
             InitViewMain();
             //USB
-            ComLanViewModel.GetComLan().DataReceived += new Dwl_Comment_ToolCore2._0.NetEvent.TCPDataReceivedHandler(ReceiveData1);
+            ComLanViewModel.GetComLan().DataReceived += new Dwl_Comment_ToolCore2._0.NetEvent.TCPDataReceivedHandler(OnComLanDataReceived);
             MainViewInfo.mainWindow = this;
             MainViewInfo.metoWindow = this;
 
@@ -189,7 +189,7 @@ namespace Wpf_VideoWall
             int getTag = int.Parse(tile.Tag.ToString());
             string getWinTitle = tile.Title;
             // Only tags 1 to 6 become the current page. About, Other, Matrix and Admin leave
-            // CrrutenPage as it was. ReceiveData1 uses CrrutenPage to decide where incoming bytes
+            // CrrutenPage as it was. OnComLanDataReceived uses CrrutenPage to decide where incoming bytes
             // go.
             if (getTag < 7)
             {
@@ -412,7 +412,7 @@ namespace Wpf_VideoWall
                     return;
                 }
                 // Detection starts only after the link is open, so its replies arrive through
-                // ReceiveData1 while CrrutenPage is 0.
+                // OnComLanDataReceived while CrrutenPage is 0.
                 CheckMainBoradType.GetInstance().StartCheckType();
                 #endregion
             }
@@ -568,7 +568,7 @@ namespace Wpf_VideoWall
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ReceiveData1(object sender, byte[] data)//从COM/Lan 收到消息
+        private void OnComLanDataReceived(object sender, byte[] data)//从COM/Lan 收到消息
         {
 
             // Bytes are sent to the page that is open. Pages 2, 4, 5 and 6 get them through the
