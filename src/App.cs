@@ -124,11 +124,11 @@ namespace Wpf_VideoWall
         /// <param name="e"></param>
         private void App_Startup(object sender, StartupEventArgs e)
         {
-            bool ret;
+            bool createdNew;
             // The mutex name and the process name below come from the same setting, so the two
             // must match for the lookup to find the running copy.
-            mutex = new Mutex(true, XmlServices.GetAppSetting("APP_Value"), out ret);
-            if (!ret)
+            mutex = new Mutex(true, XmlServices.GetAppSetting("APP_Value"), out createdNew);
+            if (!createdNew)
             {
                 foreach (Process process in Process.GetProcessesByName(XmlServices.GetAppSetting("APP_Value")))
                 {

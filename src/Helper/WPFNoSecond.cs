@@ -40,7 +40,7 @@ namespace Wpf_VideoWall.Helper
         {
             // Reads the handle stored in the file; the file is created holding 0 if it does not
             // exist yet.
-            var savedIntPtr = new IntPtr(SendIt());
+            var savedIntPtr = new IntPtr(ReadStoredHandle());
             // Nothing is sent only when both the stored handle and the passed handle are zero.
             if (savedIntPtr == IntPtr.Zero && thisIntPtr == IntPtr.Zero)
             {
@@ -87,7 +87,7 @@ namespace Wpf_VideoWall.Helper
             }
         }
 
-        private static int SendIt()
+        private static int ReadStoredHandle()
         {
             CreateWaitFileDir();
             // Root.Value must parse as an Int32; any other text makes Convert throw here.
