@@ -8,7 +8,6 @@ namespace Wpf_VideoWall.Helper
         public void TipMessage(string tips)
         {
             var title = System.Text.RegularExpressions.Regex.Unescape("\uF4CD\u0002\u505c\u2F55");
-            var message = tips;
 
             // SoftLanguage 1 swaps in another title; any other value keeps the default.
             if (MainViewInfo.SoftLanguage == 1)
@@ -22,7 +21,7 @@ namespace Wpf_VideoWall.Helper
                 DialogButtonFontSize=20
             };
             // Not awaited, so this returns at once and the button result is never read.
-            var result = DialogManager.ShowMessageAsync(MainViewInfo.metoWindow, title, message,
+            DialogManager.ShowMessageAsync(MainViewInfo.metoWindow, title, tips,
              MessageDialogStyle.Affirmative, mySettings);
         }
     }

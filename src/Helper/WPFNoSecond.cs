@@ -53,9 +53,8 @@ namespace Wpf_VideoWall.Helper
             // payload.
             data.cbData = 4;
 
-            int result = 0;
             // A nonzero handle passed by the caller takes precedence over the stored one.
-            SendMessage(thisIntPtr.ToInt32() == 0 ? savedIntPtr : thisIntPtr, NoSecond_DATA, result, ref data);
+            SendMessage(thisIntPtr.ToInt32() == 0 ? savedIntPtr : thisIntPtr, NoSecond_DATA, 0, ref data);
          }
 
         private static void CreateWaitFileDir()
