@@ -54,29 +54,29 @@ namespace Wpf_VideoWall.Helper
             {
                 try
                 {
-                    var str = new Dwl_Comment_ToolCore2._0.Helper.ConvertHelper().ToHexString(data, data.Length);
-                    if (str.Contains("7E") && str.Contains("DA"))
+                    var hex = new Dwl_Comment_ToolCore2._0.Helper.ConvertHelper().ToHexString(data, data.Length);
+                    if (hex.Contains("7E") && hex.Contains("DA"))
                     {
                         // A byte's token starts at char 3 * k of the spaced text ("7E 08 05 ..."), so
                         // char index / 3 is the byte index.
-                        var start = str.IndexOf("7E") / 3;
-                        var end = str.IndexOf("DA") / 3;
+                        var start = hex.IndexOf("7E") / 3;
+                        var end = hex.IndexOf("DA") / 3;
                         // A 0x10 reply selects BoardType by declaration order; a byte past the
                         // last value throws and is caught below.
                         if (data[start + 4] == 0x10)
                         {
                             int boardType = data[start + 5];
-                            var myCodes = Enum.GetValues(typeof(MainInfoModel.BoardType));
-                            MainViewModel.GetViewModel().BoradTypeSelect = myCodes.GetValue(boardType).ToString();
+                            var boardTypes = Enum.GetValues(typeof(MainInfoModel.BoardType));
+                            MainViewModel.GetViewModel().BoradTypeSelect = boardTypes.GetValue(boardType).ToString();
                             check_return = true;
                         }
                         if (data[start + 4] == 0xCC)
                         {
                             // Payload length is the frame's length byte minus 6, copied from byte 5
                             // of the frame; a length of 10 copies bytes 5 to 8 as ASCII.
-                            int lenght = data[start + 1] - 6;
-                            byte[] byteData = new byte[lenght];
-                            for (int i = 0; i < lenght; i++)
+                            int length = data[start + 1] - 6;
+                            byte[] byteData = new byte[length];
+                            for (int i = 0; i < length; i++)
                             {
                                 byteData[i] = data[start + i + 5];
                             }
