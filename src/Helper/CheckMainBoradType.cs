@@ -60,7 +60,6 @@ namespace Wpf_VideoWall.Helper
                         // A byte's token starts at char 3 * k of the spaced text ("7E 08 05 ..."), so
                         // char index / 3 is the byte index.
                         var start = hex.IndexOf("7E") / 3;
-                        var end = hex.IndexOf("DA") / 3;
                         // A 0x10 reply selects BoardType by declaration order; a byte past the
                         // last value throws and is caught below.
                         if (data[start + 4] == 0x10)
@@ -80,8 +79,7 @@ namespace Wpf_VideoWall.Helper
                             {
                                 byteData[i] = data[start + i + 5];
                             }
-                            string str1 = new ASCIIEncoding().GetString(byteData);
-                            MainViewInfo.StringData = str1;
+                            MainViewInfo.StringData = new ASCIIEncoding().GetString(byteData);
                         }
 
                     }
