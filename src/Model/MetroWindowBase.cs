@@ -16,7 +16,7 @@ namespace Wpf_VideoWall.Model
                 metroWindow.Close();
             }
             // The owner is set with CenterOwner so the dialog opens centred over the main window.
-            MetroWindow metroWindow1 = metroWindow = new MetroWindow()
+            metroWindow = new MetroWindow()
             {
                 Owner = MainViewInfo.mainWindow,
                 WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner,
@@ -26,13 +26,13 @@ namespace Wpf_VideoWall.Model
                 Width = 500,
                 Height = 400
             };
-            metroWindow1.BorderThickness = new System.Windows.Thickness(0);
-            metroWindow1.BorderBrush = null;
+            metroWindow.BorderThickness = new System.Windows.Thickness(0);
+            metroWindow.BorderBrush = null;
 
-            metroWindow1.GlowBrush = Brushes.Black;
+            metroWindow.GlowBrush = Brushes.Black;
             // When closed, the field is cleared, the page is reset and focus returns to the main
             // window.
-            metroWindow1.Closed += MetroWindow_Closed;
+            metroWindow.Closed += MetroWindow_Closed;
             return metroWindow;
         }
         public MetroWindow GetMetro()
