@@ -628,7 +628,7 @@ namespace Wpf_VideoWall.Rs232Cmd
         private static byte[] CreateCMD(MainInfoModel.CmdOperate key, byte id,int  value=0)
         {
             byte[] cmdDatas;
-            if ((int)ViewModel.MainViewInfo.Rs232Type==0)
+            if (ViewModel.MainViewInfo.Rs232Type==MainInfoModel.Rs232Type.GARREREL_Old)
             {
                cmdDatas=CreateCMDDataNew(key,id,value);
             }
@@ -791,10 +791,9 @@ namespace Wpf_VideoWall.Rs232Cmd
                        void sendData()
                         {
                             byte[] data = CreateCMD(key, 0xfd,value);
-                            // Power off, and the operation whose enum value is 0, get one more
-                            // repeat than other broadcast commands. With the default count of 1,
-                            // that gives 4 instead of 3.
-                            if (key== MainInfoModel.CmdOperate.Power_off||(int)key==0)
+                            // Power off and power on get one more repeat than other broadcast
+                            // commands. With the default count of 1, that gives 4 instead of 3.
+                            if (key== MainInfoModel.CmdOperate.Power_off||key== MainInfoModel.CmdOperate.Power_on)
                             {
                                count= count+ 3;
                             }
@@ -904,7 +903,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                         // and column 2 give 2 + 1 + 1 * 4 = 7. The byte cast keeps only the low 8
                         // bits of the index.
                         int index = colIndex + 1 + rowIndex * ViewModel.MainViewInfo.V_Colu;
-                        byte[] data = CreateCMD(key, (System.Byte)index, value);
+                        byte[] data = CreateCMD(key, (byte)index, value);
                         // Only the result of the last write is kept.
                         isTCp = ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
                         System.Threading.Thread.Sleep(100);
