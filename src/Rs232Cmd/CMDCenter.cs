@@ -868,7 +868,6 @@ namespace Wpf_VideoWall.Rs232Cmd
         private static void SendCMDNirmal(MainInfoModel.CmdOperate key, int value, int count = 1)
         {
             run = true;
-            bool isTCp = false;
             ViewModel.MainViewInfo.mainWindow.SetPorgVisble(true);
             // A single target is used when pages 4 or 7 have nothing selected, on pages 5 and 8,
             // and for board and colour queries. Any other case walks the selected rows and
@@ -890,7 +889,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     ID = (byte)random.Next(1, max);
                 }
                 byte[] data = CreateCMD(key, ID, value);
-                isTCp = ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
+                ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
                 System.Threading.Thread.Sleep(100);
             }
             else
@@ -904,8 +903,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                         // bits of the index.
                         int index = colIndex + 1 + rowIndex * ViewModel.MainViewInfo.V_Colu;
                         byte[] data = CreateCMD(key, (byte)index, value);
-                        // Only the result of the last write is kept.
-                        isTCp = ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
+                        ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
                         System.Threading.Thread.Sleep(100);
                     }
                 }
