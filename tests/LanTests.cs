@@ -160,7 +160,7 @@ namespace Wpf_VideoWall.Tests
             // the per-screen path waits for the UI thread, which LanNameSet holds while it polls
             MainViewInfo.IsSelectAll = false;
             MainViewInfo.CrrutenPage = 0;
-            MethodInfo once = typeof(CMDCenter).GetMethod("CurrenShowNullPower", BindingFlags.NonPublic | BindingFlags.Static);
+            MethodInfo once = typeof(CMDCenter).GetMethod("GoesOnceToAllScreens", BindingFlags.NonPublic | BindingFlags.Static);
             Assert.True((bool)once.Invoke(null, new object[] { Cmd.Get_LanName }));
             Assert.True((bool)once.Invoke(null, new object[] { Cmd.Set_LanName }));
         }

@@ -689,7 +689,7 @@ namespace Wpf_VideoWall.Rs232Cmd
         /// Returns true when the command should go once to the shared address 0xfd instead of to
         /// each selected screen.
         /// </summary>
-        private static bool CurrenShowNullPower(MainInfoModel.CmdOperate key)
+        private static bool GoesOnceToAllScreens(MainInfoModel.CmdOperate key)
         {
             // && binds tighter than ||. This test is true either when all screens are selected on
             // page 0, or, on any page, when the key is one of the listed address, serial, merge,
@@ -782,7 +782,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     // Busy is claimed here, before the worker starts, so a second command issued
                     // at once is refused instead of writing alongside this one.
                     run = true;
-                    if (CurrenShowNullPower(key))
+                    if (GoesOnceToAllScreens(key))
                     {
                         // The send runs on a worker thread so the UI stays responsive. The true
                         // return value means only that the send was started, not that it was
@@ -830,7 +830,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                         System.Threading.Thread mThread = new System.Threading.Thread(sendData);
                         void sendData()
                         {
-                            SendCMDNirmal(key, value,count);
+                            SendCMDNormal(key, value,count);
                         }
                         mThread.Start();
                     }
@@ -865,7 +865,7 @@ namespace Wpf_VideoWall.Rs232Cmd
         /// Sends to one screen or to every screen in the selected block, with a 100 ms pause after
         /// each write. The progress indicator is shown for the whole run.
         /// </summary>
-        private static void SendCMDNirmal(MainInfoModel.CmdOperate key, int value, int count = 1)
+        private static void SendCMDNormal(MainInfoModel.CmdOperate key, int value, int count = 1)
         {
             run = true;
             ViewModel.MainViewInfo.mainWindow.SetPorgVisble(true);
