@@ -40,15 +40,15 @@ namespace Wpf_VideoWall.ViewModel
         private ComLanViewModel()
         {
             m_serialPort = new SerialPortUtility();
-            _comValue = "COM_PORT";
+            _comName = "COM_PORT";
             _comBaud = 9600;
             _comData = 8;
             _comStop = 1;
             LanDevices = new List<LanDeviceModel>();
             Client_OCPS = new List<IOCPClient>();
             // One acknowledgement flag per possible id byte (0xFD included) used by CheckClient and
-            // ResponeOK; 1 means a reply was seen.
-            ArrackBack = new int[256];
+            // MarkAcknowledged; 1 means a reply was seen.
+            AckReceived = new int[256];
         }
         #region - Global Value -
         /// <summary>
@@ -58,7 +58,7 @@ namespace Wpf_VideoWall.ViewModel
         /// <summary>
         /// 串口端口号
         /// </summary>
-        private string _comValue;
+        private string _comName;
         /// <summary>
         /// 波特率小
         /// </summary>
@@ -83,7 +83,7 @@ namespace Wpf_VideoWall.ViewModel
         /// 客户端IOCP
         /// </summary>
         private List<IOCPClient> Client_OCPS;
-        private int[] ArrackBack;
+        private int[] AckReceived;
         private DebugControl debug_console;
         #endregion
 
@@ -97,7 +97,7 @@ namespace Wpf_VideoWall.ViewModel
         {
             try
             {
-                m_serialPort.OpenSerialPort(_comValue, _comBaud, _comParity, _comData, _comStop);
+                m_serialPort.OpenSerialPort(_comName, _comBaud, _comParity, _comData, _comStop);
                 // The handler is set (not added) on every connect, so a connect without a
                 // disconnect between does not stack handlers; IOPortDisConnect clears it again.
                 m_serialPort.ComDataReceived = ComDataReceived;
@@ -130,7 +130,7 @@ namespace Wpf_VideoWall.ViewModel
         /// Lan局域连接
         /// </summary>
         /// <returns></returns>
-        private bool OpenLanSocet()
+        private bool OpenLanSocket()
         {
             if (LanDevices == null)
             {
@@ -196,7 +196,7 @@ namespace Wpf_VideoWall.ViewModel
             // LanDataSend waits for.
             if (MainViewInfo.IsComLan == false && MainViewInfo.BoardType >= 6)
             {
-                ResponeOK(data);
+                MarkAcknowledged(data);
             }
             // Every non-empty frame is still forwarded to subscribers after the acknowledgement
             // check; with no subscriber it is dropped.
@@ -206,18 +206,18 @@ namespace Wpf_VideoWall.ViewModel
         {
 
         }
-        private void ResponeOK(byte[] data)
+        private void MarkAcknowledged(byte[] data)
         {
             try
             {
                 // Only frames longer than five bytes that start with 234 count as
-                // acknowledgements; the third byte selects which pending send in ArrackBack is
+                // acknowledgements; the third byte selects which pending send in AckReceived is
                 // marked answered.
                 if (data.Length > 5 && data[0] == 234)
                 {
                     int index = data[2];
                     // The index comes from a byte, so it always falls inside the 256-slot array.
-                    ArrackBack[index] = 1;
+                    AckReceived[index] = 1;
                 }
             }
             catch
@@ -228,9 +228,9 @@ namespace Wpf_VideoWall.ViewModel
         /// <summary>
         /// Lan数据传送并等待回应
         /// </summary>
-        /// <param name="_m_client"></param>
+        /// <param name="client"></param>
         /// <param name="data"></param>
-        private void CheckClient(IOCPClient _m_client, byte[] data)
+        private void CheckClient(IOCPClient client, byte[] data)
         {
             // The third byte of the frame is the acknowledgement slot, so every frame sent here
             // must be at least three bytes long; being a byte, it always has a slot.
@@ -242,17 +242,17 @@ namespace Wpf_VideoWall.ViewModel
             {
                 // Clears any stale acknowledgement for this slot before the first send, so an old
                 // reply cannot end the retry loop early.
-                ArrackBack[index] = 0;
+                AckReceived[index] = 0;
                 for (int i = 0; i < 5; i++)
                 {
-                    _m_client.Send(data);
+                    client.Send(data);
                     Thread.Sleep(500);
-                    // Set by ResponeOK on the receive thread when a reply carrying the same third
+                    // Set by MarkAcknowledged on the receive thread when a reply carrying the same third
                     // byte arrives; two frames in flight with the same third byte share one slot
                     // and can acknowledge each other.
-                    if (ArrackBack[index] == 1)
+                    if (AckReceived[index] == 1)
                     {
-                        ArrackBack[index] = 0;
+                        AckReceived[index] = 0;
                         return;
                     }
                 }
@@ -338,7 +338,7 @@ namespace Wpf_VideoWall.ViewModel
         /// <summary>
         /// 保存客户端列表
         /// </summary>
-        private void SetSerlizeXML()
+        private void SetSerializeXML()
         {
             // An empty or null list is never written, so the previously saved file is kept
             // unchanged.
@@ -384,7 +384,7 @@ namespace Wpf_VideoWall.ViewModel
         /// <param name="stopBits"></param>
         public void InitCOMConfig(string portName, int baudRate, int parity, int dataBits, int stopBits)
         {
-            _comValue = portName;
+            _comName = portName;
             _comBaud = baudRate;
             _comParity = parity;
             _comData = dataBits;
@@ -393,11 +393,11 @@ namespace Wpf_VideoWall.ViewModel
         /// <summary>
         /// 设置Lan局域客户端列表
         /// </summary>
-        /// <param name="deivceMonitor"></param>
-        public void InitLANConfig(List<LanDeviceModel> deivceMonitor)
+        /// <param name="devices"></param>
+        public void InitLANConfig(List<LanDeviceModel> devices)
         {
             // Keeps the caller's list itself, so later changes by the caller are seen here.
-            this.LanDevices = deivceMonitor;
+            this.LanDevices = devices;
         }
         /// <summary>
         /// 通讯方式连接
@@ -413,7 +413,7 @@ namespace Wpf_VideoWall.ViewModel
                 }
                 else
                 {
-                    return OpenLanSocet();
+                    return OpenLanSocket();
                 }
             }
             catch
@@ -448,7 +448,7 @@ namespace Wpf_VideoWall.ViewModel
         /// </summary>
         public void SetSaveClientXml()
         {
-            SetSerlizeXML();
+            SetSerializeXML();
         }
         /// <summary>
         /// 自动读取之前的Lan局域客户端IP列表,(下一次打开软件的时候自动添加)
