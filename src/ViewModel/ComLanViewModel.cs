@@ -318,8 +318,7 @@ namespace Wpf_VideoWall.ViewModel
                 LanDevices = new List<LanDeviceModel>();
                 try
                 {
-                    List<LanDeviceModel> _lanxmls = new List<LanDeviceModel>();
-                    _lanxmls = SerializeModel.DeXMLSerialize<List<LanDeviceModel>>();
+                    List<LanDeviceModel> _lanxmls = SerializeModel.DeXMLSerialize<List<LanDeviceModel>>();
                     if (_lanxmls != null)
                     {
                         for (int i = 0; i < _lanxmls.Count; i++)
