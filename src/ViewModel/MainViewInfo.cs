@@ -54,7 +54,7 @@ namespace Wpf_VideoWall.ViewModel
 
         private static int _colEnd;
 
-        private static int _sValue;
+        private static int _hValue;
 
         private static int _vValue;
 
@@ -301,12 +301,12 @@ namespace Wpf_VideoWall.ViewModel
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return _sValue;
+                return _hValue;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                _sValue = value;
+                _hValue = value;
             }
         }
 

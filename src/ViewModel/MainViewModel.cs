@@ -17,7 +17,7 @@ namespace Wpf_VideoWall.ViewModel
         private List<string> rows;
         private List<string> columns;
         private List<string> sourceList;
-        private ObservableCollection<string> screenLits;
+        private ObservableCollection<string> screenList;
         private List<string> boardTypeList;
         private string rowSelect;
         private string colSelect;
@@ -36,10 +36,10 @@ namespace Wpf_VideoWall.ViewModel
             // counts.
             columns = gridViewModel.RowColumns;
             sourceList = gridViewModel.GetSourceList(MainViewInfo.BoardType);
-            screenLits = gridViewModel.GetScreenList();
-            Array array = Enum.GetValues(typeof(MainInfoModel.BoardType));
+            screenList = gridViewModel.GetScreenList();
+            Array boardTypes = Enum.GetValues(typeof(MainInfoModel.BoardType));
             boardTypeList = new List<string>();
-            foreach (object item in array)
+            foreach (object item in boardTypes)
             {
                 boardTypeList.Add(item.ToString());
             }
@@ -125,10 +125,10 @@ namespace Wpf_VideoWall.ViewModel
         }
         public ObservableCollection<string> ScreenList
         {
-            get { return screenLits; }
+            get { return screenList; }
             set
             {
-                if (Set(ref screenLits, value, "ScreenList"))
+                if (Set(ref screenList, value, "ScreenList"))
                 {
                     MainViewInfo.mainWindow.MainChangScreenSelect();
 
