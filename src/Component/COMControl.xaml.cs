@@ -57,30 +57,30 @@ namespace Wpf_VideoWall.Component
         public void SetConfig()
         {
             ComLanViewModel manager = ComLanViewModel.GetComLan();
-            ComConfigModel comcongmodel = new ComConfigModel();
-            comcongmodel.ComIndex = drpComList.SelectedIndex;
-            comcongmodel.BaudRateIndex = drpBaudRate.SelectedIndex;
-            comcongmodel.ParityIndex = drpParity.SelectedIndex;
-            comcongmodel.DataBitIndex = drpDataBits.SelectedIndex;
-            comcongmodel.StopBitIndex = drpStopBits.SelectedIndex;
+            ComConfigModel comConfig = new ComConfigModel();
+            comConfig.ComIndex = drpComList.SelectedIndex;
+            comConfig.BaudRateIndex = drpBaudRate.SelectedIndex;
+            comConfig.ParityIndex = drpParity.SelectedIndex;
+            comConfig.DataBitIndex = drpDataBits.SelectedIndex;
+            comConfig.StopBitIndex = drpStopBits.SelectedIndex;
 
 
             // Throws if no port is selected, as when the machine reports no serial ports.
-            comcongmodel.ComName = drpComList.SelectedItem.ToString();
+            comConfig.ComName = drpComList.SelectedItem.ToString();
             // Baud rate is looked up by index in the same list the combo shows, e.g. index 4 gives
             // 9600.
-            comcongmodel.BaudRate = int.Parse(this._ComModel.BaudList[drpBaudRate.SelectedIndex]);
+            comConfig.BaudRate = int.Parse(this._ComModel.BaudList[drpBaudRate.SelectedIndex]);
             // Data bit items are listed 8, 7, 6, 5, so index 0 gives 8 and index 3 gives 5.
-            comcongmodel.DataBit = 8 - drpDataBits.SelectedIndex;
-            MainViewInfo.ComConfig = comcongmodel;
+            comConfig.DataBit = 8 - drpDataBits.SelectedIndex;
+            MainViewInfo.ComConfig = comConfig;
             if (MainViewInfo.IsConnect)
             {
                 // An open link is marked disconnected before the new settings are applied.
                 MainViewModel.GetViewModel().ComToggleSwitch = false;
                 MainViewInfo.IsConnect = false;
             }
-            manager.InitCOMConfig(drpComList.SelectedItem.ToString(), comcongmodel.BaudRate,
-                comcongmodel.ParityIndex, int.Parse(drpDataBits.Text), int.Parse(drpStopBits.Text));
+            manager.InitCOMConfig(drpComList.SelectedItem.ToString(), comConfig.BaudRate,
+                comConfig.ParityIndex, int.Parse(drpDataBits.Text), int.Parse(drpStopBits.Text));
         }
     }
 }
