@@ -46,14 +46,12 @@ namespace MetroUIMenu.Rs232Cmd
         public byte[] Cmd_Patch_Set(byte type)
         {
             byte[] byteArray = new byte[4];
-            int hvalue = MainViewInfo.S_H_value;
-            int vvalue = MainViewInfo.S_V_value;
 
-            byteArray[0] = (type);
+            byteArray[0] = type;
             byteArray[1] = 0x00;
             // Only the low byte of each stored value is sent; values above 255 wrap.
-            byteArray[2] = (byte)hvalue;
-            byteArray[3] = (byte)vvalue;
+            byteArray[2] = (byte)MainViewInfo.S_H_value;
+            byteArray[3] = (byte)MainViewInfo.S_V_value;
             return byteArray;
         }
 
