@@ -655,26 +655,26 @@ namespace Wpf_VideoWall.Rs232Cmd
                 return;
             }
             string title = "警告";
-            string tp = "大屏处于待机状态，该指令不支持！";
+            string message = "大屏处于待机状态，该指令不支持！";
             if (ViewModel.MainViewInfo.SoftLanguage == 1)
             {
-                tp = "Monitor is in stanby mode. The command is not support!";
+                message = "Monitor is in stanby mode. The command is not support!";
                 title = "Warning";
             }
             if (ViewModel.MainViewInfo.SoftLanguage == 2)
             {
-                tp = "Attention : le moniteur en mode veille.Le Order ne fonctionne pas!";
+                message = "Attention : le moniteur en mode veille.Le Order ne fonctionne pas!";
                 title = "警告";
             }
                if (ViewModel.MainViewInfo.SoftLanguage == 3)
             {
-                tp = "屏幕在待機中，該指令不支持！";
+                message = "屏幕在待機中，該指令不支持！";
                 title = "警告";
             }
             MetroDialogSettings mySettings = new MetroDialogSettings() { FirstAuxiliaryButtonText = "确定", ColorScheme = MetroDialogColorScheme.Theme, DialogButtonFontSize = 20 };
             // Invoke runs the lambda until its first await, so this returns while the dialog is
             // still open and does not wait for the operator.
-            ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, tp, MessageDialogStyle.Affirmative, mySettings); }));
+            ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, message, MessageDialogStyle.Affirmative, mySettings); }));
             // Splice_Display is still carried out while busy. After a short pause the main window
             // is updated, and the merge command is sent to every screen at 0xfd with a count of 2.
             if (key == MainInfoModel.CmdOperate.Splice_Display)
@@ -839,24 +839,24 @@ namespace Wpf_VideoWall.Rs232Cmd
             else
             {
                 string title = "警告";
-                string tp = "尚未连接大屏成功，不能执行此操作！";
+                string message = "尚未连接大屏成功，不能执行此操作！";
                 if (ViewModel.MainViewInfo.SoftLanguage == 1)
                 {
                     title = "Warning";
-                    tp = "Failure to connect to the Lcddisplay!";
+                    message = "Failure to connect to the Lcddisplay!";
                 }
                 if (ViewModel.MainViewInfo.SoftLanguage == 2)
                 {
                     title = "警告";
-                     tp = "Le op ?ration ne fonctionne pas.L'écran n'est pas connecté avec succès! ";
+                     message = "Le op ?ration ne fonctionne pas.L'écran n'est pas connecté avec succès! ";
                 }
                 if (ViewModel.MainViewInfo.SoftLanguage == 3)
                 {
                     title = "警告";
-                     tp = "大屏未連接成功，無法執行操作！";
+                     message = "大屏未連接成功，無法執行操作！";
                 }
                 MetroDialogSettings mySettings = new MetroDialogSettings() { FirstAuxiliaryButtonText = "确定", ColorScheme = MetroDialogColorScheme.Theme, DialogButtonFontSize = 20 };
-                ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, tp, MessageDialogStyle.Affirmative, mySettings); }));
+                ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, message, MessageDialogStyle.Affirmative, mySettings); }));
                 return false;
             }            
             return true;
