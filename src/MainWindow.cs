@@ -605,11 +605,11 @@ namespace Wpf_VideoWall
         /// <summary>
         /// The DataSend By Others.
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="data"></param>
         /// <returns></returns>
-        private bool DataSend(byte[] e)
+        private bool DataSend(byte[] data)
         {
-            if (ComLanViewModel.GetComLan().SendByCom(e))
+            if (ComLanViewModel.GetComLan().SendByCom(data))
             {
                 // This empty Invoke at Normal priority returns only after the dispatcher has
                 // worked through its queue down to that priority. It lets pending UI work, such as
