@@ -549,22 +549,22 @@ namespace Wpf_VideoWall.Rs232Cmd
                 // caller passed.
                 case MainInfoModel.CmdOperate.Set_SaveScreen:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0xCC, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_ReadScreen:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0xCD, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_TimePowerOn:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0x31, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_TimePowerOff:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0x32, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_LanName:
                     cmdDatas = pjfunctioncmd.Cmd_StringData(0xCC, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Get_LanName:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0xCC, (byte)value);
-                    return PJTypeCMD.Get_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Get_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Get_Power:
                     cmdDatas = pjfunctioncmd.Cmd_OSD(0xAD);
                     return PJTypeCMD.Get_SendCmd(id, cmdDatas);
@@ -582,7 +582,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     return PJTypeCMD.Get_SendCmd(id, cmdDatas);
                 case MainInfoModel.CmdOperate.OSD_Lock:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0x30,(byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 default:
                     return null;
 
@@ -681,7 +681,7 @@ namespace Wpf_VideoWall.Rs232Cmd
             {
                 System.Threading.Thread.Sleep(500);
                 ViewModel.MainViewInfo.mainWindow.MainSet_SpliceDisplay();
-                byte[] data = CreateCMD(key, 0xfd);
+                byte[] data = CreateCMD(key, PJBaseCMD.AllPanels);
                 ComLanViewModel.GetComLan().Send_PjCmdAata(data, 2);
             }
         }
@@ -759,7 +759,7 @@ namespace Wpf_VideoWall.Rs232Cmd
         static CMDCenter()
         {            
             run = false;
-            ID = 0xfd;
+            ID = PJBaseCMD.AllPanels;
             pjbasecmd = new PJBaseCMD();
             pjfunctioncmd = new PJFunctionCMD();
         }
@@ -790,7 +790,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                         System.Threading.Thread mThread = new System.Threading.Thread(sendData);
                        void sendData()
                         {
-                            byte[] data = CreateCMD(key, 0xfd,value);
+                            byte[] data = CreateCMD(key, PJBaseCMD.AllPanels,value);
                             // Power off and power on get one more repeat than other broadcast
                             // commands. With the default count of 1, that gives 4 instead of 3.
                             if (key== MainInfoModel.CmdOperate.Power_off||key== MainInfoModel.CmdOperate.Power_on)

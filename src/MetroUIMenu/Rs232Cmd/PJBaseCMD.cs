@@ -6,7 +6,7 @@ namespace MetroUIMenu.Rs232Cmd
     /// </summary>
     public class PJBaseCMD
     {
-        private const byte AllPanels = 0xFD;
+        public const byte AllPanels = 0xFD;
         private readonly PJFunctionCMD function = new PJFunctionCMD();
 
         public byte[] Cmd_Power(byte id, bool swich)
