@@ -45,7 +45,7 @@ namespace Wpf_VideoWall.ViewModel
             _comData = 8;
             _comStop = 1;
             LanDevices = new List<LanDeviceModel>();
-            Client_OCPS = new List<IOCPClient>();
+            LanClients = new List<IOCPClient>();
             // One acknowledgement flag per possible id byte (0xFD included) used by CheckClient and
             // MarkAcknowledged; 1 means a reply was seen.
             AckReceived = new int[256];
@@ -82,7 +82,7 @@ namespace Wpf_VideoWall.ViewModel
         /// <summary>
         /// 客户端IOCP
         /// </summary>
-        private List<IOCPClient> Client_OCPS;
+        private List<IOCPClient> LanClients;
         private int[] AckReceived;
         private DebugControl debug_console;
         #endregion
@@ -140,7 +140,7 @@ namespace Wpf_VideoWall.ViewModel
             {
                 // The old clients are disconnected before a fresh list replaces them.
                 CloseLanSocket();
-                Client_OCPS = new List<IOCPClient>();
+                LanClients = new List<IOCPClient>();
                 //初始化通讯IOCP
                 foreach (var item in LanDevices)
                 {
@@ -150,13 +150,13 @@ namespace Wpf_VideoWall.ViewModel
                     if (_client.Start())
                     {
                         _client.DataReceived += ComDataReceived;
-                        Client_OCPS.Add(_client);
+                        LanClients.Add(_client);
                     }
                     // Pauses 200 ms between devices, so opening n devices blocks the caller for
                     // about n × 0.2 seconds.
                     Thread.Sleep(200);
                 }
-                if (Client_OCPS.Count > 0)
+                if (LanClients.Count > 0)
                 {
                     return true;
                 }
@@ -170,9 +170,9 @@ namespace Wpf_VideoWall.ViewModel
         /// <returns></returns>
         private bool CloseLanSocket()
         {
-            if (Client_OCPS != null && Client_OCPS.Count > 0)
+            if (LanClients != null && LanClients.Count > 0)
             {
-                foreach (var item in Client_OCPS)
+                foreach (var item in LanClients)
                 {
                     if (item != null && item.Connected)
                     {
@@ -180,7 +180,7 @@ namespace Wpf_VideoWall.ViewModel
                     }
                 }
                 //无论执行成功还是失败,先清空IOCP
-                Client_OCPS.Clear();
+                LanClients.Clear();
                 return true;
             }
             return false;
@@ -268,9 +268,9 @@ namespace Wpf_VideoWall.ViewModel
         {
             // Needs a configured device and a connected client; with none connected nothing is
             // sent and false is returned.
-            if (LanDevices.Count > 0 && Client_OCPS.Exists(c => c != null && c.Connected))
+            if (LanDevices.Count > 0 && LanClients.Exists(c => c != null && c.Connected))
             {
-                foreach (var _client in Client_OCPS)
+                foreach (var _client in LanClients)
                 {
                     if (_client != null && _client.Connected)
                     {
@@ -541,14 +541,14 @@ namespace Wpf_VideoWall.ViewModel
         {
             // Returns null rather than an empty list when no clients exist, but an empty list when
             // clients exist and none is connected.
-            if (Client_OCPS.Count > 0)
+            if (LanClients.Count > 0)
             {
                 List<string> _clientlist = new List<string>();
-                for (int i = 0; i < Client_OCPS.Count; i++)
+                for (int i = 0; i < LanClients.Count; i++)
                 {
-                    if (Client_OCPS[i].Connected)
+                    if (LanClients[i].Connected)
                     {
-                        _clientlist.Add(Client_OCPS[i].m_socket.RemoteEndPoint.ToString());
+                        _clientlist.Add(LanClients[i].m_socket.RemoteEndPoint.ToString());
                     }
                 }
                 return _clientlist;
