@@ -271,10 +271,10 @@ namespace Wpf_VideoWall
                         #region Setting ColorSet
                         m.Width = 500;
                         m.Height = 480;
-                        var csc = new ColorSet(m);
-                        m.Content = csc;
+                        var colorSet = new ColorSet(m);
+                        m.Content = colorSet;
                         m.ResizeMode = ResizeMode.NoResize;
-                        ReceiveData += new ReceiveDataHandler(csc.DataReceived);
+                        ReceiveData += new ReceiveDataHandler(colorSet.DataReceived);
                         // ShowDialog blocks here until the colour window closes. Video, Inquire
                         // and the other pages use Show, which returns at once.
                         m.ShowDialog();

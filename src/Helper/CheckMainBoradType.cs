@@ -107,14 +107,14 @@ namespace Wpf_VideoWall.Helper
             {
                 return;
             }
-            // Runs on its own thread because start sleeps between retries; marked running first, so
+            // Runs on its own thread because RunCheck sleeps between retries; marked running first, so
             // a second call at once does not start another.
             is_run = true;
-            Thread thread = new Thread(new ThreadStart(start));
+            Thread thread = new Thread(new ThreadStart(RunCheck));
             thread.Start();
         }
 
-        private void start()
+        private void RunCheck()
         {
             // Type 6 and above sends one query and gives it a second to go out (a command sent
             // while it is going out is refused); lower types retry up to three times, one second

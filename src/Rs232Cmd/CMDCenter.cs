@@ -924,16 +924,16 @@ namespace Wpf_VideoWall.Rs232Cmd
                 }
                 else
                 {
-                    string str = Encoding.ASCII.GetString(data);
+                    string text = Encoding.ASCII.GetString(data);
 
                     // Text that contains "black" is treated as several ASCII commands separated by
                     // '\r'. Each one is sent once, without the separator. Any other data is sent
                     // as one raw block with a count of 2.
-                    if (str.Contains("black"))
+                    if (text.Contains("black"))
                     {
                         run = true;
                         ViewModel.MainViewInfo.mainWindow.SetPorgVisble(true);
-                        string[] pjcmds = str.Split('\r');
+                        string[] pjcmds = text.Split('\r');
                         foreach (string pjcmd in pjcmds)
                         {
                             ComLanViewModel.GetComLan().Send_PjCmdAata(Encoding.ASCII.GetBytes(pjcmd), 1);
