@@ -47,7 +47,7 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Machine directory.
         /// </summary>
-        private string softMachinFilename;//机型目录
+        private string settingsFolder;//机型目录
 
         /// <summary>
         /// Windows message and event codes for device changes, checked in WndProc.
@@ -60,11 +60,11 @@ namespace Wpf_VideoWall
             showDevicesTimer = new DispatcherTimer();//拔出设备识别
             // Per-user application data folder; MainSetFile.xml is stored under its VideoWall
             // subfolder.
-            softMachinFilename = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\VideoWall";
+            settingsFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\VideoWall";
             InitializeComponent();
             InitViewMain();
             //USB
-            ComLanViewModel.GetComLan().DataReceived += new Dwl_Comment_ToolCore2._0.NetEvent.TCPDataReceivedHandler(ReceiveData1);
+            ComLanViewModel.GetComLan().DataReceived += new Dwl_Comment_ToolCore2._0.NetEvent.TCPDataReceivedHandler(OnComLanDataReceived);
             MainViewInfo.mainWindow = this;
             MainViewInfo.metoWindow = this;
 
@@ -79,9 +79,9 @@ namespace Wpf_VideoWall
         private void InitViewMain()
         {
             //1.创建机型目录
-            if (!Directory.Exists(softMachinFilename))
+            if (!Directory.Exists(settingsFolder))
             {
-                Directory.CreateDirectory(softMachinFilename);
+                Directory.CreateDirectory(settingsFolder);
             }
             // Settings must be read before the grid and comm views are built, because they size
             // and set themselves up from MainViewInfo.
@@ -139,7 +139,7 @@ namespace Wpf_VideoWall
             menuWindow.BorderBrush = null;
             menuWindow.GlowBrush = Brushes.Black;
             menuWindow.ResizeMode = ResizeMode.NoResize;
-            menuWindow.Closed += delegate (object y, EventArgs z)
+            menuWindow.Closed += delegate (object sender, EventArgs e)
             {
                 // Closing any settings window sets CrrutenPage back to 0 and drops the page's
                 // ReceiveData handler. After that, incoming frames go to the board-type check
@@ -173,9 +173,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Set Page UI.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void Tile_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Tile_Click(object sender, RoutedEventArgs e)
         {
             // Only one settings window can be open at a time. Clicks on other tiles do nothing
             // until the Closed handler clears menuWindow.
@@ -183,13 +183,13 @@ namespace Wpf_VideoWall
             {
                 return;
             }
-            var d = b as Tile;
+            var tile = sender as Tile;
             // The Tag must hold an integer. Tags 1 to 10 come from the tiles, and the language
             // tile uses Lang_Click instead.
-            int getTag = int.Parse(d.Tag.ToString());
-            string getWinTitle = d.Title;
+            int getTag = int.Parse(tile.Tag.ToString());
+            string getWinTitle = tile.Title;
             // Only tags 1 to 6 become the current page. About, Other, Matrix and Admin leave
-            // CrrutenPage as it was. ReceiveData1 uses CrrutenPage to decide where incoming bytes
+            // CrrutenPage as it was. OnComLanDataReceived uses CrrutenPage to decide where incoming bytes
             // go.
             if (getTag < 7)
             {
@@ -238,7 +238,7 @@ namespace Wpf_VideoWall
                             };
                             // The dialog is shown without awaiting it, so this method returns
                             // before the user dismisses it.
-                            var result1 = DialogManager.ShowMessageAsync(MainViewInfo.mainWindow, Head, Msg, MessageDialogStyle.Affirmative, mySettings);
+                            DialogManager.ShowMessageAsync(MainViewInfo.mainWindow, Head, Msg, MessageDialogStyle.Affirmative, mySettings);
                             return;
                         }
                         m.Width = 600;
@@ -271,10 +271,10 @@ namespace Wpf_VideoWall
                         #region Setting ColorSet
                         m.Width = 500;
                         m.Height = 480;
-                        var csc = new ColorSet(m);
-                        m.Content = csc;
+                        var colorSet = new ColorSet(m);
+                        m.Content = colorSet;
                         m.ResizeMode = ResizeMode.NoResize;
-                        ReceiveData += new ReceiveDataHandler(csc.DataReceived);
+                        ReceiveData += new ReceiveDataHandler(colorSet.DataReceived);
                         // ShowDialog blocks here until the colour window closes. Video, Inquire
                         // and the other pages use Show, which returns at once.
                         m.ShowDialog();
@@ -343,9 +343,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Show Lanmenu .
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void Lang_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Lang_Click(object sender, RoutedEventArgs e)
         {
             Lanmenu.PlacementTarget = Lang;
             Lanmenu.IsOpen = true;
@@ -405,14 +405,14 @@ namespace Wpf_VideoWall
                     {
                         MSG = "Проверяем, правильно ли подключение провода!";
                     }
-                    var result1 = DialogManager.ShowMessageAsync(this, "You need to disconnect the connection before proceeding with this operation!", MSG, MessageDialogStyle.Affirmative, mySettings);
+                    DialogManager.ShowMessageAsync(this, "You need to disconnect the connection before proceeding with this operation!", MSG, MessageDialogStyle.Affirmative, mySettings);
                     // Setting the view-model switch back to off keeps the connect toggle in step
                     // with the real link state after a failure.
                     MainViewModel.GetViewModel().ComToggleSwitch = false;
                     return;
                 }
                 // Detection starts only after the link is open, so its replies arrive through
-                // ReceiveData1 while CrrutenPage is 0.
+                // OnComLanDataReceived while CrrutenPage is 0.
                 CheckMainBoradType.GetInstance().StartCheckType();
                 #endregion
             }
@@ -447,12 +447,11 @@ namespace Wpf_VideoWall
             {
                 // PathFile is a shared static value, so it has to be set again before every load
                 // or save.
-                SerializeModel.PathFile = softMachinFilename + @"\MainSetFile.xml";
-                MainSetModel mainset = new MainSetModel();
+                SerializeModel.PathFile = settingsFolder + @"\MainSetFile.xml";
                 // A null result leaves every MainViewInfo value at its default. The matrix and
                 // colour models are copied only when present, so a file without them keeps the
                 // defaults.
-                mainset = SerializeModel.DeXMLSerialize<MainSetModel>();
+                MainSetModel mainset = SerializeModel.DeXMLSerialize<MainSetModel>();
                 if (mainset != null)
                 {
                     MainViewInfo.H_Row = mainset.H_Row;
@@ -489,7 +488,7 @@ namespace Wpf_VideoWall
             {
                 // The save path matches the load path in MainSetXML, and the saved fields mirror
                 // the fields that are loaded.
-                SerializeModel.PathFile = softMachinFilename + @"\MainSetFile.xml";
+                SerializeModel.PathFile = settingsFolder + @"\MainSetFile.xml";
                 SerializeModel.XMLSerialize<MainSetModel>(
                         new MainSetModel
                         {
@@ -514,7 +513,7 @@ namespace Wpf_VideoWall
         #endregion APP XML
 
         #region Windows运行方式
-        private void Window_Closed(object b, EventArgs c)
+        private void Window_Closed(object sender, EventArgs e)
         {
             // The grid layout and settings are saved before Environment.Exit. Exit ends the
             // process at once, so nothing after it runs.
@@ -531,9 +530,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// The Translation Move.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void Window_Loaded(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // 获取本窗口的句柄
             HwndSource hWndSource = PresentationSource.FromVisual(this) as HwndSource;
@@ -567,9 +566,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// The Data Receive.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void ReceiveData1(object b, byte[] c)//从COM/Lan 收到消息
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void OnComLanDataReceived(object sender, byte[] data)//从COM/Lan 收到消息
         {
 
             // Bytes are sent to the page that is open. Pages 2, 4, 5 and 6 get them through the
@@ -582,36 +581,35 @@ namespace Wpf_VideoWall
             {
                 // The page subscribes after CrrutenPage is set and is dropped on close, so a frame
                 // may find no handler; it is then dropped.
-                ReceiveData?.Invoke(c);
+                ReceiveData?.Invoke(data);
             }
             else if (MainViewInfo.CrrutenPage == 7 || MainViewInfo.CrrutenPage == 8)
             {
-                mainViewGrid.DataReceived(c);
+                mainViewGrid.DataReceived(data);
             }
             else
             {
                 // Only frames longer than 6 bytes are checked: the board-type reply and the LAN
                 // device-name reply (which comes after the board type is known). Every frame still
                 // reaches the debug view below.
-                if (c.Length > 6)
+                if (data.Length > 6)
                 {
-                    CheckMainBoradType getCheckInstance = CheckMainBoradType.GetInstance();
-                    getCheckInstance.DataReceived(c);
+                    CheckMainBoradType.GetInstance().DataReceived(data);
                 }
             }
             #region Debug Print UI
-            debugview.ReceivePrint(c);
+            debugview.ReceivePrint(data);
             #endregion
         }
         #region Debug Info Send
         /// <summary>
         /// The DataSend By Others.
         /// </summary>
-        /// <param name="e"></param>
+        /// <param name="data"></param>
         /// <returns></returns>
-        private bool DataSend(byte[] e)
+        private bool DataSend(byte[] data)
         {
-            if (ComLanViewModel.GetComLan().SendByCom(e))
+            if (ComLanViewModel.GetComLan().SendByCom(data))
             {
                 // This empty Invoke at Normal priority returns only after the dispatcher has
                 // worked through its queue down to that priority. It lets pending UI work, such as
@@ -635,20 +633,20 @@ namespace Wpf_VideoWall
             {
                 Properties.Settings.Default.IsFirstRun = false;
                 Properties.Settings.Default.Save();
-                string aa = Thread.CurrentThread.CurrentCulture.Name;
-                if (aa == "zh-CN")
+                string culture = Thread.CurrentThread.CurrentCulture.Name;
+                if (culture == "zh-CN")
                 {
                     if (MainViewInfo.SoftLanguage != 0) { MainViewInfo.SoftLanguage = 0; }
                 }
-                else if (aa == "en-US")
+                else if (culture == "en-US")
                 {
                     if (MainViewInfo.SoftLanguage != 1) { MainViewInfo.SoftLanguage = 1; }
                 }
-                else if (aa == "zh-HK")
+                else if (culture == "zh-HK")
                 {
                     if (MainViewInfo.SoftLanguage != 2) { MainViewInfo.SoftLanguage = 2; }
                 }
-                else if (aa == "ru-RU")
+                else if (culture == "ru-RU")
                 {
                     if (MainViewInfo.SoftLanguage != 3) { MainViewInfo.SoftLanguage = 3; }
                 }
@@ -715,9 +713,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By Simplified Chinese.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void menu_ch_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void menu_ch_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 0;
             SetViewLanguage();
@@ -725,9 +723,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By English.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void menu_en_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void menu_en_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 1;
             SetViewLanguage();
@@ -735,9 +733,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By Traditional Chinese.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>        
-        private void menu_tc_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>        
+        private void menu_tc_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 2;
             SetViewLanguage();
@@ -745,9 +743,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Select Your Language By Russian.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void menu_ru_Click(object b, RoutedEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void menu_ru_Click(object sender, RoutedEventArgs e)
         {
             MainViewInfo.SoftLanguage = 3;
             SetViewLanguage();
@@ -962,9 +960,9 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Debug Windows Muns.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void ToolDebug_Click(object b, System.Windows.Input.MouseButtonEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ToolDebug_Click(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // The label's own text records whether the debug panel is open: "DEBUG" means it is
             // closed.
@@ -984,12 +982,12 @@ namespace Wpf_VideoWall
         /// <summary>
         /// Admin Windows Muns.
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="c"></param>
-        private void ToolAdmin_Click(object b, System.Windows.Input.MouseButtonEventArgs c)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ToolAdmin_Click(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             // Opens the admin page through the Admin tile's case, which may still be collapsed.
-            Tile_Click(HeadColors, c);
+            Tile_Click(HeadColors, e);
         }
         #endregion 这里是拔出设备识别
     }

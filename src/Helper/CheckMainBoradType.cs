@@ -54,34 +54,32 @@ namespace Wpf_VideoWall.Helper
             {
                 try
                 {
-                    var str = new Dwl_Comment_ToolCore2._0.Helper.ConvertHelper().ToHexString(data, data.Length);
-                    if (str.Contains("7E") && str.Contains("DA"))
+                    var hex = new Dwl_Comment_ToolCore2._0.Helper.ConvertHelper().ToHexString(data, data.Length);
+                    if (hex.Contains("7E") && hex.Contains("DA"))
                     {
                         // A byte's token starts at char 3 * k of the spaced text ("7E 08 05 ..."), so
                         // char index / 3 is the byte index.
-                        var start = str.IndexOf("7E") / 3;
-                        var end = str.IndexOf("DA") / 3;
+                        var start = hex.IndexOf("7E") / 3;
                         // A 0x10 reply selects BoardType by declaration order; a byte past the
                         // last value throws and is caught below.
                         if (data[start + 4] == 0x10)
                         {
                             int boardType = data[start + 5];
-                            var myCodes = Enum.GetValues(typeof(MainInfoModel.BoardType));
-                            MainViewModel.GetViewModel().BoradTypeSelect = myCodes.GetValue(boardType).ToString();
+                            var boardTypes = Enum.GetValues(typeof(MainInfoModel.BoardType));
+                            MainViewModel.GetViewModel().BoradTypeSelect = boardTypes.GetValue(boardType).ToString();
                             check_return = true;
                         }
                         if (data[start + 4] == 0xCC)
                         {
                             // Payload length is the frame's length byte minus 6, copied from byte 5
                             // of the frame; a length of 10 copies bytes 5 to 8 as ASCII.
-                            int lenght = data[start + 1] - 6;
-                            byte[] byteData = new byte[lenght];
-                            for (int i = 0; i < lenght; i++)
+                            int length = data[start + 1] - 6;
+                            byte[] byteData = new byte[length];
+                            for (int i = 0; i < length; i++)
                             {
                                 byteData[i] = data[start + i + 5];
                             }
-                            string str1 = new ASCIIEncoding().GetString(byteData);
-                            MainViewInfo.StringData = str1;
+                            MainViewInfo.StringData = new ASCIIEncoding().GetString(byteData);
                         }
 
                     }
@@ -109,14 +107,14 @@ namespace Wpf_VideoWall.Helper
             {
                 return;
             }
-            // Runs on its own thread because start sleeps between retries; marked running first, so
+            // Runs on its own thread because RunCheck sleeps between retries; marked running first, so
             // a second call at once does not start another.
             is_run = true;
-            Thread thread = new Thread(new ThreadStart(start));
+            Thread thread = new Thread(new ThreadStart(RunCheck));
             thread.Start();
         }
 
-        private void start()
+        private void RunCheck()
         {
             // Type 6 and above sends one query and gives it a second to go out (a command sent
             // while it is going out is refused); lower types retry up to three times, one second

@@ -40,7 +40,7 @@ namespace Wpf_VideoWall.Helper
         {
             // Reads the handle stored in the file; the file is created holding 0 if it does not
             // exist yet.
-            var savedIntPtr = new IntPtr(SendIt());
+            var savedIntPtr = new IntPtr(ReadStoredHandle());
             // Nothing is sent only when both the stored handle and the passed handle are zero.
             if (savedIntPtr == IntPtr.Zero && thisIntPtr == IntPtr.Zero)
             {
@@ -53,9 +53,8 @@ namespace Wpf_VideoWall.Helper
             // payload.
             data.cbData = 4;
 
-            int result = 0;
             // A nonzero handle passed by the caller takes precedence over the stored one.
-            SendMessage(thisIntPtr.ToInt32() == 0 ? savedIntPtr : thisIntPtr, NoSecond_DATA, result, ref data);
+            SendMessage(thisIntPtr.ToInt32() == 0 ? savedIntPtr : thisIntPtr, NoSecond_DATA, 0, ref data);
          }
 
         private static void CreateWaitFileDir()
@@ -87,7 +86,7 @@ namespace Wpf_VideoWall.Helper
             }
         }
 
-        private static int SendIt()
+        private static int ReadStoredHandle()
         {
             CreateWaitFileDir();
             // Root.Value must parse as an Int32; any other text makes Convert throw here.

@@ -549,22 +549,22 @@ namespace Wpf_VideoWall.Rs232Cmd
                 // caller passed.
                 case MainInfoModel.CmdOperate.Set_SaveScreen:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0xCC, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_ReadScreen:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0xCD, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_TimePowerOn:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0x31, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_TimePowerOff:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0x32, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Set_LanName:
                     cmdDatas = pjfunctioncmd.Cmd_StringData(0xCC, (byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Get_LanName:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0xCC, (byte)value);
-                    return PJTypeCMD.Get_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Get_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 case MainInfoModel.CmdOperate.Get_Power:
                     cmdDatas = pjfunctioncmd.Cmd_OSD(0xAD);
                     return PJTypeCMD.Get_SendCmd(id, cmdDatas);
@@ -582,7 +582,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     return PJTypeCMD.Get_SendCmd(id, cmdDatas);
                 case MainInfoModel.CmdOperate.OSD_Lock:
                     cmdDatas = pjfunctioncmd.Cmd_Others(0x30,(byte)value);
-                    return PJTypeCMD.Set_SendCmd(0xfd, cmdDatas);
+                    return PJTypeCMD.Set_SendCmd(PJBaseCMD.AllPanels, cmdDatas);
                 default:
                     return null;
 
@@ -628,7 +628,7 @@ namespace Wpf_VideoWall.Rs232Cmd
         private static byte[] CreateCMD(MainInfoModel.CmdOperate key, byte id,int  value=0)
         {
             byte[] cmdDatas;
-            if ((int)ViewModel.MainViewInfo.Rs232Type==0)
+            if (ViewModel.MainViewInfo.Rs232Type==MainInfoModel.Rs232Type.GARREREL_Old)
             {
                cmdDatas=CreateCMDDataNew(key,id,value);
             }
@@ -655,33 +655,33 @@ namespace Wpf_VideoWall.Rs232Cmd
                 return;
             }
             string title = "警告";
-            string tp = "大屏处于待机状态，该指令不支持！";
+            string message = "大屏处于待机状态，该指令不支持！";
             if (ViewModel.MainViewInfo.SoftLanguage == 1)
             {
-                tp = "Monitor is in stanby mode. The command is not support!";
+                message = "Monitor is in stanby mode. The command is not support!";
                 title = "Warning";
             }
             if (ViewModel.MainViewInfo.SoftLanguage == 2)
             {
-                tp = "Attention : le moniteur en mode veille.Le Order ne fonctionne pas!";
+                message = "Attention : le moniteur en mode veille.Le Order ne fonctionne pas!";
                 title = "警告";
             }
                if (ViewModel.MainViewInfo.SoftLanguage == 3)
             {
-                tp = "屏幕在待機中，該指令不支持！";
+                message = "屏幕在待機中，該指令不支持！";
                 title = "警告";
             }
             MetroDialogSettings mySettings = new MetroDialogSettings() { FirstAuxiliaryButtonText = "确定", ColorScheme = MetroDialogColorScheme.Theme, DialogButtonFontSize = 20 };
             // Invoke runs the lambda until its first await, so this returns while the dialog is
             // still open and does not wait for the operator.
-            ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, tp, MessageDialogStyle.Affirmative, mySettings); }));
+            ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, message, MessageDialogStyle.Affirmative, mySettings); }));
             // Splice_Display is still carried out while busy. After a short pause the main window
             // is updated, and the merge command is sent to every screen at 0xfd with a count of 2.
             if (key == MainInfoModel.CmdOperate.Splice_Display)
             {
                 System.Threading.Thread.Sleep(500);
                 ViewModel.MainViewInfo.mainWindow.MainSet_SpliceDisplay();
-                byte[] data = CreateCMD(key, 0xfd);
+                byte[] data = CreateCMD(key, PJBaseCMD.AllPanels);
                 ComLanViewModel.GetComLan().Send_PjCmdAata(data, 2);
             }
         }
@@ -689,7 +689,7 @@ namespace Wpf_VideoWall.Rs232Cmd
         /// Returns true when the command should go once to the shared address 0xfd instead of to
         /// each selected screen.
         /// </summary>
-        private static bool CurrenShowNullPower(MainInfoModel.CmdOperate key)
+        private static bool GoesOnceToAllScreens(MainInfoModel.CmdOperate key)
         {
             // && binds tighter than ||. This test is true either when all screens are selected on
             // page 0, or, on any page, when the key is one of the listed address, serial, merge,
@@ -759,7 +759,7 @@ namespace Wpf_VideoWall.Rs232Cmd
         static CMDCenter()
         {            
             run = false;
-            ID = 0xfd;
+            ID = PJBaseCMD.AllPanels;
             pjbasecmd = new PJBaseCMD();
             pjfunctioncmd = new PJFunctionCMD();
         }
@@ -782,7 +782,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     // Busy is claimed here, before the worker starts, so a second command issued
                     // at once is refused instead of writing alongside this one.
                     run = true;
-                    if (CurrenShowNullPower(key))
+                    if (GoesOnceToAllScreens(key))
                     {
                         // The send runs on a worker thread so the UI stays responsive. The true
                         // return value means only that the send was started, not that it was
@@ -790,11 +790,10 @@ namespace Wpf_VideoWall.Rs232Cmd
                         System.Threading.Thread mThread = new System.Threading.Thread(sendData);
                        void sendData()
                         {
-                            byte[] data = CreateCMD(key, 0xfd,value);
-                            // Power off, and the operation whose enum value is 0, get one more
-                            // repeat than other broadcast commands. With the default count of 1,
-                            // that gives 4 instead of 3.
-                            if (key== MainInfoModel.CmdOperate.Power_off||(int)key==0)
+                            byte[] data = CreateCMD(key, PJBaseCMD.AllPanels,value);
+                            // Power off and power on get one more repeat than other broadcast
+                            // commands. With the default count of 1, that gives 4 instead of 3.
+                            if (key== MainInfoModel.CmdOperate.Power_off||key== MainInfoModel.CmdOperate.Power_on)
                             {
                                count= count+ 3;
                             }
@@ -831,7 +830,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                         System.Threading.Thread mThread = new System.Threading.Thread(sendData);
                         void sendData()
                         {
-                            SendCMDNirmal(key, value,count);
+                            SendCMDNormal(key, value,count);
                         }
                         mThread.Start();
                     }
@@ -840,24 +839,24 @@ namespace Wpf_VideoWall.Rs232Cmd
             else
             {
                 string title = "警告";
-                string tp = "尚未连接大屏成功，不能执行此操作！";
+                string message = "尚未连接大屏成功，不能执行此操作！";
                 if (ViewModel.MainViewInfo.SoftLanguage == 1)
                 {
                     title = "Warning";
-                    tp = "Failure to connect to the Lcddisplay!";
+                    message = "Failure to connect to the Lcddisplay!";
                 }
                 if (ViewModel.MainViewInfo.SoftLanguage == 2)
                 {
                     title = "警告";
-                     tp = "Le op ?ration ne fonctionne pas.L'écran n'est pas connecté avec succès! ";
+                     message = "Le op ?ration ne fonctionne pas.L'écran n'est pas connecté avec succès! ";
                 }
                 if (ViewModel.MainViewInfo.SoftLanguage == 3)
                 {
                     title = "警告";
-                     tp = "大屏未連接成功，無法執行操作！";
+                     message = "大屏未連接成功，無法執行操作！";
                 }
                 MetroDialogSettings mySettings = new MetroDialogSettings() { FirstAuxiliaryButtonText = "确定", ColorScheme = MetroDialogColorScheme.Theme, DialogButtonFontSize = 20 };
-                ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, tp, MessageDialogStyle.Affirmative, mySettings); }));
+                ViewModel.MainViewInfo.metoWindow.Dispatcher.Invoke(DispatcherPriority.Background, new Action(async () => { await DialogManager.ShowMessageAsync(ViewModel.MainViewInfo.metoWindow, title, message, MessageDialogStyle.Affirmative, mySettings); }));
                 return false;
             }            
             return true;
@@ -866,10 +865,9 @@ namespace Wpf_VideoWall.Rs232Cmd
         /// Sends to one screen or to every screen in the selected block, with a 100 ms pause after
         /// each write. The progress indicator is shown for the whole run.
         /// </summary>
-        private static void SendCMDNirmal(MainInfoModel.CmdOperate key, int value, int count = 1)
+        private static void SendCMDNormal(MainInfoModel.CmdOperate key, int value, int count = 1)
         {
             run = true;
-            bool isTCp = false;
             ViewModel.MainViewInfo.mainWindow.SetPorgVisble(true);
             // A single target is used when pages 4 or 7 have nothing selected, on pages 5 and 8,
             // and for board and colour queries. Any other case walks the selected rows and
@@ -891,7 +889,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     ID = (byte)random.Next(1, max);
                 }
                 byte[] data = CreateCMD(key, ID, value);
-                isTCp = ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
+                ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
                 System.Threading.Thread.Sleep(100);
             }
             else
@@ -904,9 +902,8 @@ namespace Wpf_VideoWall.Rs232Cmd
                         // and column 2 give 2 + 1 + 1 * 4 = 7. The byte cast keeps only the low 8
                         // bits of the index.
                         int index = colIndex + 1 + rowIndex * ViewModel.MainViewInfo.V_Colu;
-                        byte[] data = CreateCMD(key, (System.Byte)index, value);
-                        // Only the result of the last write is kept.
-                        isTCp = ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
+                        byte[] data = CreateCMD(key, (byte)index, value);
+                        ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
                         System.Threading.Thread.Sleep(100);
                     }
                 }
@@ -927,16 +924,16 @@ namespace Wpf_VideoWall.Rs232Cmd
                 }
                 else
                 {
-                    string str = Encoding.ASCII.GetString(data);
+                    string text = Encoding.ASCII.GetString(data);
 
                     // Text that contains "black" is treated as several ASCII commands separated by
                     // '\r'. Each one is sent once, without the separator. Any other data is sent
                     // as one raw block with a count of 2.
-                    if (str.Contains("black"))
+                    if (text.Contains("black"))
                     {
                         run = true;
                         ViewModel.MainViewInfo.mainWindow.SetPorgVisble(true);
-                        string[] pjcmds = str.Split('\r');
+                        string[] pjcmds = text.Split('\r');
                         foreach (string pjcmd in pjcmds)
                         {
                             ComLanViewModel.GetComLan().Send_PjCmdAata(Encoding.ASCII.GetBytes(pjcmd), 1);
