@@ -799,13 +799,13 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 _measurement.Measure();
                 _device.SetRGB(RGBStepLengthMeasurement_LowerBound, RGBStepLengthMeasurement_LowerBound, RGBStepLengthMeasurement_LowerBound);
                 _measurement.Measure();
-                var prevSx = _measurement.PrevSx - _measurement.Sx;
-                var prevSy = _measurement.PrevSy - _measurement.Sy;
-                var prevLv = _measurement.PrevLv - _measurement.Lv;
+                var shiftSx = _measurement.PrevSx - _measurement.Sx;
+                var shiftSy = _measurement.PrevSy - _measurement.Sy;
+                var shiftLv = _measurement.PrevLv - _measurement.Lv;
 
-                if (Math.Abs(prevSx) <= 0.0005 &&
-                    Math.Abs(prevSy) <= 0.0005 &&
-                    Math.Abs(prevLv) <= 3)
+                if (Math.Abs(shiftSx) <= 0.0005 &&
+                    Math.Abs(shiftSy) <= 0.0005 &&
+                    Math.Abs(shiftLv) <= 3)
                 {
                     if (++steadyPasses > 1 ||
                         rgbValues[ColorMode.Normal, RGB.Red] == RGBStepLengthMeasurement_LowerBound &&
@@ -836,8 +836,8 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 _device.SetRGB(RGBStepLengthMeasurement_UpperBound, RGBStepLengthMeasurement_LowerBound, RGBStepLengthMeasurement_LowerBound);
                 _measurement.Measure();
 
-                var num = colorTemperatureValue.Sx - _measurement.Sx;
-                if (Math.Abs(num) > 0.003)
+                var shiftSx = colorTemperatureValue.Sx - _measurement.Sx;
+                if (Math.Abs(shiftSx) > 0.003)
                 {
                     isMeasurementComplete = true;
                     colorTemperatureValue.Sx = _measurement.Sx;
@@ -859,10 +859,10 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 _device.SetRGB(RGBStepLengthMeasurement_LowerBound, RGBStepLengthMeasurement_UpperBound, RGBStepLengthMeasurement_LowerBound);
                 _measurement.Measure();
 
-                var num1 = Math.Abs(colorTemperatureValue.Lv - _measurement.Lv);
-                var num2 = colorTemperatureValue.Sy - _measurement.Sy;
+                var shiftLv = Math.Abs(colorTemperatureValue.Lv - _measurement.Lv);
+                var shiftSy = colorTemperatureValue.Sy - _measurement.Sy;
 
-                if (num1 >= 5 || Math.Abs(num2) >= 0.002)
+                if (shiftLv >= 5 || Math.Abs(shiftSy) >= 0.002)
                 {
                     isMeasurementComplete = true;
                     colorTemperatureValue.Sx = _measurement.Sx;
@@ -881,8 +881,8 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 _device.SetRGB(RGBStepLengthMeasurement_LowerBound, RGBStepLengthMeasurement_LowerBound, RGBStepLengthMeasurement_UpperBound);
                 _measurement.Measure();
 
-                var num = colorTemperatureValue.Sy - _measurement.Sy;
-                if (Math.Abs(num) >= 0.003)
+                var shiftSy = colorTemperatureValue.Sy - _measurement.Sy;
+                if (Math.Abs(shiftSy) >= 0.003)
                 {
                     isMeasurementComplete = true;
                     colorTemperatureValue.Sx = _measurement.Sx;
