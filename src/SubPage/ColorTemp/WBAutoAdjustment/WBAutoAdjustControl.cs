@@ -911,7 +911,6 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             this.AutoAdjusting = true;
             try
             {
-                var WbAdjustConfig = config;
                 // Each id in turn is written to CommandId and that panel is adjusted.
                 foreach (var adjId in config.AdjustIdList)
                 {
@@ -951,10 +950,10 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                     {
                         _colorTemperatureDeltaData = MeasureColorTemperatureDeltaData();
                         _wbIterateCounter = 0;
-                        WbAdjustConfig.ColorDeltaData = _colorTemperatureDeltaData;
+                        config.ColorDeltaData = _colorTemperatureDeltaData;
                     }
 
-                    this.BeginAdjustCore(WbAdjustConfig, _originalLv, WbAdjustConfig.Options);
+                    this.BeginAdjustCore(config, _originalLv, config.Options);
 
                     CopySourceRGBDataBegin?.Invoke();
                     device.CopyDataToAllSource();
