@@ -1020,7 +1020,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             // Searches for the saturation point between the interval start and end values
             // (defaults 130 to 145), using the base value 128.
             var rgbSaturationPointMeasurement = new RGBSaturationPointMeasurement(
-                _device, 1, RGBSaturationPointMeasurementBaseValue);
+                _device, RGB.Green, RGBSaturationPointMeasurementBaseValue);
 
             _countOfRGBSaturationDeterminationStep = rgbSaturationPointMeasurement.Measure(
                 RGBSaturationPointMeasurementIntervalStartValue, RGBSaturationPointMeasurementIntervalEndValue);
