@@ -173,7 +173,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// <summary>
         /// 绿基色
         /// </summary>
-        public static int Green { get { return GREEM_COLOR; } }
+        public static int Green { get { return GREEN_COLOR; } }
 
         /// <summary>
         /// 蓝基色
@@ -182,7 +182,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
 
         private static readonly int RED_COLOR = 0;
 
-        private static readonly int GREEM_COLOR = 1;
+        private static readonly int GREEN_COLOR = 1;
 
         private static readonly int BLUE_COLOR = 2;
     }
@@ -196,7 +196,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
     {
         int _targetGain;
         int _baseValue;
-        ColorTemperatureMeasurement _dev;
+        ColorTemperatureMeasurement _measurement;
         Dictionary<int, double> _cache;
         IAdjustController _device;
         string _body;
@@ -255,9 +255,9 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             // TargetGain in effect when they were taken.
             _cache = new Dictionary<int, double>();
             _device = device;
-            _dev = new ColorTemperatureMeasurement();
+            _measurement = new ColorTemperatureMeasurement();
             // Each uncached reading costs at least 200 ms.
-            _dev.MeasurementDelay = 200;
+            _measurement.MeasurementDelay = 200;
 
             TargetGain = targetGain;
             BaseValue = baseValue;
@@ -309,49 +309,49 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// <summary>
         /// 测量指定的数字对应的Sx、Lv或Sy数值，并缓存测量的结果
         /// </summary>
-        private double Measurement(int b)
+        private double Measurement(int level)
         {
             // Caching keeps end from being measured again at every level of the recursion.
-            if (_cache.ContainsKey(b) == true)
+            if (_cache.ContainsKey(level))
             {
-                return _cache[b];
+                return _cache[level];
             }
 
             if (TargetGain == RGB.Red)
             {
-                _device.SetRGB(b, BaseValue, BaseValue);
+                _device.SetRGB(level, BaseValue, BaseValue);
             }
             else if (TargetGain == RGB.Green)
             {
-                _device.SetRGB(BaseValue, b, BaseValue);
+                _device.SetRGB(BaseValue, level, BaseValue);
             }
             else if (TargetGain == RGB.Blue)
             {
-                _device.SetRGB(BaseValue, BaseValue, b);
+                _device.SetRGB(BaseValue, BaseValue, level);
             }
 
-            _dev.Measure();
+            _measurement.Measure();
 
             double value;
             // Red is judged by x, green by Lv and blue by y.
             if (TargetGain == RGB.Red)
             {
-                value = _dev.Sx;
+                value = _measurement.Sx;
             }
             else if (TargetGain == RGB.Green)
             {
-                value = _dev.Lv;
+                value = _measurement.Lv;
             }
             else if (TargetGain == RGB.Blue)
             {
-                value = _dev.Sy;
+                value = _measurement.Sy;
             }
             else
             {
                 throw new Exception(CompoundSerivce.Instanse.GetCompoundString("general_wrongparams_value"));
             }
 
-            _cache[b] = value;
+            _cache[level] = value;
             return value;
         }
 
