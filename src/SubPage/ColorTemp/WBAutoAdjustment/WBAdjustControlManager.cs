@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using Quarirel_Comment_ToolCore2._0.Helper;
 using Wpf_VideoWall.ViewModel;
+using static Wpf_VideoWall.Model.EnumTypeData;
 
 namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
 {
@@ -171,7 +172,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
             throw new Exception(@"调色操作等待回复超时.");
         }
 
-        private byte[] CreateCmd(byte p1, byte p2, byte p3, byte p4)
+        private byte[] CreateCmd(RS232_CMD command, byte p2, byte p3, byte p4)
         {
             byte[] cmdData;
 
@@ -182,7 +183,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 cmdData = new byte[7];
                 cmdData[0] = 0xAB;
                 cmdData[1] = 0x07;
-                cmdData[2] = p1;
+                cmdData[2] = (byte)command;
                 cmdData[3] = p2;
                 cmdData[4] = p3;
                 cmdData[5] = p4;
@@ -196,7 +197,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 cmdData[0] = 0xAB;
                 cmdData[1] = 0x08;
                 cmdData[2] = CommandId;
-                cmdData[3] = p1;
+                cmdData[3] = (byte)command;
                 cmdData[4] = p2;
                 cmdData[5] = p3;
                 cmdData[6] = p4;
@@ -211,7 +212,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// </summary>
         public void CopyDataToAllSource()
         {
-            var cmdData = CreateCmd(0x08, 0x01, 0x00, 0x00);
+            var cmdData = CreateCmd(RS232_CMD.COPY_TO_All_SOURCE_com, 0x01, 0x00, 0x00);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
         }
@@ -221,7 +222,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// </summary>
         public void EnterWBAdjustMode()
         {
-            var cmdData = CreateCmd(0x10, 0x01, 0x00, 0x00);
+            var cmdData = CreateCmd(RS232_CMD.AUTO_ADJUST_MODE_com, 0x01, 0x00, 0x00);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
         }
@@ -232,7 +233,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// <returns>2-dim input resource RGB value array.</returns>
         public byte[,] GetRGB()
         {
-            var cmdData = CreateCmd(0x0b, 0x00, 0x00, 0x00);
+            var cmdData = CreateCmd(RS232_CMD.GET_RGB_GAIN_DATA_com, 0x00, 0x00, 0x00);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
 
@@ -247,7 +248,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// </summary>
         public void LeaveWBAdjustmentMode()
         {
-            var cmdData = CreateCmd(0x10, 0x00, 0x00, 0x00);
+            var cmdData = CreateCmd(RS232_CMD.AUTO_ADJUST_MODE_com, 0x00, 0x00, 0x00);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
         }
@@ -261,7 +262,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         public void SetRGB(int r, int g, int b)
         {
             // Values above 255 or below 0 are truncated to their low byte, e.g. 256 is sent as 0.
-            var cmdData = CreateCmd(0x0c, (byte)r, (byte)g, (byte)b);
+            var cmdData = CreateCmd(RS232_CMD.SET_RGB_GAIN_VALUE_com, (byte)r, (byte)g, (byte)b);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
         }
@@ -274,7 +275,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         {
             // The mode is cast to a byte, so the default -1 from WbAdjustConfig would be sent as
             // 0xFF.
-            var cmdData = CreateCmd(0x01, (byte)targetColorMode, 0x00, 0x00);
+            var cmdData = CreateCmd(RS232_CMD.TEMPERATURE_com, (byte)targetColorMode, 0x00, 0x00);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
         }
@@ -284,7 +285,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// </summary>
         public void TurnWhitePatternOff()
         {
-            var cmdData = CreateCmd(0x0a, 0x00, 0x00, 0x00);
+            var cmdData = CreateCmd(RS232_CMD.WHITE_PATTERN_com, 0x00, 0x00, 0x00);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
         }
@@ -294,7 +295,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
         /// </summary>
         public void TurnWhitePatternOn()
         {
-            var cmdData = CreateCmd(0x0a, 0x01, 0x00, 0x00);
+            var cmdData = CreateCmd(RS232_CMD.WHITE_PATTERN_com, 0x01, 0x00, 0x00);
 
             ExecuteCmd(cmdData, NormalCommandTimeout);
         }
