@@ -282,7 +282,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         /// send succeeded and true when it threw. Callers write `if (!SendCommand(...)) step =
         /// next;` so the state machine only advances after a successful send.
         /// </summary>
-        private bool SendCommand(byte F1Cmd, byte F2Cmd, byte F3Cmd, byte F4Cmd)
+        private bool SendCommand(RS232_CMD F1Cmd, byte F2Cmd, byte F3Cmd, byte F4Cmd)
         {
             byte[] txCMD;
             // BoardType 0 uses a 7-byte frame with no port byte. Other board types use an 8-byte
@@ -292,7 +292,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                 txCMD = new byte[7];
                 txCMD[0] = 0xAB;
                 txCMD[1] = 0x07;
-                txCMD[2] = F1Cmd; //F1Cmd
+                txCMD[2] = (byte) F1Cmd; //F1Cmd
                 txCMD[3] = F2Cmd; //F2Cmd
                 txCMD[4] = F3Cmd; //F3Cmd
                 txCMD[5] = F4Cmd; //F4Cmd
@@ -307,7 +307,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                 txCMD[0] = 0xAB;
                 txCMD[1] = 0x08;
                 txCMD[2] = currentPort;
-                txCMD[3] = F1Cmd; //F1Cmd
+                txCMD[3] = (byte) F1Cmd; //F1Cmd
                 txCMD[4] = F2Cmd; //F2Cmd
                 txCMD[5] = F3Cmd; //F3Cmd
                 txCMD[6] = F4Cmd; //F4Cmd
@@ -559,14 +559,14 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         /// </summary>
         private bool SendCommandAndWait(RS232_CMD cmd, byte F2Cmd, byte F3Cmd, byte F4Cmd)
         {
-            if (MainViewInfo.IsConnect && SendCommand((byte) cmd, F2Cmd, F3Cmd, F4Cmd))
+            if (MainViewInfo.IsConnect && SendCommand(cmd, F2Cmd, F3Cmd, F4Cmd))
             {
                 var retry = 0;
                 Thread.Sleep(400);
                 while (!CheckAck())
                 {
                     if (retry > 3) break;
-                    if (retry % 2 == 0) SendCommand((byte) cmd, F2Cmd, F3Cmd, F4Cmd);
+                    if (retry % 2 == 0) SendCommand(cmd, F2Cmd, F3Cmd, F4Cmd);
                     retry++;
                     Thread.Sleep(300);
                 }
@@ -606,13 +606,13 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                 case 4:
                     SetColorTempIndex(tempIndex);
                     LoadTolerances(tempIndex);
-                    result = SendCommand(0x01, (byte) GetColorTempIndex(), 0x00, 0x00);
+                    result = SendCommand(RS232_CMD.TEMPERATURE_com, (byte) GetColorTempIndex(), 0x00, 0x00);
                     break;
                 case 5:
                     currentGains[GetColorTempIndex(), 0] = 0x80;
                     currentGains[GetColorTempIndex(), 1] = 0x80;
                     currentGains[GetColorTempIndex(), 2] = 0x80;
-                    result = SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
+                    result = SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
                         currentGains[GetColorTempIndex(), 2]);
                     break;
                 case 6:
@@ -629,7 +629,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         currentGains[GetColorTempIndex(), 0] += gainStep;
                         currentGains[GetColorTempIndex(), 1] += gainStep;
                         currentGains[GetColorTempIndex(), 2] += gainStep;
-                        result = SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
+                        result = SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
                             currentGains[GetColorTempIndex(), 2]);
                     }
 
@@ -668,17 +668,17 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         currentGains[GetColorTempIndex(), 2] += gainStep;
                     }
 
-                    result = SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
+                    result = SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
                         currentGains[GetColorTempIndex(), 2]);
                     break;
                 case 8:
-                    result = SendCommand(0x0A, 0x01, 0x00, 0x00);
+                    result = SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x01, 0x00, 0x00);
                     break;
                 case 9:
                     ReadMeter();
                     Thread.Sleep(200);
                     maxLuminance = ucMeasure_Lv;
-                    result = SendCommand(0x0A, 0x00, 0x00, 0x00);
+                    result = SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x00, 0x00, 0x00);
                     break;
             }
 
@@ -696,7 +696,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             var port = 1;
             isTargetLumMeasured = false;
             currentPort = 253;
-            if (SendCommand(0x0A, 0x01, 0x00, 0x00)) return false;
+            if (SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x01, 0x00, 0x00)) return false;
 
             MainViewInfo.m_uCompare_lv = 250f;
             var report = "";
@@ -720,7 +720,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                 waitingForm.Stop();
             }
 
-            if (SendCommand(0x0A, 0x00, 0x00, 0x00))
+            if (SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x00, 0x00, 0x00))
             {
                 Console.WriteLine("");
                 return false;
@@ -773,7 +773,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                     timer.Interval = TimeSpan.FromSeconds(0.2);
                     timer.Start();
                     ackStatus = 1;
-                    if (!SendCommand(0x10, 0x01, 0x00, 0x00))
+                    if (!SendCommand(RS232_CMD.AUTO_ADJUST_MODE_com, 0x01, 0x00, 0x00))
                     {
                         step = 2;
                         retryCount = 0;
@@ -789,7 +789,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         // Default init mode. Otherwise the handshake goes straight to step 3.
                         if (initValue == InitValue.DefaultValue && defaultGainsLoaded == false)
                         {
-                            if (!SendCommand(0x0B, 0x00, 0x00, 0x00))
+                            if (!SendCommand(RS232_CMD.GET_RGB_GAIN_DATA_com, 0x00, 0x00, 0x00))
                             {
                                 retryCount = 0;
                                 step = 3;
@@ -812,7 +812,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             {
                                 waitCount = 0;
                                 retryCount++;
-                                if (SendCommand(0x10, 0x01, 0x00, 0x00)) break;
+                                if (SendCommand(RS232_CMD.AUTO_ADJUST_MODE_com, 0x01, 0x00, 0x00)) break;
                             }
 
                         if (retryCount > 4)
@@ -878,7 +878,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             {
                                 waitCount = 0;
                                 retryCount++;
-                                if (SendCommand(0x0B, 0x00, 0x00, 0x00)) break;
+                                if (SendCommand(RS232_CMD.GET_RGB_GAIN_DATA_com, 0x00, 0x00, 0x00)) break;
                             }
 
                         if (retryCount > 4)
@@ -898,7 +898,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                     LoadTolerances(tempIndex);
                     // Selects the colour-temperature slot on the display before its gains are
                     // written.
-                    if (!SendCommand(0x01, (byte) GetColorTempIndex(), 0x00, 0x00)) step = 11;
+                    if (!SendCommand(RS232_CMD.TEMPERATURE_com, (byte) GetColorTempIndex(), 0x00, 0x00)) step = 11;
                     break;
                 case 11: //--check gain b
                     if (CheckAck())
@@ -907,7 +907,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         currentGains[GetColorTempIndex(), 0] = 0x80;
                         currentGains[GetColorTempIndex(), 1] = 0x80;
                         currentGains[GetColorTempIndex(), 2] = 0x80;
-                        if (!SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]))
+                        if (!SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]))
                             step = 12;
                     }
                     else
@@ -916,7 +916,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x01, (byte) GetColorTempIndex(), 0x00, 0x00);
+                            SendCommand(RS232_CMD.TEMPERATURE_com, (byte) GetColorTempIndex(), 0x00, 0x00);
                         }
                     }
 
@@ -939,7 +939,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             currentGains[GetColorTempIndex(), 1] += gainStep;
                             currentGains[GetColorTempIndex(), 2] += gainStep;
 
-                            if (!SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
+                            if (!SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
                                 currentGains[GetColorTempIndex(), 2])) step = 13;
                         }
                     }
@@ -949,7 +949,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
 
@@ -1003,7 +1003,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                 }
                             }
 
-                            if (!SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]))
+                            if (!SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]))
                                 step = 13;
                         }
                     }
@@ -1013,7 +1013,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
 
@@ -1021,7 +1021,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
 
                 case 14: //-- 关闭LED  设置为80%初始数据
                     waitCount = 0;
-                    if (!SendCommand(0x0a, 0x01, 0x00, 0x00))
+                    if (!SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x01, 0x00, 0x00))
                         step = 15;
                     break;
 
@@ -1059,7 +1059,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         }
                         else
                         {
-                            if (!SendCommand(0x0a, 0x00, 0x00, 0x00)) step = 25;
+                            if (!SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x00, 0x00, 0x00)) step = 25;
                         }
                     }
                     else
@@ -1068,7 +1068,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x0a, 0x01, 0x00, 0x00);
+                            SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x01, 0x00, 0x00);
                         }
                     }
 
@@ -1087,7 +1087,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x0a, 0x00, 0x00, 0x00);
+                            SendCommand(RS232_CMD.WHITE_PATTERN_com, 0x00, 0x00, 0x00);
                         }
                     }
 
@@ -1114,13 +1114,13 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                     else
                         currentGains[GetColorTempIndex(), 2] = defaultGains[GetColorTempIndex(), 2];
 
-                    if (!SendCommand(0x01, (byte) GetColorTempIndex(), 0x00, 0x00)) step = 27;
+                    if (!SendCommand(RS232_CMD.TEMPERATURE_com, (byte) GetColorTempIndex(), 0x00, 0x00)) step = 27;
                     break;
                 case 27:
                     if (CheckAck())
                     {
                         waitCount = 0;
-                        if (!SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]))
+                        if (!SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]))
                         {
                             if (lumLevelMode)
                             {
@@ -1154,7 +1154,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x01, (byte) GetColorTempIndex(), 0x00, 0x00);
+                            SendCommand(RS232_CMD.TEMPERATURE_com, (byte) GetColorTempIndex(), 0x00, 0x00);
                         }
                     }
 
@@ -1186,7 +1186,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                     currentGains[GetColorTempIndex(), 0] -= 6;
                                     currentGains[GetColorTempIndex(), 1] += 1;
                                     currentGains[GetColorTempIndex(), 2] -= 2;
-                                    if (!SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
+                                    if (!SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1],
                                         currentGains[GetColorTempIndex(), 2])) step = 30;
                                 }
                             }
@@ -1203,7 +1203,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                 }
                                 else
                                 {
-                                    SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                                    SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                                 }
                             }
                         }
@@ -1214,7 +1214,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
 
@@ -1282,7 +1282,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
 
                             // The gains are resent every pass, and the next tick waits for that
                             // acknowledgement before measuring again.
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
                     else
@@ -1291,7 +1291,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
 
@@ -1350,7 +1350,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                 step = 33;
                             }
 
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
                     else
@@ -1359,7 +1359,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 10)
                         {
                             waitCount = 0;
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
 
@@ -1419,7 +1419,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                 step = 30;
                             }
 
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
                     else
@@ -1428,7 +1428,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x0C, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
+                            SendCommand(RS232_CMD.SET_RGB_GAIN_VALUE_com, currentGains[GetColorTempIndex(), 0], currentGains[GetColorTempIndex(), 1], currentGains[GetColorTempIndex(), 2]);
                         }
                     }
 
@@ -1606,7 +1606,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         }
                         else
                         {
-                            if (SendCommand(0x08, 0x00, 0x00, 0x00))
+                            if (SendCommand(RS232_CMD.COPY_TO_All_SOURCE_com, 0x00, 0x00, 0x00))
                                 break;
 
                             timer.Interval = TimeSpan.FromSeconds(0.2);
@@ -1643,7 +1643,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            if (!SendCommand(0x08, 0x00, 0x00, 0x00)) step = 100;
+                            if (!SendCommand(RS232_CMD.COPY_TO_All_SOURCE_com, 0x00, 0x00, 0x00)) step = 100;
                         }
                     }
 
@@ -1657,7 +1657,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                 case 118: //--check gain
                     waitCount = 0;
                     SetColorTempIndex(tempIndex);
-                    if (!SendCommand(0x01, (byte) GetColorTempIndex(), 0x00, 0x00)) step = 119;
+                    if (!SendCommand(RS232_CMD.TEMPERATURE_com, (byte) GetColorTempIndex(), 0x00, 0x00)) step = 119;
                     break;
                 case 119:
                     if (CheckAck())
@@ -1672,7 +1672,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                         if (waitCount > 15)
                         {
                             waitCount = 0;
-                            SendCommand(0x01, (byte) GetColorTempIndex(), 0x00, 0x00);
+                            SendCommand(RS232_CMD.TEMPERATURE_com, (byte) GetColorTempIndex(), 0x00, 0x00);
                         }
                     }
 
@@ -1681,7 +1681,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                     waitCount = 0;
                     // Final command of each panel. finishState 3 marks a completed save, and any
                     // other value ends the run with a message.
-                    if (!SendCommand(0x10, 0x00, 0x00, 0x00))
+                    if (!SendCommand(RS232_CMD.AUTO_ADJUST_MODE_com, 0x00, 0x00, 0x00))
                         step = 121;
                     break;
                 case 121:
@@ -1734,7 +1734,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                                 {
                                     waitCount = 0;
                                     retryCount++;
-                                    if (!SendCommand(0x10, 0x00, 0x00, 0x00)) break;
+                                    if (!SendCommand(RS232_CMD.AUTO_ADJUST_MODE_com, 0x00, 0x00, 0x00)) break;
                                 }
                         }
                         else
