@@ -177,42 +177,42 @@ namespace Wpf_VideoWall.ViewModel
                 double lv_error = Double.Parse(Lv_Error);
 
                 var lvmode = LvMode.Percentage;
-                List<int> AdjustIdList = new List<int>();
+                List<int> adjustIdList = new List<int>();
                 if (MainViewInfo.ColorModel.T_Lum == 1)
                 {
                     lvmode = LvMode.Specific;
                 }
-                WbAdjustConfig adjustADjustConfig = new WbAdjustConfig(MainViewInfo.ColorModel.T_Temp, X, Y, Lv, xy_error, lv_error, lvmode,
+                WbAdjustConfig adjustConfig = new WbAdjustConfig(MainViewInfo.ColorModel.T_Temp, X, Y, Lv, xy_error, lv_error, lvmode,
                     LvMode.Specific);
 
 
                 if (MainViewInfo.ColorModel.M_ModelType == 0)//Select the main panel,only one panel
                 {
-                    AdjustIdList.Add(1);
+                    adjustIdList.Add(1);
 
                 }
                 else
                 {
                     if (UserIdSwitch)
                     {
-                        AdjustIdList.Add(int.Parse(UserCurrentId));
+                        adjustIdList.Add(int.Parse(UserCurrentId));
                     }
                     else
                     {
                         for (int i = 1; i <= MainViewInfo.H_Row * MainViewInfo.V_Colu; i++)
                         {
-                            AdjustIdList.Add(i);
+                            adjustIdList.Add(i);
                         }
 
                     }
                 }
 
-                adjustADjustConfig.AdjustIdList = AdjustIdList;
-                adjustADjustConfig.Options = WBAutoAdjustmentOptions.None;
+                adjustConfig.AdjustIdList = adjustIdList;
+                adjustConfig.Options = WBAutoAdjustmentOptions.None;
                 _worker = new Thread(StartAutoCalibrate);
                 _worker.Name = "_autoAdjustThread";
                 _worker.IsBackground = true;
-                _worker.Start(adjustADjustConfig);
+                _worker.Start(adjustConfig);
             }
             else
             {
@@ -324,13 +324,13 @@ namespace Wpf_VideoWall.ViewModel
         /// <summary>
         /// Colorimeter Enable
         /// </summary>
-        /// <param name="connecttype"></param>
+        /// <param name="meterType"></param>
         /// <returns></returns>
-        private bool MeterConnent(int connecttype)
+        private bool MeterConnect(int meterType)
         {
             if (!MainViewInfo.IsMeterOpen)
             {
-                switch (connecttype)
+                switch (meterType)
                 {
                     case 0:
                         MainViewInfo.ColorMeter = new Meter_CA310();
@@ -368,8 +368,8 @@ namespace Wpf_VideoWall.ViewModel
             {
                 if (Set(ref _meterToggle, value))
                 {
-                    int connecttype = MainViewInfo.ColorModel.M_MeterType;
-                    if (!MeterConnent(connecttype))
+                    int meterType = MainViewInfo.ColorModel.M_MeterType;
+                    if (!MeterConnect(meterType))
                     {
                         Set(ref _meterToggle, false);
                     }
