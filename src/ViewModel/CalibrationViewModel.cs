@@ -527,8 +527,7 @@ namespace Wpf_VideoWall.ViewModel
                 SerializeModel.PathFile = _path;
                 try
                 {
-                    List<ColorAdjustModel> dataList = new List<ColorAdjustModel>();
-                    dataList = SerializeModel.DeXMLSerialize<List<ColorAdjustModel>>();
+                    List<ColorAdjustModel> dataList = SerializeModel.DeXMLSerialize<List<ColorAdjustModel>>();
                     if (dataList != null)
                     {
                         for (int i = 0; i < 4; i++)
