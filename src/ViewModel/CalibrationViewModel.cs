@@ -510,7 +510,7 @@ namespace Wpf_VideoWall.ViewModel
         /// </summary>
         public void LoadTargetColorData()
         {
-            Lv = (int)(MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2]);
+            Lv = MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2];
             X = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 0] / 10000;
             Y = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 1] / 10000;
             XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[MainViewInfo.ColorModel.T_Temp] / 10000);
