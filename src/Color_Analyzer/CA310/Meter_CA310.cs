@@ -125,17 +125,17 @@ namespace Wpf_VideoWall.Color_Analyzer.CA310
 
         ColorMeasureData getColor_measure()
         {
-            Single Lvx = 0;
-            Single sx = 0, sy = 0, isDisplayAvg = 0;
-            isDisplayAvg = 1;
+            Single lv = 0;
+            Single sx = 0, sy = 0;
+            int displayAvg = 1;
 
-            myICa.Measure((int)isDisplayAvg);
+            myICa.Measure(displayAvg);
             sx = myIprobe.sx;
             sy = myIprobe.sy;
-            Lvx = myIprobe.Lv;
+            lv = myIprobe.Lv;
 
 
-            return new ColorMeasureData() { Lv = Lvx, sx = sx, sy = sy };
+            return new ColorMeasureData() { Lv = lv, sx = sx, sy = sy };
         }
 
         void init_ColorMeter()
