@@ -76,19 +76,19 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
             String showmsg;
             try
             {
-                bool bret = false;
+                bool failed = false;
                 if (bUsePower_Meter)
                 {
                     // The disconnect call matches how the meter was connected. Success gives false
                     // from Check_CASDK2Cmd, which is turned into a true result here.
-                    bret = Check_CASDK2Cmd(Ca200.AutoDisconnect());
+                    failed = Check_CASDK2Cmd(Ca200.AutoDisconnect());
                 }
                 else
                 {
-                    bret = Check_CASDK2Cmd(Ca200.DisconnectAll());
+                    failed = Check_CASDK2Cmd(Ca200.DisconnectAll());
                 }
 
-                if (bret == false)
+                if (failed == false)
                 {
                     TC_meter_Use = false;
                     return true;
@@ -140,22 +140,22 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
             int nMemChannel = 1;
             Check_CASDK2Cmd(_memory.put_ChannelNO(nMemChannel));
 
-            double iLv = 0.0;
-            double isx = 0.0;
-            double isy = 0.0;
+            double lv = 0.0;
+            double sx = 0.0;
+            double sy = 0.0;
 
             Check_CASDK2Cmd(_ca.put_DisplayMode(0));
             bool failed = Check_CASDK2Cmd(_ca.Measure());
 
-            failed |= Check_CASDK2Cmd(_probe.get_Lv(ref iLv));
-            failed |= Check_CASDK2Cmd(_probe.get_sx(ref isx));
-            failed |= Check_CASDK2Cmd(_probe.get_sy(ref isy));
+            failed |= Check_CASDK2Cmd(_probe.get_Lv(ref lv));
+            failed |= Check_CASDK2Cmd(_probe.get_sx(ref sx));
+            failed |= Check_CASDK2Cmd(_probe.get_sy(ref sy));
 
-            Console.WriteLine("Measurement result (Lv)=" + iLv.ToString() + " (sx)=" + isx.ToString() + " (sy)=" + isy.ToString());
+            Console.WriteLine("Measurement result (Lv)=" + lv.ToString() + " (sx)=" + sx.ToString() + " (sy)=" + sy.ToString());
             Check_CASDK2Cmd(_ca.put_DisplayMode(0));
 
             // A failed measurement or read gives no reading, as a closed meter does.
-            return failed ? null : new ColorMeasureData() { Lv = iLv, sx = isx, sy = isy };
+            return failed ? null : new ColorMeasureData() { Lv = lv, sx = sx, sy = sy };
         }
 
         /// <summary>
@@ -164,12 +164,12 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
         /// </summary>
         bool Check_CASDK2Cmd(int nResult)
         {
-            String pszMsg = "";
+            String message = "";
             if (nResult != 0)
             {
                 KKO_ERROR_CODE = nResult;
-                GlobalFunctions.CASDK2_GetLocalizedErrorMsgFromErrorCode(0, nResult, ref pszMsg);
-                Console.WriteLine(pszMsg);
+                GlobalFunctions.CASDK2_GetLocalizedErrorMsgFromErrorCode(0, nResult, ref message);
+                Console.WriteLine(message);
                 return true;
             }
             return false;
