@@ -191,9 +191,7 @@ namespace Wpf_VideoWall.Color_Analyzer.CA410
         void ExeCalZero_CA410()
         {
 
-            Func<int, int> CalZero = new Func<int, int>(_ExeCalZero_CA410);
-
-            Check_CASDK2Cmd(_ca.SetExeCalZeroCallback(CalZero));
+            Check_CASDK2Cmd(_ca.SetExeCalZeroCallback(_ExeCalZero_CA410));
         }
 
         #region==========IColorMeter Override==========
