@@ -204,12 +204,12 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             // bytes 2 to 10, three bytes per slot.
             if (length == 12 && data[0] == 172 && data[1] == 12)
             {
-                var Num = data[0] + data[1] + data[2] + data[3] + data[4] + data[5] + data[6] + data[7] + data[8] +
+                var sum = data[0] + data[1] + data[2] + data[3] + data[4] + data[5] + data[6] + data[7] + data[8] +
                           data[9] + data[10];
                 // Worked example: if bytes 0 to 10 add up to 0x3A5, the low byte is 0xA5 (165), so
                 // the checksum must be 255 - 165 = 90.
-                var sum = (byte) (255 - (Num & 0xff));
-                if (sum == data[11])
+                var checksum = (byte) (255 - (sum & 0xff));
+                if (checksum == data[11])
                 {
                     responseReceived = true;
                     // Only the first valid gain reply is copied into defaultGains. Later replies
@@ -236,10 +236,10 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             }
             else if (length == 15 && data[0] == 172 && data[1] == 12)
             {
-                var Num = data[0] + data[1] + data[2] + data[3] + data[4] + data[5] + data[6] + data[7] + data[8]
+                var sum = data[0] + data[1] + data[2] + data[3] + data[4] + data[5] + data[6] + data[7] + data[8]
                           + data[9] + data[10] + data[11] + data[12] + data[13];
-                var sum = (byte) (255 - (Num & 0xff));
-                if (sum == data[14])
+                var checksum = (byte) (255 - (sum & 0xff));
+                if (checksum == data[14])
                 {
                     responseReceived = true;
                     if (defaultGainsLoaded) return;
@@ -264,9 +264,9 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             }
             else if (length == 4 && data[0] == 172 && data[1] == 4)
             {
-                var Num = data[0] + data[1] + data[2];
-                var sum = (byte) (255 - (Num & 0xff));
-                if (sum == data[3])
+                var sum = data[0] + data[1] + data[2];
+                var checksum = (byte) (255 - (sum & 0xff));
+                if (checksum == data[3])
                 {
                     responseReceived = true;
                     if (data[2] == 0x00)
@@ -296,10 +296,10 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                 txCMD[3] = F2Cmd; //F2Cmd
                 txCMD[4] = F3Cmd; //F3Cmd
                 txCMD[5] = F4Cmd; //F4Cmd
-                var Num = txCMD[0] + txCMD[1] + txCMD[2] + txCMD[3] + txCMD[4] + txCMD[5];
+                var sum = txCMD[0] + txCMD[1] + txCMD[2] + txCMD[3] + txCMD[4] + txCMD[5];
                 // Worked example: 0xAB + 0x07 + 0x01 + 0 + 0 + 0 = 179, so the checksum byte is
                 // 255 - 179 = 76.
-                txCMD[6] = (byte) (255 - (Num & 0xff));
+                txCMD[6] = (byte) (255 - (sum & 0xff));
             }
             else
             {
@@ -311,8 +311,8 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                 txCMD[4] = F2Cmd; //F2Cmd
                 txCMD[5] = F3Cmd; //F3Cmd
                 txCMD[6] = F4Cmd; //F4Cmd
-                var Num = txCMD[0] + txCMD[1] + txCMD[2] + txCMD[3] + txCMD[4] + txCMD[5] + txCMD[6];
-                txCMD[7] = (byte) (255 - (Num & 0xff));
+                var sum = txCMD[0] + txCMD[1] + txCMD[2] + txCMD[3] + txCMD[4] + txCMD[5] + txCMD[6];
+                txCMD[7] = (byte) (255 - (sum & 0xff));
             }
 
             try
