@@ -358,11 +358,11 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         /// <summary>
         /// Compares against the panel count; the returned value never exceeds rows × columns.
         /// </summary>
-        private byte NextPort(byte VL_PortNo)
+        private byte NextPort(byte port)
         {
-            var i = MainViewInfo.H_Row * MainViewInfo.V_Colu;
-            if (VL_PortNo < i) return VL_PortNo++;
-            return (byte) i;
+            var panelCount = MainViewInfo.H_Row * MainViewInfo.V_Colu;
+            if (port < panelCount) return port;
+            return (byte) panelCount;
         }
 
         /// <summary>
@@ -371,12 +371,12 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         /// are 40 and 10. It also switches lumLevelMode off, so any step that calls this runs
         /// without the stepped-luminance mode.
         /// </summary>
-        private void LoadTolerances(int T_Temp_Cnt)
+        private void LoadTolerances(int index)
         {
-            if (MainViewInfo.T_ColorError[T_Temp_Cnt])
+            if (MainViewInfo.T_ColorError[index])
             {
-                xyTolerance = MainViewInfo.T_ColorErrorxy[T_Temp_Cnt];
-                lvTolerance = MainViewInfo.T_ColorErrorlv[T_Temp_Cnt];
+                xyTolerance = MainViewInfo.T_ColorErrorxy[index];
+                lvTolerance = MainViewInfo.T_ColorErrorlv[index];
                 if (xyTolerance < 10) xyTolerance = 10;
                 if (xyTolerance > 100) xyTolerance = 100;
 
@@ -392,9 +392,9 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             lumLevelMode = false;
         }
 
-        private void SetColorTempIndex(int p)
+        private void SetColorTempIndex(int index)
         {
-            colorTempIndex = p;
+            colorTempIndex = index;
         }
 
         /// <summary>
@@ -739,7 +739,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         /// One tick of the calibration state machine. Ticks run on the UI thread, so every
         /// Thread.Sleep inside it freezes the page for that long.
         /// </summary>
-        public void OnTimerEvent(object myObject, EventArgs myEventArgs)
+        public void OnTimerEvent(object sender, EventArgs e)
         {
             switch (step)
             {
@@ -1891,9 +1891,9 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             }
         }
 
-        private void ShowMessage(string str, string str2)
+        private void ShowMessage(string title, string message)
         {
-            var d = new MetroDialogSettings
+            var settings = new MetroDialogSettings
             {
                 FirstAuxiliaryButtonText = "OK",
                 ColorScheme = MetroDialogColorScheme.Theme,
@@ -1901,7 +1901,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
             };
 
             // Not awaited. The dialog shows while the state machine keeps running.
-            DialogManager.ShowMessageAsync(MainViewInfo.metoWindow, str, str2, MessageDialogStyle.Affirmative, d);
+            DialogManager.ShowMessageAsync(MainViewInfo.metoWindow, title, message, MessageDialogStyle.Affirmative, settings);
         }
 
         private void PopupWindow_Closed(object s, EventArgs e)
