@@ -186,7 +186,7 @@ namespace Wpf_VideoWall.ViewModel
                     LvMode.Specific);
 
 
-                if (MainViewInfo.ColorModel.M_ModelType == 0)//Select the main panel,only one panel
+                if (MainViewInfo.ColorModel.M_ModelType == (int)EnumTypeData.MeasureMode.Single)//Select the main panel,only one panel
                 {
                     adjustIdList.Add(1);
 

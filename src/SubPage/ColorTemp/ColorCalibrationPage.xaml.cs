@@ -1693,7 +1693,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
                             // A single panel, or Single mode, stops after one panel. Target mode
                             // moves to the next panel number and continues through the
                             // pending-port branch below.
-                            if (user_id.IsChecked == true || MainViewInfo.ColorModel.M_ModelType == 0)
+                            if (user_id.IsChecked == true || MainViewInfo.ColorModel.M_ModelType == (int) Model.EnumTypeData.MeasureMode.Single)
                             {
                                 timer.Stop();
                             }
