@@ -16,14 +16,14 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         bool _enableEvent;
         MetroWindow parent = null;
         CalibrationViewModel vm = null;
-        int TargetGainIndex;
+        int tempIndex;
         public ColorTargetPage(MetroWindow mw)
         {
             InitializeComponent();
             parent = mw;
             _enableEvent = true;
-            TargetGainIndex = MainViewInfo.ColorModel.T_Temp;
-            error_check.IsOn = MainViewInfo.T_ColorError[TargetGainIndex];
+            tempIndex = MainViewInfo.ColorModel.T_Temp;
+            error_check.IsOn = MainViewInfo.T_ColorError[tempIndex];
         }
 
         /// <summary>
@@ -116,8 +116,8 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
         /// </summary>
         private void ok_Click(object sender, RoutedEventArgs e)
         {
-            MainViewInfo.T_ColorError[TargetGainIndex] = error_check.IsOn;
-            vm.SaveTargetColorData(TargetGainIndex);
+            MainViewInfo.T_ColorError[tempIndex] = error_check.IsOn;
+            vm.SaveTargetColorData(tempIndex);
             parent.Close();
         }
 
