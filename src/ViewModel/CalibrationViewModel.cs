@@ -290,19 +290,19 @@ namespace Wpf_VideoWall.ViewModel
             }
             ConnectStatus = connectStatus;
             //Colorimeter Data Display
-            string connet = LocalMultiLang.GetLocalLang("Cal_Display_Mode");
-            int mode_type = MainViewInfo.ColorModel.T_Temp;
+            string targetLabel = LocalMultiLang.GetLocalLang("Cal_Display_Mode");
+            int tempIndex = MainViewInfo.ColorModel.T_Temp;
 
-            float x = MainViewInfo.T_ColorTempStd[mode_type, 0] / 10000f;
+            float x = MainViewInfo.T_ColorTempStd[tempIndex, 0] / 10000f;
             string x0 = string.Format("{0}", x);
-            float y = MainViewInfo.T_ColorTempStd[mode_type, 1] / 10000f;
+            float y = MainViewInfo.T_ColorTempStd[tempIndex, 1] / 10000f;
             string y0 = string.Format("{0}", y);
 
-            int lv = MainViewInfo.T_ColorTempStd[mode_type, 2];
+            int lv = MainViewInfo.T_ColorTempStd[tempIndex, 2];
             string lv0 = lv.ToString();
 
 
-            DataStatus = connet + x0 + ", " + y0 + LocalMultiLang.GetLocalLang("Cal_Display_Lv") + lv0 + LocalMultiLang.GetLocalLang("Cal_Floating_Lv");
+            DataStatus = targetLabel + x0 + ", " + y0 + LocalMultiLang.GetLocalLang("Cal_Display_Lv") + lv0 + LocalMultiLang.GetLocalLang("Cal_Floating_Lv");
         }
 
         /// <summary>
