@@ -177,42 +177,42 @@ namespace Wpf_VideoWall.ViewModel
                 double lv_error = Double.Parse(Lv_Error);
 
                 var lvmode = LvMode.Percentage;
-                List<int> AdjustIdList = new List<int>();
+                List<int> adjustIdList = new List<int>();
                 if (MainViewInfo.ColorModel.T_Lum == 1)
                 {
                     lvmode = LvMode.Specific;
                 }
-                WbAdjustConfig adjustADjustConfig = new WbAdjustConfig(MainViewInfo.ColorModel.T_Temp, X, Y, Lv, xy_error, lv_error, lvmode,
+                WbAdjustConfig adjustConfig = new WbAdjustConfig(MainViewInfo.ColorModel.T_Temp, X, Y, Lv, xy_error, lv_error, lvmode,
                     LvMode.Specific);
 
 
-                if (MainViewInfo.ColorModel.M_ModelType == 0)//Select the main panel,only one panel
+                if (MainViewInfo.ColorModel.M_ModelType == (int)EnumTypeData.MeasureMode.Single)//Select the main panel,only one panel
                 {
-                    AdjustIdList.Add(1);
+                    adjustIdList.Add(1);
 
                 }
                 else
                 {
                     if (UserIdSwitch)
                     {
-                        AdjustIdList.Add(int.Parse(UserCurrentId));
+                        adjustIdList.Add(int.Parse(UserCurrentId));
                     }
                     else
                     {
                         for (int i = 1; i <= MainViewInfo.H_Row * MainViewInfo.V_Colu; i++)
                         {
-                            AdjustIdList.Add(i);
+                            adjustIdList.Add(i);
                         }
 
                     }
                 }
 
-                adjustADjustConfig.AdjustIdList = AdjustIdList;
-                adjustADjustConfig.Options = WBAutoAdjustmentOptions.None;
+                adjustConfig.AdjustIdList = adjustIdList;
+                adjustConfig.Options = WBAutoAdjustmentOptions.None;
                 _worker = new Thread(StartAutoCalibrate);
                 _worker.Name = "_autoAdjustThread";
                 _worker.IsBackground = true;
-                _worker.Start(adjustADjustConfig);
+                _worker.Start(adjustConfig);
             }
             else
             {
@@ -290,19 +290,19 @@ namespace Wpf_VideoWall.ViewModel
             }
             ConnectStatus = connectStatus;
             //Colorimeter Data Display
-            string connet = LocalMultiLang.GetLocalLang("Cal_Display_Mode");
-            int mode_type = MainViewInfo.ColorModel.T_Temp;
+            string targetLabel = LocalMultiLang.GetLocalLang("Cal_Display_Mode");
+            int tempIndex = MainViewInfo.ColorModel.T_Temp;
 
-            float x = MainViewInfo.T_ColorTempStd[mode_type, 0] / 10000f;
+            float x = MainViewInfo.T_ColorTempStd[tempIndex, 0] / 10000f;
             string x0 = string.Format("{0}", x);
-            float y = MainViewInfo.T_ColorTempStd[mode_type, 1] / 10000f;
+            float y = MainViewInfo.T_ColorTempStd[tempIndex, 1] / 10000f;
             string y0 = string.Format("{0}", y);
 
-            int lv = MainViewInfo.T_ColorTempStd[mode_type, 2];
+            int lv = MainViewInfo.T_ColorTempStd[tempIndex, 2];
             string lv0 = lv.ToString();
 
 
-            DataStatus = connet + x0 + ", " + y0 + LocalMultiLang.GetLocalLang("Cal_Display_Lv") + lv0 + LocalMultiLang.GetLocalLang("Cal_Floating_Lv");
+            DataStatus = targetLabel + x0 + ", " + y0 + LocalMultiLang.GetLocalLang("Cal_Display_Lv") + lv0 + LocalMultiLang.GetLocalLang("Cal_Floating_Lv");
         }
 
         /// <summary>
@@ -324,13 +324,13 @@ namespace Wpf_VideoWall.ViewModel
         /// <summary>
         /// Colorimeter Enable
         /// </summary>
-        /// <param name="connecttype"></param>
+        /// <param name="meterType"></param>
         /// <returns></returns>
-        private bool MeterConnent(int connecttype)
+        private bool MeterConnect(int meterType)
         {
             if (!MainViewInfo.IsMeterOpen)
             {
-                switch (connecttype)
+                switch (meterType)
                 {
                     case 0:
                         MainViewInfo.ColorMeter = new Meter_CA310();
@@ -368,8 +368,8 @@ namespace Wpf_VideoWall.ViewModel
             {
                 if (Set(ref _meterToggle, value))
                 {
-                    int connecttype = MainViewInfo.ColorModel.M_MeterType;
-                    if (!MeterConnent(connecttype))
+                    int meterType = MainViewInfo.ColorModel.M_MeterType;
+                    if (!MeterConnect(meterType))
                     {
                         Set(ref _meterToggle, false);
                     }
@@ -510,7 +510,7 @@ namespace Wpf_VideoWall.ViewModel
         /// </summary>
         public void LoadTargetColorData()
         {
-            Lv = (int)(MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2]);
+            Lv = MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 2];
             X = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 0] / 10000;
             Y = (float)MainViewInfo.T_ColorTempStd[MainViewInfo.ColorModel.T_Temp, 1] / 10000;
             XY_Error = string.Format("{0}", (float)MainViewInfo.T_ColorErrorxy[MainViewInfo.ColorModel.T_Temp] / 10000);
@@ -527,8 +527,7 @@ namespace Wpf_VideoWall.ViewModel
                 SerializeModel.PathFile = _path;
                 try
                 {
-                    List<ColorAdjustModel> dataList = new List<ColorAdjustModel>();
-                    dataList = SerializeModel.DeXMLSerialize<List<ColorAdjustModel>>();
+                    List<ColorAdjustModel> dataList = SerializeModel.DeXMLSerialize<List<ColorAdjustModel>>();
                     if (dataList != null)
                     {
                         for (int i = 0; i < 4; i++)
