@@ -40,17 +40,14 @@ namespace Wpf_VideoWall.SubPage.Matrix
         {
             string affirmativeButtonText = "";
             string message = "";
-            bool flag2 = success;
-            if (flag2)
+            if (success)
             {
-                bool flag3 = MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANS;
-                if (flag3)
+                if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANS)
                 {
                     message = removed ? "删除成功！" : "添加成功！";
                     affirmativeButtonText = "确定";
                 }
-                bool flag4 = MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT;
-                if (flag4)
+                if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT)
                 {
                     message = removed ? "刪除成功！" : "添加成功！";
                     affirmativeButtonText = "確認";
@@ -60,14 +57,12 @@ namespace Wpf_VideoWall.SubPage.Matrix
             {
                 affirmativeButtonText = "确定";
                 message = "添加失败，请填入协议名称";
-                bool flag5 = MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANS;
-                if (flag5)
+                if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANS)
                 {
                     message = "添加失败,请填入协议名称";
                     affirmativeButtonText = "确定";
                 }
-                bool flag6 = MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT;
-                if (flag6)
+                if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT)
                 {
                     message = "添加失敗,請填入協議名稱";
                     affirmativeButtonText = "確認";
@@ -91,13 +86,11 @@ namespace Wpf_VideoWall.SubPage.Matrix
         /// </summary>
         private void Remove_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            bool flag2 = this.protocolModels != null && this.protocolModels.Count > 0;
-            if (flag2)
+            if (this.protocolModels != null && this.protocolModels.Count > 0)
             {
                 foreach (MatrixProtocolModel current in this.protocolModels)
                 {
-                    bool flag3 = current.Name == this.name.Text;
-                    if (flag3)
+                    if (current.Name == this.name.Text)
                     {
                         // The loop breaks right after removal, because continuing to enumerate a
                         // List after changing it throws.
@@ -117,16 +110,14 @@ namespace Wpf_VideoWall.SubPage.Matrix
         private void StrAdd_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // An empty name rejects the add. A name made only of spaces passes this check.
-            bool flag2 = this.name.Text == "";
-            if (flag2)
+            if (this.name.Text == "")
             {
                 this.ShowResultDialog(false);
                 return;
             }
             // The add is rejected only when all nine fields are empty; any single filled field is
             // enough.
-            bool flag3 = this.c_1.Text == "" && this.c_2.Text == "" && this.c_3.Text == "" && this.c_4.Text == "" && this.c_5.Text == "" && this.c_6.Text == "" && this.c_7.Text == "" && this.c_8.Text == "" && this.c_9.Text == "";
-            if (flag3)
+            if (this.c_1.Text == "" && this.c_2.Text == "" && this.c_3.Text == "" && this.c_4.Text == "" && this.c_5.Text == "" && this.c_6.Text == "" && this.c_7.Text == "" && this.c_8.Text == "" && this.c_9.Text == "")
             {
                 this.ShowResultDialog(false);
                 return;
@@ -135,11 +126,9 @@ namespace Wpf_VideoWall.SubPage.Matrix
             foreach (object current in this.c_cmd.Children)
             {
                 System.Windows.Controls.TextBox textBox = current as System.Windows.Controls.TextBox;
-                bool flag4 = textBox != null;
-                if (flag4)
+                if (textBox != null)
                 {
-                    bool flag5 = textBox.Text != "";
-                    if (flag5)
+                    if (textBox.Text != "")
                     {
                         // Each non-empty field is trimmed and joined by one space. For example,
                         // "A1" and " B2 " become "A1 B2". Empty fields are skipped, so gaps don't
@@ -158,9 +147,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
                 Model = false
             };
             // Model is true only when m_1 is checked; otherwise it stays false.
-            bool? isChecked = this.m_1.IsChecked;
-            bool flag6 = true;
-            if (isChecked.GetValueOrDefault() == flag6 & isChecked != null)
+            if (this.m_1.IsChecked == true)
             {
                 matrixProtocolModel.Model = true;
             }
@@ -175,14 +162,12 @@ namespace Wpf_VideoWall.SubPage.Matrix
 
         private void HexAdd_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            bool flag2 = this.name.Text == "";
-            if (flag2)
+            if (this.name.Text == "")
             {
                 this.ShowResultDialog(false);
                 return;
             }
-            bool flag3 = this.h_1.Text == "" && this.h_2.Text == "" && this.h_3.Text == "" && this.h_4.Text == "" && this.h_5.Text == "" && this.h_6.Text == "" && this.h_7.Text == "" && this.h_8.Text == "" && this.h_9.Text == "";
-            if (flag3)
+            if (this.h_1.Text == "" && this.h_2.Text == "" && this.h_3.Text == "" && this.h_4.Text == "" && this.h_5.Text == "" && this.h_6.Text == "" && this.h_7.Text == "" && this.h_8.Text == "" && this.h_9.Text == "")
             {
                 this.ShowResultDialog(false);
                 return;
@@ -191,11 +176,9 @@ namespace Wpf_VideoWall.SubPage.Matrix
             foreach (object current in this.h_cmd.Children)
             {
                 System.Windows.Controls.TextBox textBox = current as System.Windows.Controls.TextBox;
-                bool flag4 = textBox != null;
-                if (flag4)
+                if (textBox != null)
                 {
-                    bool flag5 = textBox.Text != "";
-                    if (flag5)
+                    if (textBox.Text != "")
                     {
                         // Hex fields are joined without trimming, so spaces inside a field stay in
                         // the command, and only the outer ends are trimmed afterward.
@@ -213,9 +196,7 @@ namespace Wpf_VideoWall.SubPage.Matrix
                 Model = false
             };
             // Here m_3 plays the role m_1 plays for text commands.
-            bool? isChecked = this.m_3.IsChecked;
-            bool flag6 = true;
-            if (isChecked.GetValueOrDefault() == flag6 & isChecked != null)
+            if (this.m_3.IsChecked == true)
             {
                 matrixProtocolModel.Model = true;
             }

@@ -32,11 +32,9 @@ namespace Wpf_VideoWall.SubPage.SetPage
             // selects 6 hours.
             this.timesBox.SelectedIndex = TimerSetModel.index;
             this.stop.IsChecked = new bool?(TimerSetModel.check);
-            bool? isChecked = this.stop.IsChecked;
-            bool flag2 = true;
-            // The `&` form is true only when IsChecked is exactly true; null (indeterminate) and
+            // The `== true` test passes only when IsChecked is exactly true; null (indeterminate) and
             // false both fail.
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.stop.IsChecked == true)
             {
                 this.timesBox.IsEnabled = false;
                 this.time_set.IsEnabled = false;
@@ -53,8 +51,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
             // the selection is restored the next time the page is built.
             int num = int.Parse(this.timesBox.Text);
             ViewModel.MainViewInfo.TimerSetModel.index = num - 1;
-            bool flag2 = this.isPowerOn;
-            if (flag2)
+            if (this.isPowerOn)
             {
                 Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOn, num, 1);
             }
@@ -70,15 +67,12 @@ namespace Wpf_VideoWall.SubPage.SetPage
         /// </summary>
         private void Stop_Click(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.stop.IsChecked;
-            bool flag2 = true;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.stop.IsChecked == true)
             {
                 this.timesBox.IsEnabled = false;
                 this.time_set.IsEnabled = false;
                 ViewModel.MainViewInfo.TimerSetModel.check = true;
-                bool flag3 = this.isPowerOn;
-                if (flag3)
+                if (this.isPowerOn)
                 {
                     // Each mode keeps its own stopped flag, so disabling power-on leaves power-off
                     // untouched.
@@ -93,8 +87,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
             }
             else
             {
-                bool flag4 = this.isPowerOn;
-                if (flag4)
+                if (this.isPowerOn)
                 {
                     this.powerOnStopped = false;
                 }
@@ -114,8 +107,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
         /// </summary>
         private void RefreshStopState()
         {
-            bool flag2 = this.isPowerOn;
-            if (flag2)
+            if (this.isPowerOn)
             {
                 this.stop.IsChecked = new bool?(this.powerOnStopped);
                 this.timesBox.IsEnabled = !this.powerOnStopped;
@@ -131,9 +123,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
 
         private void SelectOn_Checked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_on.IsChecked;
-            bool flag2 = true;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_on.IsChecked == true)
             {
                 // Checking one mode clears the other, so the two boxes behave as an exclusive
                 // pair.
@@ -145,9 +135,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
 
         private void SelectOff_Checked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_off.IsChecked;
-            bool flag2 = true;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_off.IsChecked == true)
             {
                 this.select_on.IsChecked = new bool?(false);
                 this.isPowerOn = false;
@@ -161,9 +149,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
         /// </summary>
         private void SelectOn_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_on.IsChecked;
-            bool flag2 = false;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_on.IsChecked == false)
             {
                 this.select_off.IsChecked = new bool?(true);
                 this.isPowerOn = false;
@@ -172,9 +158,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
 
         private void SelectOff_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_off.IsChecked;
-            bool flag2 = false;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_off.IsChecked == false)
             {
                 this.select_on.IsChecked = new bool?(true);
                 this.isPowerOn = true;
