@@ -31,7 +31,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
             // The saved index is zero-based and maps to hours 1 to 24; for example, index 5
             // selects 6 hours.
             this.timesBox.SelectedIndex = TimerSetModel.index;
-            this.stop.IsChecked = new bool?(TimerSetModel.check);
+            this.stop.IsChecked = TimerSetModel.check;
             // The `== true` test passes only when IsChecked is exactly true; null (indeterminate) and
             // false both fail.
             if (this.stop.IsChecked == true)
@@ -42,7 +42,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
             // This is set last because checking it runs SelectOn_Checked, which syncs the stop box
             // and the enabled state from the power-on flag, so that flag takes the saved state.
             this.powerOnStopped = TimerSetModel.check;
-            this.select_on.IsChecked = new bool?(true);
+            this.select_on.IsChecked = true;
         }
 
         private void TimeSet_Click(object sender, RoutedEventArgs e)
@@ -109,13 +109,13 @@ namespace Wpf_VideoWall.SubPage.SetPage
         {
             if (this.isPowerOn)
             {
-                this.stop.IsChecked = new bool?(this.powerOnStopped);
+                this.stop.IsChecked = this.powerOnStopped;
                 this.timesBox.IsEnabled = !this.powerOnStopped;
                 this.time_set.IsEnabled = !this.powerOnStopped;
             }
             else
             {
-                this.stop.IsChecked = new bool?(this.powerOffStopped);
+                this.stop.IsChecked = this.powerOffStopped;
                 this.timesBox.IsEnabled = !this.powerOffStopped;
                 this.time_set.IsEnabled = !this.powerOffStopped;
             }
@@ -127,7 +127,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
             {
                 // Checking one mode clears the other, so the two boxes behave as an exclusive
                 // pair.
-                this.select_off.IsChecked = new bool?(false);
+                this.select_off.IsChecked = false;
                 this.isPowerOn = true;
                 this.RefreshStopState();
             }
@@ -137,7 +137,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
         {
             if (this.select_off.IsChecked == true)
             {
-                this.select_on.IsChecked = new bool?(false);
+                this.select_on.IsChecked = false;
                 this.isPowerOn = false;
                 this.RefreshStopState();
             }
@@ -151,7 +151,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
         {
             if (this.select_on.IsChecked == false)
             {
-                this.select_off.IsChecked = new bool?(true);
+                this.select_off.IsChecked = true;
                 this.isPowerOn = false;
             }
         }
@@ -160,7 +160,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
         {
             if (this.select_off.IsChecked == false)
             {
-                this.select_on.IsChecked = new bool?(true);
+                this.select_on.IsChecked = true;
                 this.isPowerOn = true;
             }
         }
