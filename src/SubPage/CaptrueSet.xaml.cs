@@ -114,7 +114,6 @@ namespace Wpf_VideoWall.SubPage
                         {
                             int idx = rec.IndexOf("A0", 0);
                             int idx1 = rec.IndexOf("A0", idx + 1);
-                            string hv = rec.Substring(idx + 1, idx1 - idx);
                             // Four fields follow, each ended by an "A0" marker; the third and
                             // fourth overwrite the first two, so valh and valv keep the last pair.
                             // A missing marker makes IndexOf return -1, Substring throws and the
@@ -122,15 +121,12 @@ namespace Wpf_VideoWall.SubPage
                             valh = Field(idx, idx1);
                             idx = idx1;
                             idx1 = rec.IndexOf("A0", idx + 1);
-                            string iv = rec.Substring(idx + 1, idx1 - idx);
                             valv = Field(idx, idx1);
                             idx = idx1;
                             idx1 = rec.IndexOf("A0", idx + 1);
-                            string sv = rec.Substring(idx + 1, idx1 - idx);
                             valh = Field(idx, idx1);
                             idx = idx1;
                             idx1 = rec.IndexOf("A0", idx + 1);
-                            string bv = rec.Substring(idx + 1, idx1 - idx);
                             valv = Field(idx, idx1);
                             this.Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(delegate
                             {
@@ -176,9 +172,6 @@ namespace Wpf_VideoWall.SubPage
                         // marker's byte index in data; an index past the end throws and the reply
                         // is dropped.
                         int idx = rec.IndexOf("0A F0") / 3;
-                        int idx1 = rec.IndexOf("0A 0D") / 3;
-                        var p1 = data[idx + 1];
-                        var p2 = data[idx + 5];
                         // Only replies with 0x09 at this position carry the two values read next.
                         if (data[idx + 4] == 0x09)
                         {

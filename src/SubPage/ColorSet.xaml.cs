@@ -202,8 +202,6 @@ namespace Wpf_VideoWall.SubPage
             // contains it.
             DependencyObject input1 = dataGrid.InputHitTest(position) as DependencyObject;
 
-            var input = dataView.SelectedItem;
-
             while (input1 != null)
             {
                 if (input1 is DataGridRow)

@@ -108,8 +108,7 @@ namespace Wpf_VideoWall.SubPage
             if (data.Length > 0)
             {
         
-                string s = data;
-                dataReceived(s);
+                dataReceived(data);
             }
         }
 
@@ -258,7 +257,6 @@ namespace Wpf_VideoWall.SubPage
                         if (s.Contains("C0 01") && s.Contains("20 01 01"))
                         {
                             int len = s.IndexOf("C0 01") / 3;
-                            int end = s.IndexOf("20 01 01") / 3;
                             // The packet is too short to hold the type and value fields, so it is
                             // only logged.
                             if (len + 5 >= result.Length)
