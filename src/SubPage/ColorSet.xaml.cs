@@ -6,6 +6,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using Wpf_VideoWall.Model;
 using Wpf_VideoWall.ViewModel;
 
 namespace Wpf_VideoWall.SubPage
@@ -69,10 +70,10 @@ namespace Wpf_VideoWall.SubPage
 
         public void InitColorView()
         {
-            // Board types 3, 4 and 5 take an 11-bit channel range of 0 to 2047 with a default of
+            // V59_big, BNC_mini and V53 boards take an 11-bit channel range of 0 to 2047 with a default of
             // 0x400 (1024). All other boards use 0 to 255 with a default of 0x80 (128), so each
             // channel starts at roughly mid-scale.
-            if (MainViewInfo.BoardType == 3 || MainViewInfo.BoardType == 4 || MainViewInfo.BoardType == 5)
+            if (MainViewInfo.BoardType == (int)MainInfoModel.BoardType.V59_big || MainViewInfo.BoardType == (int)MainInfoModel.BoardType.BNC_mini || MainViewInfo.BoardType == (int)MainInfoModel.BoardType.V53)
             {
                 MaxO_V = 2047;
                 s_dr.Maximum = MaxO_V;
@@ -99,9 +100,9 @@ namespace Wpf_VideoWall.SubPage
                 Mv.O_G = 0x80;
                 Mv.O_B = 0x80;
             }
-            // Board type 6 limits sharpness to 0 to 15, starting at 0. Other boards allow 0 to
+            // NT68292 boards limit sharpness to 0 to 15, starting at 0. Other boards allow 0 to
             // 100, starting at 50.
-            if (MainViewInfo.BoardType == 6)
+            if (MainViewInfo.BoardType == (int)MainInfoModel.BoardType.NT68292)
             {
 
                 s_cl.Maximum = 15;
@@ -112,9 +113,9 @@ namespace Wpf_VideoWall.SubPage
                 s_cl.Maximum = 100;
                 Mv.Clarity = 50;
             }
-            // The colour panel applies only to board type 5. Hidden keeps its layout space, so the
+            // The colour panel applies only to V53 boards. Hidden keeps its layout space, so the
             // page does not reflow between boards.
-            if (MainViewInfo.BoardType == 5)
+            if (MainViewInfo.BoardType == (int)MainInfoModel.BoardType.V53)
             {
                 color_p.Visibility = Visibility.Visible;
             }
@@ -326,11 +327,10 @@ namespace Wpf_VideoWall.SubPage
 
         private void n_Value_KeyDown(object sender, KeyEventArgs e)
         {
-            int value = (int) e.Key;
-            // In WPF's Key enum, 34 to 43 are D0 to D9, so only top-row digits and Backspace mark
+            // Only the top-row digits D0 to D9 and Backspace mark
             // the value for resending. Arrows and Enter pass through, and every other key is
             // swallowed, which rules out a minus sign, a decimal point and numpad digits.
-            if ((value >= 34 && value <=43) || e.Key == Key.Back)
+            if ((e.Key >= Key.D0 && e.Key <= Key.D9) || e.Key == Key.Back)
             {
                 Mv.ReSend = true;
             }

@@ -72,9 +72,9 @@ namespace Wpf_VideoWall.SubPage
             countBox.SelectedIndex = 0;
 
             List<string> Id = new List<string>();
-            // Boards of type above 4 get the longer query list. Only their six entries are mapped
+            // Boards after BNC_mini (V53, NT68292) get the longer query list. Only their six entries are mapped
             // to commands in Seach_Click.
-            if (MainViewInfo.BoardType > 4)
+            if (MainViewInfo.BoardType > (int)MainInfoModel.BoardType.BNC_mini)
             {
                 Id = inquireViewModel.GetInquireList(1);
             }
@@ -362,7 +362,7 @@ namespace Wpf_VideoWall.SubPage
                     return;
                 MainViewInfo.Send_Id = id;
 
-                if (MainViewInfo.BoardType > 4)
+                if (MainViewInfo.BoardType > (int)MainInfoModel.BoardType.BNC_mini)
                 {
                     if (key == 0)
                     {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using Wpf_VideoWall.Model;
 
 namespace Wpf_VideoWall.ViewModel
 {
@@ -27,7 +28,7 @@ namespace Wpf_VideoWall.ViewModel
                     {
                         return listEN_Control;
                     }
-                    if (MainViewInfo.SoftLanguage == 2)
+                    if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT)
                     {
                         return listTW_Control;
                     }
@@ -41,7 +42,7 @@ namespace Wpf_VideoWall.ViewModel
                     {
                         return listEN_Inquire;
                     }
-                    if (MainViewInfo.SoftLanguage == 2)
+                    if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT)
                     {
                         return listTW_Inquire;
                     }
