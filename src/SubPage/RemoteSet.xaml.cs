@@ -20,11 +20,11 @@ namespace Wpf_VideoWall.SubPage
             window = mw;
             // Only direct children of the grid are wired, so a button nested inside another panel
             // gets no handler and sends nothing.
-            foreach (var b in panel.Children)
+            foreach (var child in panel.Children)
             {
-                if(b is System.Windows.Controls.Button)
+                if(child is System.Windows.Controls.Button)
                 {
-                    (b as System.Windows.Controls.Button).Click += RemoteSet_Click;
+                    (child as System.Windows.Controls.Button).Click += RemoteSet_Click;
                 }
             }
         }
@@ -33,9 +33,9 @@ namespace Wpf_VideoWall.SubPage
         /// match these cases exactly, because a tag with no case falls through silently. A button
         /// with no Tag throws on ToString.
         /// </summary>
-        private void RemoteSet_Click(object b, EventArgs c)
+        private void RemoteSet_Click(object sender, EventArgs e)
         {
-            string tag = (b as Button).Tag.ToString();
+            string tag = (sender as Button).Tag.ToString();
             // Every command is sent with a last argument of 1 except Exit, which uses 3.
             switch (tag)
             {

@@ -25,12 +25,12 @@ namespace Wpf_VideoWall.SubPage
 			this.DataContext = mViewModel;
             auto.Visibility = System.Windows.Visibility.Visible;
 		}
-        private void ok_Click(object b, System.Windows.RoutedEventArgs c)
+        private void ok_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             metoWindow.Close();
         }
 
-        private void close_Click(object b, System.Windows.RoutedEventArgs c)
+        private void close_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             metoWindow.Close();
         }
@@ -38,7 +38,7 @@ namespace Wpf_VideoWall.SubPage
         /// Clears any earlier check_return result, then starts detection only if it is not already
         /// running, so repeated clicks do not start a second run.
         /// </summary>
-        private void btn1_Click(object b, System.Windows.RoutedEventArgs c)
+        private void btn1_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             Helper.CheckMainBoradType mCheckMainBoradType = Helper.CheckMainBoradType.GetInstance();
             if (mCheckMainBoradType.check_return)
