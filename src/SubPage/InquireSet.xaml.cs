@@ -49,7 +49,7 @@ namespace Wpf_VideoWall.SubPage
         /// <summary>
         /// Blocks a second query while one is in progress.
         /// </summary>
-        private bool check;
+        private bool inquiring;
         public InquireSet(MetroWindow mw)
         {
             InitializeComponent();
@@ -60,29 +60,29 @@ namespace Wpf_VideoWall.SubPage
         //初始化界面
         private void inquireInitialize() 
         {
-            List<string> Count = new List<string>();
+            List<string> panels = new List<string>();
             // The panel list runs from 1 to rows × columns. A wall with zero rows or columns gives
             // an empty list.
             for (int i = 1; i <= MainViewInfo.H_Row * MainViewInfo.V_Colu; i++)
             {
-                Count.Add(i.ToString());
+                panels.Add(i.ToString());
             }
 
-            countBox.ItemsSource = Count;
+            countBox.ItemsSource = panels;
             countBox.SelectedIndex = 0;
 
-            List<string> Id = new List<string>();
+            List<string> queries;
             // Boards after BNC_mini (V53, NT68292) get the longer query list. Only their six entries are mapped
             // to commands in Seach_Click.
             if (MainViewInfo.BoardType > (int)MainInfoModel.BoardType.BNC_mini)
             {
-                Id = inquireViewModel.GetInquireList(1);
+                queries = inquireViewModel.GetInquireList(1);
             }
             else
             {
-                Id = inquireViewModel.GetInquireList(0);
+                queries = inquireViewModel.GetInquireList(0);
             }
-            inquirBox.ItemsSource = Id;
+            inquirBox.ItemsSource = queries;
             inquirBox.SelectedIndex = 0;
         }
 
@@ -256,19 +256,19 @@ namespace Wpf_VideoWall.SubPage
                         s = new ConvertHelper().ToHexString(result, result.Length);
                         if (s.Contains("C0 01") && s.Contains("20 01 01"))
                         {
-                            int len = s.IndexOf("C0 01") / 3;
+                            int marker = s.IndexOf("C0 01") / 3;
                             // The packet is too short to hold the type and value fields, so it is
                             // only logged.
-                            if (len + 5 >= result.Length)
+                            if (marker + 5 >= result.Length)
                             {
                                 dataReceived(s);
                                 return;
                             }
                             // Fields are read relative to the marker position: length at +1, type
                             // at +4, value at +5.
-                            int l = result[len + 1];
-                            int v = result[len + 5];
-                            int type = result[len + 4];
+                            int length = result[marker + 1];
+                            int value = result[marker + 5];
+                            int type = result[marker + 4];
                             dataReceived(s );
                             
                             this.Dispatcher.BeginInvoke(
@@ -282,11 +282,11 @@ namespace Wpf_VideoWall.SubPage
               case 0x25:
                   {
 
-                      // l - 6 is the payload length after the header bytes. A length that would
+                      // length - 6 is the payload length after the header bytes. A length that would
                       // run past the packet is dropped.
-                      if (!PayloadInRange(result, l - 6))
+                      if (!PayloadInRange(result, length - 6))
                           break;
-                      byte[] b = new byte[l - 6];
+                      byte[] b = new byte[length - 6];
                       for (int i = 0; i < b.Length; i++)
                       {
                           b[i] = result[i + 5];
@@ -296,9 +296,9 @@ namespace Wpf_VideoWall.SubPage
                   break;
               case 0xF6:
                   {
-                      if (!PayloadInRange(result, l - 6))
+                      if (!PayloadInRange(result, length - 6))
                           break;
-                      byte[] id = new byte[l - 6];
+                      byte[] id = new byte[length - 6];
                       for (int i = 0; i < id.Length; i++)
                       {
                           id[i] = result[i + 5];
@@ -308,27 +308,27 @@ namespace Wpf_VideoWall.SubPage
                   break;
               case 0xAE:
                   {
-                      DataReceivedState(v);
+                      DataReceivedState(value);
                   }
                   break;
               case 0xAD:
                   {
-                      DataReceivedState(v);
+                      DataReceivedState(value);
                   }
                   break;
               case 0x50:
                   {
-                      DataReceived(v);
+                      DataReceived(value);
                   }
                   break;
               case 0xC8:
                   {
-                      DataReceivedValue(v);
+                      DataReceivedValue(value);
                   }
                   break;
               case 0xC9:
                   {
-                      DataReceivedM(v);
+                      DataReceivedM(value);
                   }
                   break;
 
@@ -347,12 +347,12 @@ namespace Wpf_VideoWall.SubPage
         {
             // DoEvents below pumps messages, so without this flag a second click could run the
             // handler again.
-            if (check)
+            if (inquiring)
                 return;
             try
             {
                 seach.IsEnabled = false;
-                check = true;
+                inquiring = true;
                 DispatcherHelper.DoEvents();
                 int key = inquirBox.SelectedIndex;
                 // The selected panel number becomes the target ID; a panel past 255 has no ID and
@@ -413,7 +413,7 @@ namespace Wpf_VideoWall.SubPage
                 // spaces out requests to the panel.
                 System.Threading.Thread.Sleep(500);
                 seach.IsEnabled = true;           
-                check = false;
+                inquiring = false;
             }
             
         }
