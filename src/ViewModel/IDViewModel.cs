@@ -23,14 +23,14 @@ namespace Wpf_VideoWall.ViewModel
             MainViewModel mainViewModel = MainViewModel.GetViewModel();
             // int.Parse throws if ColSelect or RowSelect is null or not a whole number, so the
             // view model can only be built once the main view model holds numeric selections.
-            int num = int.Parse(mainViewModel.ColSelect);
-            int num2 = int.Parse(mainViewModel.RowSelect);
+            int columnCount = int.Parse(mainViewModel.ColSelect);
+            int rowCount = int.Parse(mainViewModel.RowSelect);
             // Labels are 1-based strings, so a selection of "3" gives "1", "2", "3".
-            for (int i = 1; i <= num; i++)
+            for (int i = 1; i <= columnCount; i++)
             {
                 columns.Add(i.ToString());
             }
-            for (int j = 1; j <= num2; j++)
+            for (int j = 1; j <= rowCount; j++)
             {
                 rows.Add(j.ToString());
             }
