@@ -57,14 +57,14 @@ namespace Wpf_VideoWall.SubPage
             if (string.IsNullOrEmpty(sn_num.Text))
                 return;
 
-            uint num;
-            if (!uint.TryParse(sn_num.Text, out num))
+            uint newId;
+            if (!uint.TryParse(sn_num.Text, out newId))
             {
                 // Digits past the uint range are over the cap below too; other (pasted) text sends
                 // nothing.
                 if (new Regex("[^0-9]").IsMatch(sn_num.Text))
                     return;
-                num = uint.MaxValue;
+                newId = uint.MaxValue;
             }
             // Panels are numbered row by row from 1. For example, row 2, column 3 on a wall 4
             // columns wide gives 3 + 1*4 = 7. The cast to byte keeps only the low 8 bits.
@@ -72,20 +72,20 @@ namespace Wpf_VideoWall.SubPage
 
             // The ID is capped at 16777215, the largest 24-bit value. The box is updated so the
             // user sees the value that was sent.
-            if (num > 16777215)
+            if (newId > 16777215)
             {
-                num = 16777215;
+                newId = 16777215;
                 sn_num.Text = "16777215";
             }
 
-            if (sendCmd(num, id))
+            if (sendCmd(newId, id))
             {
-                string t = "Successful";
+                string title = "Successful";
                 string content = "This ID mode configuration of the display No." + id.ToString()+ " success！ Maximum value is 16777215";
                 // SoftLanguage 1 selects the Chinese text.
                 if (MainViewInfo.SoftLanguage == 1)
                 {
-                    t = "成功";
+                    title = "成功";
                     content = "这设置第"+id.ToString() + "个单元ID模式成功！ 最大值16777215";
                 }
 
@@ -96,7 +96,7 @@ namespace Wpf_VideoWall.SubPage
                     DialogButtonFontSize = 20,
                 };
                 // The dialog is not awaited, so the click handler returns at once.
-                DialogManager.ShowMessageAsync(MainViewInfo.metoWindow, t, content, MessageDialogStyle.Affirmative, settings);
+                DialogManager.ShowMessageAsync(MainViewInfo.metoWindow, title, content, MessageDialogStyle.Affirmative, settings);
             }
                 
         }

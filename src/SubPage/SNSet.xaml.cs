@@ -45,25 +45,25 @@ namespace Wpf_VideoWall.SubPage
             try
             {
                 // The input filter allows only digits, but text can still be pasted.
-                int sN;
-                if (!int.TryParse(sn.Text, out sN))
+                int serialNumber;
+                if (!int.TryParse(sn.Text, out serialNumber))
                 {
                     // Digits beyond int range are over the clamp below too; other text sends
                     // nothing.
                     if (new Regex("[^0-9]").IsMatch(sn.Text))
                         return;
-                    sN = int.MaxValue;
+                    serialNumber = int.MaxValue;
                 }
 
                 // 16777215 is 0xFFFFFF, the largest value that fits in 24 bits. Larger entries are
                 // clamped, and the box is rewritten so the user sees the value actually sent.
-                if (sN > 16777215)
+                if (serialNumber > 16777215)
                 {
-                    sN = 16777215;
+                    serialNumber = 16777215;
                     sn.Text = "16777215";
                 }
 
-                if (SetSN(sN))
+                if (SetSN(serialNumber))
                 {
                     string showinfo = "This operation may damage TV software, please contact our technical support before operation!";
 

@@ -49,15 +49,15 @@ namespace Wpf_VideoWall.SubPage.SetPage
         {
             // The combo text is the selected hour. The stored index is kept as hour minus one so
             // the selection is restored the next time the page is built.
-            int num = int.Parse(this.timesBox.Text);
-            ViewModel.MainViewInfo.TimerSetModel.index = num - 1;
+            int hours = int.Parse(this.timesBox.Text);
+            ViewModel.MainViewInfo.TimerSetModel.index = hours - 1;
             if (this.isPowerOn)
             {
-                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOn, num, 1);
+                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOn, hours, 1);
             }
             else
             {
-                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOff, num, 1);
+                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOff, hours, 1);
             }
         }
 
