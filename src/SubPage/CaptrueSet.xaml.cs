@@ -44,14 +44,14 @@ namespace Wpf_VideoWall.SubPage
         }
         void load()
         {
-            List<string> ints = new List<string>();
+            List<string> units = new List<string>();
             // Units are numbered from 1 up to rows times columns; a wall with zero rows or columns
             // leaves the box empty.
             for (int i = 1; i <= MainViewInfo.H_Row * MainViewInfo.V_Colu; i++)
             {
-                ints.Add(i.ToString());
+                units.Add(i.ToString());
             }
-            this.countBox.ItemsSource = ints;
+            this.countBox.ItemsSource = units;
             this.countBox.SelectedIndex = 0;
         }
         void DataInfoCarry(byte type, byte value)

@@ -201,25 +201,25 @@ namespace Wpf_VideoWall.SubPage
 
             // Climbs the visual tree from the clicked element until it reaches the row that
             // contains it.
-            DependencyObject input1 = dataGrid.InputHitTest(position) as DependencyObject;
+            DependencyObject element = dataGrid.InputHitTest(position) as DependencyObject;
 
-            while (input1 != null)
+            while (element != null)
             {
-                if (input1 is DataGridRow)
+                if (element is DataGridRow)
                 {
                     break;
                 }
 
-                input1 = VisualTreeHelper.GetParent(input1) as DependencyObject;
+                element = VisualTreeHelper.GetParent(element);
             }
         }
 
         private void Update_Click(object sender, RoutedEventArgs e)
         {
-            var input1 = dataView.SelectedItem;
-            if (input1 != null)
+            var selected = dataView.SelectedItem;
+            if (selected != null)
             {
-                Mv.Update_Function(input1);
+                Mv.Update_Function(selected);
             }
         }
 

@@ -39,10 +39,10 @@ namespace Wpf_VideoWall.SubPage
         /// <summary>
         /// UI控件显示改变
         /// </summary>
-        /// <param name="b"></param>
-        private void View_Change(bool b)
+        /// <param name="useSerial"></param>
+        private void View_Change(bool useSerial)
         {
-            serial = b;
+            serial = useSerial;
             // The Frame shows one link panel at a time. Clearing it first means only the chosen
             // panel is shown.
             m_ViewCom.Content = null;

@@ -45,18 +45,18 @@ namespace Wpf_VideoWall.SubPage
                 { 
                     try
                     {
-                        int t = int.Parse(strName.Substring(Model.MainInfoModel.TempScreenName.Length));
-                        m_screenList.Add(t);
+                        int screen = int.Parse(strName.Substring(Model.MainInfoModel.TempScreenName.Length));
+                        m_screenList.Add(screen);
                     }
                     catch
                     { 
                     }
                 }
             }
-            var sc = ViewModel.MainViewModel.GetViewModel().ScreenList;
-            for (int i = 1; i <= sc.Count; i++)
+            var screenNames = ViewModel.MainViewModel.GetViewModel().ScreenList;
+            for (int i = 1; i <= screenNames.Count; i++)
             {
-                CheckBox cb = new CheckBox() { Content = sc[i-1],Width=120,Tag=i};
+                CheckBox cb = new CheckBox() { Content = screenNames[i-1],Width=120,Tag=i};
                 if (m_screenList.Count > 0)
                 {
                     if (m_screenList.Contains(i))
