@@ -45,7 +45,7 @@ namespace Wpf_VideoWall.SubPage
         /// Holds the pieces of a reply that arrived in parts. It is emptied after a complete packet
         /// is handled.
         /// </summary>
-        private byte[] temp = new byte[0];
+        private byte[] pending = new byte[0];
         /// <summary>
         /// Blocks a second query while one is in progress.
         /// </summary>
@@ -209,13 +209,13 @@ namespace Wpf_VideoWall.SubPage
                     // Otherwise the piece is added to the buffered bytes. The buffer is returned
                     // once its own length byte matches its size. Until then the method returns
                     // null.
-                    byte[] merged = new byte[data.Length + temp.Length];
-                    Array.Copy(temp, 0, merged, 0, temp.Length);
-                    Array.Copy(data, 0, merged, temp.Length, data.Length);
-                    temp = merged;
-                    if (temp.Length == temp[1])
+                    byte[] merged = new byte[data.Length + pending.Length];
+                    Array.Copy(pending, 0, merged, 0, pending.Length);
+                    Array.Copy(data, 0, merged, pending.Length, data.Length);
+                    pending = merged;
+                    if (pending.Length == pending[1])
                     {
-                        return temp;
+                        return pending;
                     }
                 }
                 catch
@@ -251,7 +251,7 @@ namespace Wpf_VideoWall.SubPage
                     byte[] result =ChecktData(data);
                     if (result != null)
                     {
-                        temp = new byte[0];               
+                        pending = new byte[0];               
                         // Markers and fields are read from the whole packet, not the last piece.
                         s = new ConvertHelper().ToHexString(result, result.Length);
                         if (s.Contains("C0 01") && s.Contains("20 01 01"))
