@@ -31,12 +31,10 @@ namespace Wpf_VideoWall.SubPage.SetPage
             // The saved index is zero-based and maps to hours 1 to 24; for example, index 5
             // selects 6 hours.
             this.timesBox.SelectedIndex = TimerSetModel.index;
-            this.stop.IsChecked = new bool?(TimerSetModel.check);
-            bool? isChecked = this.stop.IsChecked;
-            bool flag2 = true;
-            // The `&` form is true only when IsChecked is exactly true; null (indeterminate) and
+            this.stop.IsChecked = TimerSetModel.check;
+            // The `== true` test passes only when IsChecked is exactly true; null (indeterminate) and
             // false both fail.
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.stop.IsChecked == true)
             {
                 this.timesBox.IsEnabled = false;
                 this.time_set.IsEnabled = false;
@@ -44,23 +42,22 @@ namespace Wpf_VideoWall.SubPage.SetPage
             // This is set last because checking it runs SelectOn_Checked, which syncs the stop box
             // and the enabled state from the power-on flag, so that flag takes the saved state.
             this.powerOnStopped = TimerSetModel.check;
-            this.select_on.IsChecked = new bool?(true);
+            this.select_on.IsChecked = true;
         }
 
         private void TimeSet_Click(object sender, RoutedEventArgs e)
         {
             // The combo text is the selected hour. The stored index is kept as hour minus one so
             // the selection is restored the next time the page is built.
-            int num = int.Parse(this.timesBox.Text);
-            ViewModel.MainViewInfo.TimerSetModel.index = num - 1;
-            bool flag2 = this.isPowerOn;
-            if (flag2)
+            int hours = int.Parse(this.timesBox.Text);
+            ViewModel.MainViewInfo.TimerSetModel.index = hours - 1;
+            if (this.isPowerOn)
             {
-                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOn, num, 1);
+                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOn, hours, 1);
             }
             else
             {
-                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOff, num, 1);
+                Rs232Cmd.CMDCenter.SendCMDFunction(Model.MainInfoModel.CmdOperate.Set_TimePowerOff, hours, 1);
             }
         }
 
@@ -70,15 +67,12 @@ namespace Wpf_VideoWall.SubPage.SetPage
         /// </summary>
         private void Stop_Click(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.stop.IsChecked;
-            bool flag2 = true;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.stop.IsChecked == true)
             {
                 this.timesBox.IsEnabled = false;
                 this.time_set.IsEnabled = false;
                 ViewModel.MainViewInfo.TimerSetModel.check = true;
-                bool flag3 = this.isPowerOn;
-                if (flag3)
+                if (this.isPowerOn)
                 {
                     // Each mode keeps its own stopped flag, so disabling power-on leaves power-off
                     // untouched.
@@ -93,8 +87,7 @@ namespace Wpf_VideoWall.SubPage.SetPage
             }
             else
             {
-                bool flag4 = this.isPowerOn;
-                if (flag4)
+                if (this.isPowerOn)
                 {
                     this.powerOnStopped = false;
                 }
@@ -114,16 +107,15 @@ namespace Wpf_VideoWall.SubPage.SetPage
         /// </summary>
         private void RefreshStopState()
         {
-            bool flag2 = this.isPowerOn;
-            if (flag2)
+            if (this.isPowerOn)
             {
-                this.stop.IsChecked = new bool?(this.powerOnStopped);
+                this.stop.IsChecked = this.powerOnStopped;
                 this.timesBox.IsEnabled = !this.powerOnStopped;
                 this.time_set.IsEnabled = !this.powerOnStopped;
             }
             else
             {
-                this.stop.IsChecked = new bool?(this.powerOffStopped);
+                this.stop.IsChecked = this.powerOffStopped;
                 this.timesBox.IsEnabled = !this.powerOffStopped;
                 this.time_set.IsEnabled = !this.powerOffStopped;
             }
@@ -131,13 +123,11 @@ namespace Wpf_VideoWall.SubPage.SetPage
 
         private void SelectOn_Checked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_on.IsChecked;
-            bool flag2 = true;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_on.IsChecked == true)
             {
                 // Checking one mode clears the other, so the two boxes behave as an exclusive
                 // pair.
-                this.select_off.IsChecked = new bool?(false);
+                this.select_off.IsChecked = false;
                 this.isPowerOn = true;
                 this.RefreshStopState();
             }
@@ -145,11 +135,9 @@ namespace Wpf_VideoWall.SubPage.SetPage
 
         private void SelectOff_Checked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_off.IsChecked;
-            bool flag2 = true;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_off.IsChecked == true)
             {
-                this.select_on.IsChecked = new bool?(false);
+                this.select_on.IsChecked = false;
                 this.isPowerOn = false;
                 this.RefreshStopState();
             }
@@ -161,22 +149,18 @@ namespace Wpf_VideoWall.SubPage.SetPage
         /// </summary>
         private void SelectOn_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_on.IsChecked;
-            bool flag2 = false;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_on.IsChecked == false)
             {
-                this.select_off.IsChecked = new bool?(true);
+                this.select_off.IsChecked = true;
                 this.isPowerOn = false;
             }
         }
 
         private void SelectOff_Unchecked(object sender, RoutedEventArgs e)
         {
-            bool? isChecked = this.select_off.IsChecked;
-            bool flag2 = false;
-            if (isChecked.GetValueOrDefault() == flag2 & isChecked != null)
+            if (this.select_off.IsChecked == false)
             {
-                this.select_on.IsChecked = new bool?(true);
+                this.select_on.IsChecked = true;
                 this.isPowerOn = true;
             }
         }
