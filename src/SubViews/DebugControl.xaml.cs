@@ -8,7 +8,6 @@ namespace Wpf_VideoWall.SubViews {
     using System.Windows.Controls;
     using System.Windows.Input;
     using System.Text.RegularExpressions;
-    using unvell.ReoGrid;
 
     public partial class DebugControl : System.Windows.Controls.UserControl {
         bool isHex = true;
@@ -40,13 +39,13 @@ namespace Wpf_VideoWall.SubViews {
         }
 
         // In bytes gửi pj
-        public void SendPrint(byte[] date) {
+        public void SendPrint(byte[] data) {
             // When show is false, received and sent bytes are dropped, not buffered, so they never
             // appear in the log later.
             if (!show)
                 return;
             try {
-                string text = ToHexString(date, date.Length);
+                string text = ToHexString(data, data.Length);
                 text = getTimeStr() + text + "\n";
                 // The log can be written from the serial or network thread, so the append is
                 // queued on the UI dispatcher at Background priority.
@@ -60,17 +59,17 @@ namespace Wpf_VideoWall.SubViews {
         }
 
         // In bytes pj nhận được
-        public void ReceivePrint(byte[] date) {
+        public void ReceivePrint(byte[] data) {
             if (!show)
                 return;
             try {
                 string text;
                 if (isHex) {
-                    text = ToHexString(date, date.Length);
+                    text = ToHexString(data, data.Length);
                 }
                 else {
                     // Bytes above 0x7F are not ASCII and are shown as '?' in the log.
-                    text = (new ASCIIEncoding()).GetString(date);
+                    text = (new ASCIIEncoding()).GetString(data);
                 }
                 text = getTimeStr() + text + "\n";
                 this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
@@ -83,11 +82,11 @@ namespace Wpf_VideoWall.SubViews {
         }
 
         // In chuổi gửi pj
-        public void SendPrint(string date) {
+        public void SendPrint(string message) {
             // This overload has no show check, so string messages are always logged.
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
                     new System.Threading.ThreadStart(delegate {
-                        richTextBox_print.AppendText(getTimeStr() + date + "\n");
+                        richTextBox_print.AppendText(getTimeStr() + message + "\n");
                         richTextBox_print.ScrollToEnd();
                     }));
         }
