@@ -213,12 +213,12 @@ namespace Wpf_VideoWall.SubViews
 
         private void Polling_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            MetroWindow renameWindow = new MetroWindowBase().GetMetro();
-            renameWindow.Title = polling.Text;
-            renameWindow.Width = 500;
-            renameWindow.Height = 350;
-            renameWindow.Content = new SubPage.PollingPage(renameWindow);
-            renameWindow.Show();
+            MetroWindow pollingWindow = new MetroWindowBase().GetMetro();
+            pollingWindow.Title = polling.Text;
+            pollingWindow.Width = 500;
+            pollingWindow.Height = 350;
+            pollingWindow.Content = new SubPage.PollingPage(pollingWindow);
+            pollingWindow.Show();
         }
         private void NameSet_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -236,14 +236,14 @@ namespace Wpf_VideoWall.SubViews
         }
         private void Net_nameset_Click(object sender, RoutedEventArgs e)
         {
-            MetroWindow renameWindow = new MetroWindowBase().GetMetro();
-            renameWindow.Title = net_tip.Content.ToString();
-            renameWindow.BorderThickness = new Thickness(0);
-            renameWindow.BorderBrush = null;
-            renameWindow.Content = new SubPage.SetPage.LanNameSet(renameWindow);
-            renameWindow.Width = 400;
-            renameWindow.Height = 240;
-            renameWindow.Show();
+            MetroWindow netNameWindow = new MetroWindowBase().GetMetro();
+            netNameWindow.Title = net_tip.Content.ToString();
+            netNameWindow.BorderThickness = new Thickness(0);
+            netNameWindow.BorderBrush = null;
+            netNameWindow.Content = new SubPage.SetPage.LanNameSet(netNameWindow);
+            netNameWindow.Width = 400;
+            netNameWindow.Height = 240;
+            netNameWindow.Show();
         }
 
         #endregion
