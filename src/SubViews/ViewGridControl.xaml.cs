@@ -67,7 +67,7 @@ namespace Wpf_VideoWall.SubViews
             videoGrid.CurrentWorksheet.AutoFitColumnWidth(0, true);
             worksheet = videoGrid.CurrentWorksheet;
             worksheet.SelectionRangeChanged += Worksheet_SelectionRangeChanged;
-            worksheet.SelectionRangeChanged += Worksheet_SelectionRangeChanged1;
+            worksheet.SelectionRangeChanged += Worksheet_SelectionRangeAutoJoin;
         }
 
         /// <summary>
@@ -196,23 +196,23 @@ namespace Wpf_VideoWall.SubViews
             if (MatrixChannel > 0 && MainViewInfo.IsMatrix)
             {
                 //有矩阵
-                string punit = MainViewInfo.MatrixModel.MatrixType;
-                string punit2 = "輸出(Output)";
+                string matrixType = MainViewInfo.MatrixModel.MatrixType;
+                string outputLabel = "輸出(Output)";
                 // SoftLanguage 1, 2 and 3 select a single-language label; any other value keeps
                 // the combined label set above.
                 if (MainViewInfo.SoftLanguage == 1)
                 {
-                    punit2 = "输出";
+                    outputLabel = "输出";
                 }
                 else if (MainViewInfo.SoftLanguage == 2)
                 {
-                    punit2 = "Output";
+                    outputLabel = "Output";
                 }
                 else if(MainViewInfo.SoftLanguage == 3)
                 {
-                    punit2 = "出力";
+                    outputLabel = "出力";
                 }
-                Gv_Matrixsource.Header = punit + punit2;
+                Gv_Matrixsource.Header = matrixType + outputLabel;
                 for (int i = 1; i <= MatrixChannel; i++)
                 {
 
@@ -220,7 +220,7 @@ namespace Wpf_VideoWall.SubViews
                     // Item headers take the form MatrixType + channel number, e.g. "HDMI3";
                     // BuildMatrixCommand later takes the number back out of this text by position,
                     // so the header layout and the substring offsets there must change together.
-                    sourceMItem.Header = punit + i.ToString();
+                    sourceMItem.Header = matrixType + i.ToString();
                     sourceMItem.Click += OnMatrixCommand_Click;
                     Gv_Matrixsource.Items.Add(sourceMItem);
                 }
@@ -297,7 +297,7 @@ namespace Wpf_VideoWall.SubViews
             int count;
             MenuItem mitem = sender as MenuItem;
             inputSingle = mitem.Header.ToString();
-            string ucDevice = MainViewInfo.MatrixModel.MatrixType;
+            string matrixType = MainViewInfo.MatrixModel.MatrixType;
 
             // This estimate is always replaced by the loop below, which sets count to the number
             // of cells actually written.
@@ -326,13 +326,13 @@ namespace Wpf_VideoWall.SubViews
             // returns, so the header and count are captured in locals here first.
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, (ThreadStart)delegate
             {
-                byte[] buff = BuildMatrixCommand(inputSingle, 0, count, ucDevice);
+                byte[] buff = BuildMatrixCommand(inputSingle, 0, count, matrixType);
                 if (buff != null)
                 {
                     // The matrix command goes out first; the board source switch and the view
                     // update follow only when a command was built.
                     CMDCenter.SendMatrixCMD(buff);
-                    if (CMDCenter.SendCMDFunction(viewModel.SelectSource_SetCmd(ucDevice), 0, 1))
+                    if (CMDCenter.SendCMDFunction(viewModel.SelectSource_SetCmd(matrixType), 0, 1))
                     {
                         SetViewInputSource(inputSingle);
                     };
@@ -375,7 +375,7 @@ namespace Wpf_VideoWall.SubViews
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Worksheet_SelectionRangeChanged1(object sender, RangeEventArgs e)
+        private void Worksheet_SelectionRangeAutoJoin(object sender, RangeEventArgs e)
         {
             // Any selection larger than one cell is joined at once by sending the join command,
             // with no menu step.
@@ -3058,12 +3058,12 @@ namespace Wpf_VideoWall.SubViews
         /// <summary>
         /// 按矩阵ID取指令前缀
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="matrixId"></param>
         /// <returns></returns>
-        private String GetPrefixCommand(byte b)
+        private String GetPrefixCommand(byte matrixId)
         {
             // The prefix depends only on the matrix ID; ID 0 and anything above 26 get "X".
-            switch (b)
+            switch (matrixId)
             {
                 case 1: 
                     return "$PW_VW_O_F0";
@@ -3125,8 +3125,8 @@ namespace Wpf_VideoWall.SubViews
         /// <summary>
         /// 设置拼接源，并绘制选区边框
         /// </summary>
-        /// <param name="swich"></param>
-        public void Set_SpliceSourceOP( bool swich) {
+        /// <param name="join"></param>
+        public void Set_SpliceSourceOP( bool join) {
             // Does nothing while no device is connected, so neither the splice source nor the
             // borders change.
             if (!MainViewInfo.IsConnect) {
@@ -3151,7 +3151,7 @@ namespace Wpf_VideoWall.SubViews
                 {
                     index = 0;
                 }
-                if (swich)
+                if (join)
                 {
                     // A join ORs 24 into the source index, and a restore stores the bare index.
                     MainViewInfo.Splice_source = (byte)(24 | index);                             
@@ -3170,7 +3170,7 @@ namespace Wpf_VideoWall.SubViews
                         return;
                     }
                 }
-                SetRangeBorder(swich, rowStart, colStart, hStep, vStep);
+                SetRangeBorder(join, rowStart, colStart, hStep, vStep);
             }catch{ }         
         }
 
@@ -3451,14 +3451,14 @@ namespace Wpf_VideoWall.SubViews
         /// <summary>
         /// 接收数据通道域边框划线
         /// </summary>
-        /// <param name="bshow"></param>
+        /// <param name="joined"></param>
         /// <param name="row"></param>
         /// <param name="col"></param>
         /// <param name="hStep"></param>
         /// <param name="vStep"></param>
-        private void SetRangeBorder(bool bshow, int row, int col, int hStep, int vStep) {
+        private void SetRangeBorder(bool joined, int row, int col, int hStep, int vStep) {
             // Dotted inner lines mark a joined area; solid lines mark separate screens.
-            if (bshow) {
+            if (joined) {
                                                                             
                 videoGrid.DoAction(videoGrid.CurrentWorksheet, new SetRangeBorderAction(new RangePosition(row, col, hStep, vStep),
                     BorderPositions.Inside, new RangeBorderStyle
