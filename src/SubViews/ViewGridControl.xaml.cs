@@ -1887,10 +1887,10 @@ namespace Wpf_VideoWall.SubViews
                 for (int i = 0; i < count; i++)
                 {
                     buf[5 + i * 2] = (byte)(buffer[channel + i] - 1);
-                    buf[6 + i * 2] = (byte)(ScreenG);
+                    buf[6 + i * 2] = ScreenG;
                 }
                 // The closing byte is always 0; there is no checksum in this protocol.
-                buf[5 + count * 2] = (byte)0;
+                buf[5 + count * 2] = 0;
                 Array.Resize(ref buf, 6 + count * 2);
                 return buf;
             }
@@ -2264,7 +2264,7 @@ namespace Wpf_VideoWall.SubViews
                     buf[2] = screenID;
                     buf[3] = 0x01;
                     buf[4] = buffer[i + channel];
-                    buf[5] = (byte)ScreenG;
+                    buf[5] = ScreenG;
                     buf[6] = 0x01;
                     buf[7] = (byte)(buf[0] + buf[1] + buf[2] + buf[3] + buf[4] + buf[5] + buf[6]);
                 }
@@ -3158,7 +3158,7 @@ namespace Wpf_VideoWall.SubViews
                 }
                 else
                 {
-                    MainViewInfo.Splice_source = (byte)index;                  
+                    MainViewInfo.Splice_source = index;                  
                 }
                 int hStep = worksheet.SelectionRange.EndRow - rowStart + 1;
                 int vStep = worksheet.SelectionRange.EndCol - colStart + 1;
