@@ -483,11 +483,10 @@ namespace Wpf_VideoWall.SubViews
                     str = str + strInput + "W"/*切换指令*/;
                     str = str + buffer[i + channel].ToString() + "W";/*输出源切换*/
                 }
-                string abc = str;
                 // For any non-negative ID this rebuilds the same value from its high and low
                 // nibbles, e.g. 0x23 → 2×16 + 3 = 35, so the ID is sent in decimal.
                 int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                str = abc + iID.ToString() + "W" + "\r\n";
+                str = str + iID.ToString() + "W" + "\r\n";
                 str = str + "\r\n"/*添加固定后缀*/;
                 return Encoding.ASCII.GetBytes(str);
 
@@ -533,37 +532,32 @@ namespace Wpf_VideoWall.SubViews
                 // ID, only the final "W".
                 if (deviceType == "HDMI")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "USB_TypeC")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "AV")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "VGA")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "DisplayPort")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
                 str = str + "W"/*添加固定后缀*/;
                 return Encoding.ASCII.GetBytes(str);
@@ -2966,9 +2960,8 @@ namespace Wpf_VideoWall.SubViews
                 {
                     try
                     {
-                        List<MatrixProtocolModel> protocollist = new List<MatrixProtocolModel>();
                         SerializeModel.PathFile = strPath;
-                        protocollist = SerializeModel.DeXMLSerialize<List<MatrixProtocolModel>>();
+                        List<MatrixProtocolModel> protocollist = SerializeModel.DeXMLSerialize<List<MatrixProtocolModel>>();
                         if (protocollist.Count > 0)
                         {
                             // matrix_Type 44 selects the first entry: 44 - 43 - 1 = 0.
@@ -3144,8 +3137,7 @@ namespace Wpf_VideoWall.SubViews
                     return;
                 }
                 str = str.Substring(str.IndexOf(' ') + 1);
-                GridViewModel gvmodel = new GridViewModel();
-                byte index = (byte)gvmodel.GetsourceIndex(str);
+                byte index = (byte)viewModel.GetsourceIndex(str);
                 // An unknown source, reported as 0xFF, falls back to index 0.
                 if (index == 0xFF)
                 {
@@ -3247,12 +3239,11 @@ namespace Wpf_VideoWall.SubViews
             {
                 try
                 {
-                    List<VideoScreen> screenlist = new List<VideoScreen>();                  
                     SerializeModel.PathFile = strPath;
                     // Screens are read by row-major position under the current wall size. A file
                     // saved with a different size puts sources on the wrong screens, or stops
                     // partway when the list runs short and the exception is swallowed.
-                    screenlist = SerializeModel.DeXMLSerialize<List<VideoScreen>>();
+                    List<VideoScreen> screenlist = SerializeModel.DeXMLSerialize<List<VideoScreen>>();
                     if (screenlist.Count > 0)
                     {
                         int v_Colu = MainViewInfo.V_Colu;
