@@ -204,7 +204,7 @@ namespace Wpf_VideoWall.SubViews
                 {
                     outputLabel = "输出";
                 }
-                else if (MainViewInfo.SoftLanguage == 2)
+                else if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT)
                 {
                     outputLabel = "Output";
                 }
