@@ -90,8 +90,7 @@ namespace Wpf_VideoWall.ViewModel
                 if (!CMDCenter.run)
                 {
                     Sroll = false;
-                    int temp = pendingValue;
-                    if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Set_Color_Pic, temp, 1))
+                    if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Set_Color_Pic, pendingValue, 1))
                     {
                         ReSend = false;
                     }
@@ -370,12 +369,9 @@ namespace Wpf_VideoWall.ViewModel
         private bool INIT_Device()
         {
             // Sets Do_run before querying, so values the device reports back do not trigger sends.
-            bool alland = false;
             Do_run = true;
             running = true;
-            alland = CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_Color_Pic, 0, 1);
-
-            return alland;
+            return CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_Color_Pic, 0, 1);
         }
 
         /// <summary>
@@ -411,32 +407,26 @@ namespace Wpf_VideoWall.ViewModel
                             // fields already updated.
                             int dsa = b.IndexOf("MWB", 0) + 14;
                             int next = b.IndexOf(";", dsa + 1);
-                            string stemp = b.Substring(dsa + 1, next - dsa);
                             B_R = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             B_G = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             B_B = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             O_R = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             O_G = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             O_B = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                         }
@@ -469,27 +459,22 @@ namespace Wpf_VideoWall.ViewModel
                             // from the binary reply.
                             int dsa = b.IndexOf("MKL", 0) + 11;
                             int next = b.IndexOf(";", dsa + 1);
-                            string stemp = b.Substring(dsa + 1, next - dsa);
                             Lum = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             Conrast = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             BlackL = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             Clarity = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             Saturation = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
                         }
                     }
@@ -553,10 +538,7 @@ namespace Wpf_VideoWall.ViewModel
                     if (sda.Contains("FE 01") && sda.Contains("EE 04"))
                     {
                         int strstart = sda.IndexOf("FE 01") / 3;
-                        int strend = sda.IndexOf("EE 04") / 3;
 
-                        byte front = data[strstart + 1];
-                        byte back = data[strstart + 5];
                         // The byte at offset 4 from the frame start selects the reply: 0x88
                         // carries picture values, 0x86 carries colour balance.
                         if (data[strstart + 4] == 0x88)//获取数据
@@ -662,7 +644,6 @@ namespace Wpf_VideoWall.ViewModel
         /// </summary>
         private void SeriTempModel()
         {
-            FileInfo temp = new FileInfo(mfileName);
             try
             {
                 // An empty list is never written. That is why clearing deletes the file instead of
