@@ -23,12 +23,12 @@ namespace Wpf_VideoWall.ViewModel
     {
         public ColorSetViewModel()
         {
-            colorrgbr = 128;// R
+            b_r = 128;// R
             b_g = 128;// G
-            gb_b = 128;// B
-            _r = 128;// R
-            mg = 128;// G
-            mb = 128;// B
+            b_b = 128;// B
+            o_r = 128;// R
+            o_g = 128;// G
+            o_b = 128;// B
 
             lum = 50;
             conrast = 50;
@@ -159,13 +159,13 @@ namespace Wpf_VideoWall.ViewModel
             }
         }
 
-        private int colorrgbr;
+        private int b_r;
         public int B_R
         {
-            get { return colorrgbr; }
+            get { return b_r; }
             set
             {
-                if (Set(ref colorrgbr, value, "B_R"))
+                if (Set(ref b_r, value, "B_R"))
                 {
                     // Each property sends its own setting code: 100–105 for the RGB gain and
                     // offset pairs, 96–99 and 106 for the picture values, and 162 for Color.
@@ -187,13 +187,13 @@ namespace Wpf_VideoWall.ViewModel
             }
         }
 
-        private int gb_b;
+        private int b_b;
         public int B_B
         {
-            get { return gb_b; }
+            get { return b_b; }
             set
             {
-                if (Set(ref gb_b, value, "B_B"))
+                if (Set(ref b_b, value, "B_B"))
                 {
                     Adjust_Value(102, value);
                 }
@@ -201,37 +201,37 @@ namespace Wpf_VideoWall.ViewModel
         }
 
         
-        private int _r;
+        private int o_r;
         public int O_R
         {
-            get { return _r; }
+            get { return o_r; }
             set
             {
-                if (Set(ref _r, value, "O_R"))
+                if (Set(ref o_r, value, "O_R"))
                 {
                     Adjust_Value(103, value);
                 }
             }
         }
-        private int mg;
+        private int o_g;
         public int O_G
         {
-            get { return mg; }
+            get { return o_g; }
             set
             {
-                if (Set(ref mg, value, "O_G"))
+                if (Set(ref o_g, value, "O_G"))
                 {
                     Adjust_Value(104, value);
                 }
             }
         }
-        private int mb;
+        private int o_b;
         public int O_B
         {
-            get { return mb; }
+            get { return o_b; }
             set
             {
-                if (Set(ref mb, value, "O_B"))
+                if (Set(ref o_b, value, "O_B"))
                 {
                     Adjust_Value(105, value);
                 }
