@@ -49,8 +49,8 @@ namespace Wpf_VideoWall.ViewModel
                 {
                     // Screen ids are 1-based and row-major. For example, row 1, column 2 on a wall
                     // of 4 columns gives 2 + 1 + 1*4 = 7.
-                    int dsa = j + 1 + i * MainViewInfo.V_Colu;
-                    counts.Add(dsa.ToString());
+                    int id = j + 1 + i * MainViewInfo.V_Colu;
+                    counts.Add(id.ToString());
                 }
             }
             if (counts.Count > 1)
@@ -609,12 +609,12 @@ namespace Wpf_VideoWall.ViewModel
                 }
                 else
                 {
-                    bool in_num = false;
+                    bool found = false;
                     foreach (var item in Items)
                     {
                         if (item.Id==id)
                         {
-                            in_num = true;
+                            found = true;
                             item.B_R = B_R;
                             item.B_G = B_G;
                             item.B_B = B_B;
@@ -623,7 +623,7 @@ namespace Wpf_VideoWall.ViewModel
                             item.O_B = O_B;
                         }
                     }
-                    if (!in_num)
+                    if (!found)
                     {
                         this.Items.Add(tm);
                     }
@@ -687,27 +687,27 @@ namespace Wpf_VideoWall.ViewModel
         /// </summary>
         public void Update_Function(object obj)
         {
-            byte outdsa = MainViewInfo.Send_Id;
-            TempModel tempdsa = obj as TempModel;
+            byte selectedId = MainViewInfo.Send_Id;
+            TempModel stored = obj as TempModel;
             
             Thread thread = new Thread(delegate () 
             {
-                MainViewInfo.Send_Id = (byte)tempdsa.Id;
-                B_R = tempdsa.B_R;
+                MainViewInfo.Send_Id = (byte)stored.Id;
+                B_R = stored.B_R;
                 Thread.Sleep(1000);
-                B_G = tempdsa.B_G;
+                B_G = stored.B_G;
                 Thread.Sleep(1000);
-                B_B = tempdsa.B_B;
+                B_B = stored.B_B;
 
                 Thread.Sleep(1000);
-                O_R = tempdsa.O_R;
+                O_R = stored.O_R;
                 Thread.Sleep(1000);
-                O_G = tempdsa.O_G;
+                O_G = stored.O_G;
                 Thread.Sleep(1000);
-                O_B = tempdsa.O_B;
+                O_B = stored.O_B;
                 Thread.Sleep(1000);
                 // The caller's selected id is written back once the last value has been sent.
-                MainViewInfo.Send_Id = outdsa;
+                MainViewInfo.Send_Id = selectedId;
             });
             thread.Start();
 
