@@ -62,7 +62,7 @@ namespace Wpf_VideoWall.ViewModel
                 pubVariable.cmd_7,pubVariable.cmd_8,pubVariable.cmd_9,"42: "+pubVariable.cmd_13,
                 "43: "+pubVariable.cmd_17,"44: "+pubVariable.cmd_18,"45: "+pubVariable.cmd_19,"46: "+pubVariable.cmd_20,
             };
-            // FuncIDList reads the first 43 entries by position, so this list must hold at least
+            // FillMatrixIDList reads the first 43 entries by position, so this list must hold at least
             // 43 items.
             imgUri = new List<string>()
             {
@@ -73,7 +73,7 @@ namespace Wpf_VideoWall.ViewModel
             };
 
             // Must run after imgUri is built, because the ID labels are formed from it.
-            FuncIDList();
+            FillMatrixIDList();
             try
             {
                 // Restores the saved selection only when that index still exists; for example, a
@@ -92,7 +92,7 @@ namespace Wpf_VideoWall.ViewModel
 
             }
         }
-        void FuncIDList()
+        void FillMatrixIDList()
         {
             MatrixIDList = new ObservableCollection<string>();
             // The 43 built-in IDs are labelled "n / image"; user protocols appended after them
@@ -145,15 +145,15 @@ namespace Wpf_VideoWall.ViewModel
             }
         }
 
-        private string _MatrixIdType;
+        private string _MatrixIdSelect;
         public string MatrixIdSelect
         {
-            get => _MatrixIdType;
+            get => _MatrixIdSelect;
             set
             {
                 // Set returns false when the value is unchanged, so reselecting the same item does
                 // nothing.
-                if (Set(ref _MatrixIdType, value))
+                if (Set(ref _MatrixIdSelect, value))
                 {
                     // IndexOf gives -1 for a value that is not in the list; the lookup below then
                     // throws and the catch resets the selection to the first entry.
