@@ -182,8 +182,7 @@ namespace Wpf_VideoWall.ViewModel
             // PathFile is set on SerializeModel before each call, so every read and write of the
             // screen list goes to the same file.
             SerializeModel.PathFile = _localRoamingFolder + "ListScreen.xml";
-            var data = SerializeModel.DeXMLSerialize<ObservableCollection<string>>();
-            return data;
+            return SerializeModel.DeXMLSerialize<ObservableCollection<string>>();
         }
 
         /// <summary>

@@ -224,7 +224,7 @@ namespace Wpf_VideoWall.ViewModel
         {
             get { return _protocolModels; }
             // Saves only when the list reference changes; editing items in place does not save.
-            set { if (Set<List<MatrixProtocolModel>>(ref _protocolModels, value)) { Save_UserProtocol(); } }
+            set { if (Set(ref _protocolModels, value)) { Save_UserProtocol(); } }
         }
         public void Save_UserProtocol()
         {
@@ -248,9 +248,8 @@ namespace Wpf_VideoWall.ViewModel
             {
                 try
                 {
-                    List<MatrixProtocolModel> matrixProtocolModels = new List<MatrixProtocolModel>();
                     SerializeModel.PathFile = filePath;
-                    matrixProtocolModels = SerializeModel.DeXMLSerialize<List<MatrixProtocolModel>>();
+                    List<MatrixProtocolModel> matrixProtocolModels = SerializeModel.DeXMLSerialize<List<MatrixProtocolModel>>();
                     // Assigning through the property also triggers Save_UserProtocol, which writes
                     // the file that was just read back to disk.
                     if (matrixProtocolModels.Count > 0)
