@@ -185,7 +185,7 @@ namespace Wpf_VideoWall.SubViews
             {
                 Gv_SetSN.Visibility = Visibility.Collapsed;
                 Gv_AdjustColor.Visibility = Visibility.Collapsed;
-                Gv_AdjustCapture.Visibility = Visibility.Collapsed; ;
+                Gv_AdjustCapture.Visibility = Visibility.Collapsed;
                 return;
             }
            
@@ -335,7 +335,7 @@ namespace Wpf_VideoWall.SubViews
                     if (CMDCenter.SendCMDFunction(viewModel.SelectSource_SetCmd(matrixType), 0, 1))
                     {
                         SetViewInputSource(inputSingle);
-                    };
+                    }
                 }
             });
 
@@ -3280,7 +3280,7 @@ namespace Wpf_VideoWall.SubViews
             if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Splice_Display, 0, 1))
             {
                 PicDeploy(2);
-            };
+            }
         }
 
         /// <summary>
@@ -3294,7 +3294,7 @@ namespace Wpf_VideoWall.SubViews
             if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Splice_Display, 0, 1))
             {
                 PicDeploy(1);
-            };
+            }
         }
 
     
