@@ -62,9 +62,9 @@ namespace unvell.ReoGrid
         {
             set
             {
-                if (value is ImageCell)
+                if (value is ImageCell body)
                 {
-                    At(row, col).Body = (ImageCell)value;
+                    At(row, col).Body = body;
                 }
                 else
                 {
