@@ -67,7 +67,7 @@ namespace Wpf_VideoWall.SubViews
             videoGrid.CurrentWorksheet.AutoFitColumnWidth(0, true);
             worksheet = videoGrid.CurrentWorksheet;
             worksheet.SelectionRangeChanged += Worksheet_SelectionRangeChanged;
-            worksheet.SelectionRangeChanged += Worksheet_SelectionRangeChanged1;
+            worksheet.SelectionRangeChanged += Worksheet_SelectionRangeAutoJoin;
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace Wpf_VideoWall.SubViews
             {
                 Gv_SetSN.Visibility = Visibility.Collapsed;
                 Gv_AdjustColor.Visibility = Visibility.Collapsed;
-                Gv_AdjustCapture.Visibility = Visibility.Collapsed; ;
+                Gv_AdjustCapture.Visibility = Visibility.Collapsed;
                 return;
             }
            
@@ -196,23 +196,23 @@ namespace Wpf_VideoWall.SubViews
             if (MatrixChannel > 0 && MainViewInfo.IsMatrix)
             {
                 //有矩阵
-                string punit = MainViewInfo.MatrixModel.MatrixType;
-                string punit2 = "輸出(Output)";
+                string matrixType = MainViewInfo.MatrixModel.MatrixType;
+                string outputLabel = "輸出(Output)";
                 // SoftLanguage 1, 2 and 3 select a single-language label; any other value keeps
                 // the combined label set above.
                 if (MainViewInfo.SoftLanguage == 1)
                 {
-                    punit2 = "输出";
+                    outputLabel = "输出";
                 }
-                else if (MainViewInfo.SoftLanguage == 2)
+                else if (MainViewInfo.SoftLanguage == SoftLanguage.ZH_HANT)
                 {
-                    punit2 = "Output";
+                    outputLabel = "Output";
                 }
                 else if(MainViewInfo.SoftLanguage == 3)
                 {
-                    punit2 = "出力";
+                    outputLabel = "出力";
                 }
-                Gv_Matrixsource.Header = punit + punit2;
+                Gv_Matrixsource.Header = matrixType + outputLabel;
                 for (int i = 1; i <= MatrixChannel; i++)
                 {
 
@@ -220,7 +220,7 @@ namespace Wpf_VideoWall.SubViews
                     // Item headers take the form MatrixType + channel number, e.g. "HDMI3";
                     // BuildMatrixCommand later takes the number back out of this text by position,
                     // so the header layout and the substring offsets there must change together.
-                    sourceMItem.Header = punit + i.ToString();
+                    sourceMItem.Header = matrixType + i.ToString();
                     sourceMItem.Click += OnMatrixCommand_Click;
                     Gv_Matrixsource.Items.Add(sourceMItem);
                 }
@@ -297,7 +297,7 @@ namespace Wpf_VideoWall.SubViews
             int count;
             MenuItem mitem = sender as MenuItem;
             inputSingle = mitem.Header.ToString();
-            string ucDevice = MainViewInfo.MatrixModel.MatrixType;
+            string matrixType = MainViewInfo.MatrixModel.MatrixType;
 
             // This estimate is always replaced by the loop below, which sets count to the number
             // of cells actually written.
@@ -326,16 +326,16 @@ namespace Wpf_VideoWall.SubViews
             // returns, so the header and count are captured in locals here first.
             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, (ThreadStart)delegate
             {
-                byte[] buff = BuildMatrixCommand(inputSingle, 0, count, ucDevice);
+                byte[] buff = BuildMatrixCommand(inputSingle, 0, count, matrixType);
                 if (buff != null)
                 {
                     // The matrix command goes out first; the board source switch and the view
                     // update follow only when a command was built.
                     CMDCenter.SendMatrixCMD(buff);
-                    if (CMDCenter.SendCMDFunction(viewModel.SelectSource_SetCmd(ucDevice), 0, 1))
+                    if (CMDCenter.SendCMDFunction(viewModel.SelectSource_SetCmd(matrixType), 0, 1))
                     {
                         SetViewInputSource(inputSingle);
-                    };
+                    }
                 }
             });
 
@@ -375,7 +375,7 @@ namespace Wpf_VideoWall.SubViews
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Worksheet_SelectionRangeChanged1(object sender, RangeEventArgs e)
+        private void Worksheet_SelectionRangeAutoJoin(object sender, RangeEventArgs e)
         {
             // Any selection larger than one cell is joined at once by sending the join command,
             // with no menu step.
@@ -483,11 +483,10 @@ namespace Wpf_VideoWall.SubViews
                     str = str + strInput + "W"/*切换指令*/;
                     str = str + buffer[i + channel].ToString() + "W";/*输出源切换*/
                 }
-                string abc = str;
                 // For any non-negative ID this rebuilds the same value from its high and low
                 // nibbles, e.g. 0x23 → 2×16 + 3 = 35, so the ID is sent in decimal.
                 int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                str = abc + iID.ToString() + "W" + "\r\n";
+                str = str + iID.ToString() + "W" + "\r\n";
                 str = str + "\r\n"/*添加固定后缀*/;
                 return Encoding.ASCII.GetBytes(str);
 
@@ -533,37 +532,32 @@ namespace Wpf_VideoWall.SubViews
                 // ID, only the final "W".
                 if (deviceType == "HDMI")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "USB_TypeC")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "AV")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "VGA")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
 
                 else if (deviceType == "DisplayPort")
                 {
-                    string cc = str;
                     int iID = (matrixID >> 4) * 16 + (matrixID & 0x0F);
-                    str = cc + iID.ToString() + "W" + "\r\n";
+                    str = str + iID.ToString() + "W" + "\r\n";
                 }
                 str = str + "W"/*添加固定后缀*/;
                 return Encoding.ASCII.GetBytes(str);
@@ -1887,10 +1881,10 @@ namespace Wpf_VideoWall.SubViews
                 for (int i = 0; i < count; i++)
                 {
                     buf[5 + i * 2] = (byte)(buffer[channel + i] - 1);
-                    buf[6 + i * 2] = (byte)(ScreenG);
+                    buf[6 + i * 2] = ScreenG;
                 }
                 // The closing byte is always 0; there is no checksum in this protocol.
-                buf[5 + count * 2] = (byte)0;
+                buf[5 + count * 2] = 0;
                 Array.Resize(ref buf, 6 + count * 2);
                 return buf;
             }
@@ -2264,7 +2258,7 @@ namespace Wpf_VideoWall.SubViews
                     buf[2] = screenID;
                     buf[3] = 0x01;
                     buf[4] = buffer[i + channel];
-                    buf[5] = (byte)ScreenG;
+                    buf[5] = ScreenG;
                     buf[6] = 0x01;
                     buf[7] = (byte)(buf[0] + buf[1] + buf[2] + buf[3] + buf[4] + buf[5] + buf[6]);
                 }
@@ -2966,9 +2960,8 @@ namespace Wpf_VideoWall.SubViews
                 {
                     try
                     {
-                        List<MatrixProtocolModel> protocollist = new List<MatrixProtocolModel>();
                         SerializeModel.PathFile = strPath;
-                        protocollist = SerializeModel.DeXMLSerialize<List<MatrixProtocolModel>>();
+                        List<MatrixProtocolModel> protocollist = SerializeModel.DeXMLSerialize<List<MatrixProtocolModel>>();
                         if (protocollist.Count > 0)
                         {
                             // matrix_Type 44 selects the first entry: 44 - 43 - 1 = 0.
@@ -3058,12 +3051,12 @@ namespace Wpf_VideoWall.SubViews
         /// <summary>
         /// 按矩阵ID取指令前缀
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="matrixId"></param>
         /// <returns></returns>
-        private String GetPrefixCommand(byte b)
+        private String GetPrefixCommand(byte matrixId)
         {
             // The prefix depends only on the matrix ID; ID 0 and anything above 26 get "X".
-            switch (b)
+            switch (matrixId)
             {
                 case 1: 
                     return "$PW_VW_O_F0";
@@ -3125,8 +3118,8 @@ namespace Wpf_VideoWall.SubViews
         /// <summary>
         /// 设置拼接源，并绘制选区边框
         /// </summary>
-        /// <param name="swich"></param>
-        public void Set_SpliceSourceOP( bool swich) {
+        /// <param name="join"></param>
+        public void Set_SpliceSourceOP( bool join) {
             // Does nothing while no device is connected, so neither the splice source nor the
             // borders change.
             if (!MainViewInfo.IsConnect) {
@@ -3144,21 +3137,20 @@ namespace Wpf_VideoWall.SubViews
                     return;
                 }
                 str = str.Substring(str.IndexOf(' ') + 1);
-                GridViewModel gvmodel = new GridViewModel();
-                byte index = (byte)gvmodel.GetsourceIndex(str);
+                byte index = (byte)viewModel.GetsourceIndex(str);
                 // An unknown source, reported as 0xFF, falls back to index 0.
                 if (index == 0xFF)
                 {
                     index = 0;
                 }
-                if (swich)
+                if (join)
                 {
                     // A join ORs 24 into the source index, and a restore stores the bare index.
                     MainViewInfo.Splice_source = (byte)(24 | index);                             
                 }
                 else
                 {
-                    MainViewInfo.Splice_source = (byte)index;                  
+                    MainViewInfo.Splice_source = index;                  
                 }
                 int hStep = worksheet.SelectionRange.EndRow - rowStart + 1;
                 int vStep = worksheet.SelectionRange.EndCol - colStart + 1;
@@ -3170,7 +3162,7 @@ namespace Wpf_VideoWall.SubViews
                         return;
                     }
                 }
-                SetRangeBorder(swich, rowStart, colStart, hStep, vStep);
+                SetRangeBorder(join, rowStart, colStart, hStep, vStep);
             }catch{ }         
         }
 
@@ -3247,12 +3239,11 @@ namespace Wpf_VideoWall.SubViews
             {
                 try
                 {
-                    List<VideoScreen> screenlist = new List<VideoScreen>();                  
                     SerializeModel.PathFile = strPath;
                     // Screens are read by row-major position under the current wall size. A file
                     // saved with a different size puts sources on the wrong screens, or stops
                     // partway when the list runs short and the exception is swallowed.
-                    screenlist = SerializeModel.DeXMLSerialize<List<VideoScreen>>();
+                    List<VideoScreen> screenlist = SerializeModel.DeXMLSerialize<List<VideoScreen>>();
                     if (screenlist.Count > 0)
                     {
                         int v_Colu = MainViewInfo.V_Colu;
@@ -3289,7 +3280,7 @@ namespace Wpf_VideoWall.SubViews
             if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Splice_Display, 0, 1))
             {
                 PicDeploy(2);
-            };
+            }
         }
 
         /// <summary>
@@ -3303,7 +3294,7 @@ namespace Wpf_VideoWall.SubViews
             if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Splice_Display, 0, 1))
             {
                 PicDeploy(1);
-            };
+            }
         }
 
     
@@ -3451,14 +3442,14 @@ namespace Wpf_VideoWall.SubViews
         /// <summary>
         /// 接收数据通道域边框划线
         /// </summary>
-        /// <param name="bshow"></param>
+        /// <param name="joined"></param>
         /// <param name="row"></param>
         /// <param name="col"></param>
         /// <param name="hStep"></param>
         /// <param name="vStep"></param>
-        private void SetRangeBorder(bool bshow, int row, int col, int hStep, int vStep) {
+        private void SetRangeBorder(bool joined, int row, int col, int hStep, int vStep) {
             // Dotted inner lines mark a joined area; solid lines mark separate screens.
-            if (bshow) {
+            if (joined) {
                                                                             
                 videoGrid.DoAction(videoGrid.CurrentWorksheet, new SetRangeBorderAction(new RangePosition(row, col, hStep, vStep),
                     BorderPositions.Inside, new RangeBorderStyle

@@ -23,12 +23,12 @@ namespace Wpf_VideoWall.ViewModel
     {
         public ColorSetViewModel()
         {
-            colorrgbr = 128;// R
+            b_r = 128;// R
             b_g = 128;// G
-            gb_b = 128;// B
-            _r = 128;// R
-            mg = 128;// G
-            mb = 128;// B
+            b_b = 128;// B
+            o_r = 128;// R
+            o_g = 128;// G
+            o_b = 128;// B
 
             lum = 50;
             conrast = 50;
@@ -49,8 +49,8 @@ namespace Wpf_VideoWall.ViewModel
                 {
                     // Screen ids are 1-based and row-major. For example, row 1, column 2 on a wall
                     // of 4 columns gives 2 + 1 + 1*4 = 7.
-                    int dsa = j + 1 + i * MainViewInfo.V_Colu;
-                    counts.Add(dsa.ToString());
+                    int id = j + 1 + i * MainViewInfo.V_Colu;
+                    counts.Add(id.ToString());
                 }
             }
             if (counts.Count > 1)
@@ -90,8 +90,7 @@ namespace Wpf_VideoWall.ViewModel
                 if (!CMDCenter.run)
                 {
                     Sroll = false;
-                    int temp = pendingValue;
-                    if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Set_Color_Pic, temp, 1))
+                    if (CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Set_Color_Pic, pendingValue, 1))
                     {
                         ReSend = false;
                     }
@@ -160,13 +159,13 @@ namespace Wpf_VideoWall.ViewModel
             }
         }
 
-        private int colorrgbr;
+        private int b_r;
         public int B_R
         {
-            get { return colorrgbr; }
+            get { return b_r; }
             set
             {
-                if (Set(ref colorrgbr, value, "B_R"))
+                if (Set(ref b_r, value, "B_R"))
                 {
                     // Each property sends its own setting code: 100–105 for the RGB gain and
                     // offset pairs, 96–99 and 106 for the picture values, and 162 for Color.
@@ -188,13 +187,13 @@ namespace Wpf_VideoWall.ViewModel
             }
         }
 
-        private int gb_b;
+        private int b_b;
         public int B_B
         {
-            get { return gb_b; }
+            get { return b_b; }
             set
             {
-                if (Set(ref gb_b, value, "B_B"))
+                if (Set(ref b_b, value, "B_B"))
                 {
                     Adjust_Value(102, value);
                 }
@@ -202,37 +201,37 @@ namespace Wpf_VideoWall.ViewModel
         }
 
         
-        private int _r;
+        private int o_r;
         public int O_R
         {
-            get { return _r; }
+            get { return o_r; }
             set
             {
-                if (Set(ref _r, value, "O_R"))
+                if (Set(ref o_r, value, "O_R"))
                 {
                     Adjust_Value(103, value);
                 }
             }
         }
-        private int mg;
+        private int o_g;
         public int O_G
         {
-            get { return mg; }
+            get { return o_g; }
             set
             {
-                if (Set(ref mg, value, "O_G"))
+                if (Set(ref o_g, value, "O_G"))
                 {
                     Adjust_Value(104, value);
                 }
             }
         }
-        private int mb;
+        private int o_b;
         public int O_B
         {
-            get { return mb; }
+            get { return o_b; }
             set
             {
-                if (Set(ref mb, value, "O_B"))
+                if (Set(ref o_b, value, "O_B"))
                 {
                     Adjust_Value(105, value);
                 }
@@ -370,12 +369,9 @@ namespace Wpf_VideoWall.ViewModel
         private bool INIT_Device()
         {
             // Sets Do_run before querying, so values the device reports back do not trigger sends.
-            bool alland = false;
             Do_run = true;
             running = true;
-            alland = CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_Color_Pic, 0, 1);
-
-            return alland;
+            return CMDCenter.SendCMDFunction(MainInfoModel.CmdOperate.Get_Color_Pic, 0, 1);
         }
 
         /// <summary>
@@ -411,32 +407,26 @@ namespace Wpf_VideoWall.ViewModel
                             // fields already updated.
                             int dsa = b.IndexOf("MWB", 0) + 14;
                             int next = b.IndexOf(";", dsa + 1);
-                            string stemp = b.Substring(dsa + 1, next - dsa);
                             B_R = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             B_G = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             B_B = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             O_R = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             O_G = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             O_B = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                         }
@@ -469,27 +459,22 @@ namespace Wpf_VideoWall.ViewModel
                             // from the binary reply.
                             int dsa = b.IndexOf("MKL", 0) + 11;
                             int next = b.IndexOf(";", dsa + 1);
-                            string stemp = b.Substring(dsa + 1, next - dsa);
                             Lum = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             Conrast = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             BlackL = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             Clarity = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
 
                             dsa = next;
                             next = b.IndexOf(";", dsa + 1);
-                            stemp = b.Substring(dsa + 1, next - dsa);
                             Saturation = int.Parse(b.Substring(dsa + 1, next - dsa - 1));
                         }
                     }
@@ -553,10 +538,7 @@ namespace Wpf_VideoWall.ViewModel
                     if (sda.Contains("FE 01") && sda.Contains("EE 04"))
                     {
                         int strstart = sda.IndexOf("FE 01") / 3;
-                        int strend = sda.IndexOf("EE 04") / 3;
 
-                        byte front = data[strstart + 1];
-                        byte back = data[strstart + 5];
                         // The byte at offset 4 from the frame start selects the reply: 0x88
                         // carries picture values, 0x86 carries colour balance.
                         if (data[strstart + 4] == 0x88)//获取数据
@@ -627,12 +609,12 @@ namespace Wpf_VideoWall.ViewModel
                 }
                 else
                 {
-                    bool in_num = false;
+                    bool found = false;
                     foreach (var item in Items)
                     {
                         if (item.Id==id)
                         {
-                            in_num = true;
+                            found = true;
                             item.B_R = B_R;
                             item.B_G = B_G;
                             item.B_B = B_B;
@@ -641,7 +623,7 @@ namespace Wpf_VideoWall.ViewModel
                             item.O_B = O_B;
                         }
                     }
-                    if (!in_num)
+                    if (!found)
                     {
                         this.Items.Add(tm);
                     }
@@ -662,7 +644,6 @@ namespace Wpf_VideoWall.ViewModel
         /// </summary>
         private void SeriTempModel()
         {
-            FileInfo temp = new FileInfo(mfileName);
             try
             {
                 // An empty list is never written. That is why clearing deletes the file instead of
@@ -706,27 +687,27 @@ namespace Wpf_VideoWall.ViewModel
         /// </summary>
         public void Update_Function(object obj)
         {
-            byte outdsa = MainViewInfo.Send_Id;
-            TempModel tempdsa = obj as TempModel;
+            byte selectedId = MainViewInfo.Send_Id;
+            TempModel stored = obj as TempModel;
             
             Thread thread = new Thread(delegate () 
             {
-                MainViewInfo.Send_Id = (byte)tempdsa.Id;
-                B_R = tempdsa.B_R;
+                MainViewInfo.Send_Id = (byte)stored.Id;
+                B_R = stored.B_R;
                 Thread.Sleep(1000);
-                B_G = tempdsa.B_G;
+                B_G = stored.B_G;
                 Thread.Sleep(1000);
-                B_B = tempdsa.B_B;
+                B_B = stored.B_B;
 
                 Thread.Sleep(1000);
-                O_R = tempdsa.O_R;
+                O_R = stored.O_R;
                 Thread.Sleep(1000);
-                O_G = tempdsa.O_G;
+                O_G = stored.O_G;
                 Thread.Sleep(1000);
-                O_B = tempdsa.O_B;
+                O_B = stored.O_B;
                 Thread.Sleep(1000);
                 // The caller's selected id is written back once the last value has been sent.
-                MainViewInfo.Send_Id = outdsa;
+                MainViewInfo.Send_Id = selectedId;
             });
             thread.Start();
 
