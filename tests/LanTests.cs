@@ -81,7 +81,7 @@ namespace Wpf_VideoWall.Tests
             byte[] frame = CommandFrameTests.CreateCMD(Cmd.OSD_MENU, 5);
             OnLanDevice((comLan, device, received) =>
             {
-                Assert.True(comLan.Send_PjCmdAata(frame, 3));
+                Assert.True(comLan.Send_PjCmdData(frame, 3));
                 Assert.Equal(frame.Concat(frame).Concat(frame), ReadFor(device, 500));
 
                 byte[] reply = { 0x7E, 0x07, 0x05, 0x02, 0x10, 0x02, 0xDA };
@@ -107,7 +107,7 @@ namespace Wpf_VideoWall.Tests
                 MainViewInfo.BoardType = board;
                 OnLanDevice((comLan, device, received) =>
                 {
-                    Assert.True(comLan.Send_PjCmdAata(frame, 1));
+                    Assert.True(comLan.Send_PjCmdData(frame, 1));
                     Assert.Equal(frame, ReadFor(device, 300));
                     // the board acknowledges id 0xFD (byte 2); without it the frame is sent again 500 ms on
                     device.Send(new byte[] { 0xEA, 0x06, 0xFD, 0x01, 0x00, 0xDA });

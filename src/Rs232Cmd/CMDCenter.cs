@@ -682,7 +682,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                 System.Threading.Thread.Sleep(500);
                 ViewModel.MainViewInfo.mainWindow.MainSet_SpliceDisplay();
                 byte[] data = CreateCMD(key, PJBaseCMD.AllPanels);
-                ComLanViewModel.GetComLan().Send_PjCmdAata(data, 2);
+                ComLanViewModel.GetComLan().Send_PjCmdData(data, 2);
             }
         }
         /// <summary>
@@ -808,7 +808,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                                 count = 1;
                             }
                             run = true;
-                            ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
+                            ComLanViewModel.GetComLan().Send_PjCmdData(data, count);
                             System.Threading.Thread.Sleep(100);
                             run = false;
                         }
@@ -889,7 +889,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     ID = (byte)random.Next(1, max);
                 }
                 byte[] data = CreateCMD(key, ID, value);
-                ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
+                ComLanViewModel.GetComLan().Send_PjCmdData(data, count);
                 System.Threading.Thread.Sleep(100);
             }
             else
@@ -903,7 +903,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                         // bits of the index.
                         int index = colIndex + 1 + rowIndex * ViewModel.MainViewInfo.V_Colu;
                         byte[] data = CreateCMD(key, (byte)index, value);
-                        ComLanViewModel.GetComLan().Send_PjCmdAata(data, count);
+                        ComLanViewModel.GetComLan().Send_PjCmdData(data, count);
                         System.Threading.Thread.Sleep(100);
                     }
                 }
@@ -936,7 +936,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                         string[] pjcmds = text.Split('\r');
                         foreach (string pjcmd in pjcmds)
                         {
-                            ComLanViewModel.GetComLan().Send_PjCmdAata(Encoding.ASCII.GetBytes(pjcmd), 1);
+                            ComLanViewModel.GetComLan().Send_PjCmdData(Encoding.ASCII.GetBytes(pjcmd), 1);
                         }
                         run = false;
                         ViewModel.MainViewInfo.mainWindow.SetPorgVisble(false);
@@ -944,7 +944,7 @@ namespace Wpf_VideoWall.Rs232Cmd
                     }
                     else
                     {
-                        return ComLanViewModel.GetComLan().Send_PjCmdAata(data,2);
+                        return ComLanViewModel.GetComLan().Send_PjCmdData(data,2);
                     }
                 }
             }

@@ -125,7 +125,7 @@ namespace Wpf_VideoWall.SubViews {
                 }
                 // The same isHex flag decides both how this command is encoded and how received
                 // bytes are shown in the log.
-                ViewModel.ComLanViewModel.GetComLan().Send_PjCmdAata(buffer, 1);
+                ViewModel.ComLanViewModel.GetComLan().Send_PjCmdData(buffer, 1);
             }
             catch (Exception ex) { SendPrint(ex.Message); }
         }

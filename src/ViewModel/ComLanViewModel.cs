@@ -479,7 +479,7 @@ namespace Wpf_VideoWall.ViewModel
             if (m_serialPort.IsOpen)
             {
                 m_serialPort.SendData(data);
-                // Logged synchronously here, unlike Send_PjCmdAata, and requires Init_Debug to
+                // Logged synchronously here, unlike Send_PjCmdData, and requires Init_Debug to
                 // have been called.
                 debug_console.SendPrint(data);
                 return true;
@@ -493,7 +493,7 @@ namespace Wpf_VideoWall.ViewModel
         /// <param name="data"></param>
         /// <param name="count"></param>
         /// <returns></returns>
-        public bool Send_PjCmdAata(byte[] data, int count = 1)
+        public bool Send_PjCmdData(byte[] data, int count = 1)
         {
             try
             {

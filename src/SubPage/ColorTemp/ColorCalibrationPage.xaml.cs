@@ -317,7 +317,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp
 
             try
             {
-                ComLanViewModel.GetComLan().Send_PjCmdAata(txCMD, 1);
+                ComLanViewModel.GetComLan().Send_PjCmdData(txCMD, 1);
                 return false;
             }
             catch (Exception)

@@ -155,7 +155,7 @@ namespace Wpf_VideoWall.SubPage.ColorTemp.WBAutoAdjustment
                 try
                 {
                     ComLanViewModel.GetComLan()
-                        .Send_PjCmdAata(cmdData, 1);
+                        .Send_PjCmdData(cmdData, 1);
                 }
                 catch (Exception ex)
                 {
